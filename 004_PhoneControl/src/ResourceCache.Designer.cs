@@ -1,0 +1,5 @@
+using System.Resources;
+internal class ResourceCache
+{
+    internal static System.Collections.Hashtable Entries;
+}

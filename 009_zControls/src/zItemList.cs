@@ -1,0 +1,29 @@
+namespace zControls
+{
+	public class zItemList : System.Collections.CollectionBase 
+	{
+		public void Add(zListboxItem Item)
+		{	List.Add(Item);	}
+
+		public int Contains(zListboxItem Item)
+		{	return(List.Add(Item));	}
+
+		/// <summary>
+		/// Throws ArgumentException when the item is not in the list.
+		/// </summary>
+		public void Remove(zListboxItem Item)
+		{	List.Remove(Item);	}
+
+		
+		/// <summary>
+		/// Out-of-range index throws ArgumentOutOfRangeException.
+		/// </summary>
+		public zListboxItem this[int index]
+		{	
+			get
+			{	return (zListboxItem)List[index];	}
+			set
+			{	List[index] = value;}
+		}
+	}
+}
