@@ -78,9 +78,9 @@ namespace vCardTools {
 					if(l_sLine.Equals(m_cVCARDEND))
 						break;
 
-					// The first line that starts with the token is taken. This is a prefix test,
-					// so a token also matches longer property names that begin with it.
-					if(l_sLine.StartsWith(pi_sToken)) {
+					// The first line whose property name is the token is taken: the token must be
+					// followed by ':' or ';', except "X-", which stands for every extension name.
+					if(l_sLine.StartsWith(pi_sToken) && (pi_sToken.EndsWith("-") || (l_sLine + m_cTOKENSEP).IndexOfAny((m_cTOKENSEP + m_cTOKENTYPE).ToCharArray()) == pi_sToken.Length)) {
 						int l_iStart = pi_sToken.Length;
 						int l_iEnd = l_sLine.IndexOf(m_cTOKENSEP, l_iStart);
 						if(l_iEnd != -1) {
@@ -116,21 +116,21 @@ namespace vCardTools {
 
 			// UTF-8 is used unless a CHARSET parameter names another encoding.
 			string l_sCharset = "UTF-8";
+			bool l_bQuoted = false;
 			l_sValue = pi_sValue;
 			if(pi_sParams != null && pi_sParams.Length > 0) {
 				foreach(string l_sParam in pi_sParams) {
 					string[] l_cTemp = l_sParam.Split(m_cTOKENVALUE.ToCharArray());
 					if(l_cTemp.Length > 1) {
-						if(l_cTemp[0].Equals(m_cParams[m_cENCODING])) {
-							if(l_cTemp[1].Equals(m_cParams[m_cENCODING]) || l_cTemp[1].Equals(m_cParams[0]) || l_cTemp[1].Equals(m_cParams[1]))
-								l_sValue = pi_sValue;
-						}
+						// Only a quoted-printable value is decoded; any other value is taken as it is.
+						if(l_cTemp[0].Equals(m_cParams[m_cENCODING]))
+							l_bQuoted = l_cTemp[1].Equals(m_cEncoding[m_cQPRINTABLE]);
 						if(l_cTemp[0].Equals(m_cParams[m_cCHARSET]))
 							l_sCharset = l_cTemp[1];
 					}
                 }
 			}
-			return ParseBinary(l_sValue, l_sCharset);
+			return l_bQuoted ? ParseBinary(l_sValue, l_sCharset) : l_sValue;
 		}
 
 		private string ParseBinary(string l_sData, string pi_sEncoding) {
