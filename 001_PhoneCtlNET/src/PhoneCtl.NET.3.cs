@@ -14,6 +14,7 @@ using System.Globalization;
 using Microsoft.DirectX.DirectSound;
 using Xheo.Licensing;
 using zControls;
+using Win32;
 
 namespace PhoneCtl.NET
 {

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using zControls;
 using zBTHelper;
-using zOutlookTools;
 using zPDUTools;
 
 namespace PhoneCtl.NET

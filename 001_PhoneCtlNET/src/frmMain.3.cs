@@ -8,7 +8,6 @@ using System.Threading;
 using Microsoft.Win32;
 using Microsoft.DirectX.DirectSound;
 using Xheo.Licensing;
-using zOutlookTools;
 using zPDUTools;
 using SymbianConnector;
 using MeedioClient;

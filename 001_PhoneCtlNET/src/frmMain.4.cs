@@ -485,6 +485,7 @@ namespace PhoneCtl.NET
 					try 
 					{
 						InitControls();
+						InitQuickinfo();
 					}
 					catch (Exception oEx)
 					{
@@ -569,7 +570,7 @@ namespace PhoneCtl.NET
 			// do not unnecessarily draw - some next text(maybe) is at top
 			if (oClipRect.IntersectsWith(oTextRect))
 			{
-				if (this.Font != oTmpFont)
+				if (!this.Font.Equals(oTmpFont))
 				{	
 					this.Font = oTmpFont;
 				}

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using Microsoft.DirectX.DirectSound;
 using Meedio;
 using MeedioClient;
-using zOutlookTools;
 
 namespace PhoneCtl.NET
 {
