@@ -315,10 +315,11 @@ namespace PhoneTest
 				// Bluetooth ports have additional info under the Widcomm key path.
 				sbkLM = sbkLM1.OpenSubKey("Software\\Widcomm\\BTConfig\\Applications");
 				// This key exists only where that Bluetooth stack is installed. Its presence
-				// enables the wizard button, but a button hidden at line 116 or 137 stays hidden.
+				// enables the wizard button when the stack helper was created, but a button
+				// hidden at line 116 or 137 stays hidden.
 				if (sbkLM != null)
 				{
-					btnBTWiz.Enabled		=	true;
+					btnBTWiz.Enabled		=	(m_oBTH != null);
 					aKeyValuesName = sbkLM.GetSubKeyNames();
 					foreach(string valueName in aKeyValuesName)
 					{
