@@ -514,19 +514,19 @@ namespace PhoneCtl.NET
 				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("class"));
 				switch (oDevice.DevClassMajor)
 				{
-					case BTMajorDevClass.COMPUTER:
+					case BTMajorDevClass.Computer:
 						sClass = oDevice.DevClassComputer.ToString();
 						break;
-					case BTMajorDevClass.AUDIO_VIDEO:
+					case BTMajorDevClass.AudioVideo:
 						sClass = oDevice.DevClassAudioVideo.ToString();
 						break;
-					case BTMajorDevClass.PHONE:
+					case BTMajorDevClass.Phone:
 						sClass = oDevice.DevClassPhone.ToString();
 						break;
-					case BTMajorDevClass.UNCLASSIFIED:
-						sClass = BTMajorDevClass.UNCLASSIFIED.ToString();
+					case BTMajorDevClass.Uncategorized:
+						sClass = BTMajorDevClass.Uncategorized.ToString();
 						break;
-					case BTMajorDevClass.LAN_ACCESS:
+					case BTMajorDevClass.Network:
 						break;
 				}
 				sClass += "-" + oDevice.DevClassMajor.ToString();

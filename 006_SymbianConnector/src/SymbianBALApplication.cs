@@ -12,6 +12,13 @@ namespace SymbianConnector
 
 		private BALApplication m_oBALApp;
 
+		public SymbianBALApplication()
+		{
+			m_oBALApp = new BALApplication();
+			m_oBALApp.DeviceListChanged += new DeviceListChangedHandler(OnDeviceListChanged);
+			UpdatePhoneList(((ISCBALApplication)m_oBALApp).ConnectedDevices);
+		}
+
 		/// <summary>
 		/// Replaces the whole shared device table, so a device that dropped off disappears from it.
 		/// </summary>

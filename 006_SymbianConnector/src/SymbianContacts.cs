@@ -126,9 +126,45 @@ namespace SymbianConnector
 
 		public SymbianContacts()
 		{
+			DBIsOpen += new EventHandler(SymbianContacts_DbIsOpen);
 		}
 
 #region public methods
+		/// <summary>
+		/// Picks the connected device with the given id (the first one when the id is empty),
+		/// starts the contacts service on its stream and waits, pumping DoEvents, until the
+		/// contact database is open. Call it before GetContacts.
+		/// </summary>
+		public OpenContactsResult OpenContacts(string pi_sDeviceId)
+		{
+			if (SymbianDevice.Devices().Count == 0)
+				return OpenContactsResult.NoDevices;
+
+			SymbianDevice oDevice = null;
+			foreach (SymbianDevice oConnected in SymbianDevice.Devices().Values)
+				if (oDevice == null && (pi_sDeviceId == null || pi_sDeviceId == "" || oConnected.Id == pi_sDeviceId))
+					oDevice = oConnected;
+			if (oDevice == null)
+				return OpenContactsResult.DeviceNotConnected;
+
+			if (oDevice.StartService(m_sCONTACTSVC, out m_oStream) != SymbianDevice.KErrNone)
+				return OpenContactsResult.NoService;
+			m_oStream.OnRead += new OnReadHandler(m_oStream_OnRead);
+			m_oStream.OnWrite += new OnWriteHandler(m_oStream_OnWrite);
+
+			m_fDBIsOpen = false;
+			m_iLastError = 0;
+			OpenDatabase(m_oStream, ref m_iMsgRef);
+			EventArgs oArgs = new EventArgs();
+			while (!m_fDBIsOpen)
+			{
+				if (DoEvents != null)
+					DoEvents(this, oArgs);
+				Thread.Sleep(100);
+			}
+			return (m_iLastError == 0) ? OpenContactsResult.DBOpened : OpenContactsResult.NoService;
+		}
+
 		/// <summary>
 		/// Blocks the caller until the device reports no more contacts or an error, pumping
 		/// DoEvents every 100 ms, then returns the whole DataSet as XML. The table must belong to a
