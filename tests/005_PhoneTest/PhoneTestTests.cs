@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using PhoneTest;
 using zBTHelper;
 using Xunit;
@@ -60,15 +59,22 @@ namespace PhoneControl.Tests
 			zBTHelper.BTDevice.BTDevices().Clear();
 		}
 
+		/// <summary>Writes a key's values into the registry files, as the README's start command does.</summary>
+		static void Seed(string sKey, string sValues)
+		{
+			string sDir = Path.Combine(s_sTemp, "LocalMachine", sKey);
+			Directory.CreateDirectory(sDir);
+			File.WriteAllText(Path.Combine(sDir, "values.xml"), "<values>\n" + sValues + "</values>\n");
+		}
+
 		static void SeedPorts(params string[] asNameAndPort)
 		{
-			Registry.LocalMachine.DeleteSubKeyTree("Hardware\\Devicemap\\Serialcomm", false);
-			RegistryKey oKey = Registry.LocalMachine.CreateSubKey("Hardware\\Devicemap\\Serialcomm");
+			string sValues = "";
 			for (int i = 0; i < asNameAndPort.Length; i += 2)
 			{
-				oKey.SetValue("\\Device\\" + asNameAndPort[i], asNameAndPort[i + 1]);
+				sValues += "<value name=\"\\Device\\" + asNameAndPort[i] + "\" type=\"string\">" + asNameAndPort[i + 1] + "</value>\n";
 			}
-			oKey.Close();
+			Seed("hardware/devicemap/serialcomm", sValues);
 		}
 
 		static T Field<T>(Form1 frm, string sName)
@@ -133,11 +139,8 @@ namespace PhoneControl.Tests
 		public void PortListComesFromTheRegistryAndRefreshReadsItAgain()
 		{
 			SeedPorts("Serial0", "COM1", "BtPort5", "COM5", "BtPort6", "COM6");
-			RegistryKey oApp = Registry.LocalMachine.CreateSubKey("Software\\Widcomm\\BTConfig\\Applications\\0001");
-			oApp.SetValue("UUID", 0x1103);
-			oApp.SetValue("ComPortNumber", 8);
-			oApp.SetValue("Name", "Dial-up Networking");
-			oApp.Close();
+			Seed("software/widcomm/btconfig/applications/0001", "<value name=\"UUID\" type=\"int\">4355</value>\n" +
+				"<value name=\"ComPortNumber\" type=\"int\">8</value>\n<value name=\"Name\" type=\"string\">Dial-up Networking</value>\n");
 			using (Form1 frm = Start())
 			{
 				Assert.Equal(new string[] { "COM1|Serial0|4", "COM5|BtPort5|3", "COM6|BtPort6|1", "COM8|Dial-up Networking|-1" }, Ports(frm));
@@ -149,7 +152,7 @@ namespace PhoneControl.Tests
 				Field<Button>(frm, "btnRefresh").PerformClick();
 				Assert.Equal(new string[] { "COM1|Serial0|4", "COM17|BtPort17|0", "COM3|IrComm3|5", "COM8|Dial-up Networking|-1" }, Ports(frm));
 			}
-			Registry.LocalMachine.DeleteSubKeyTree("Software\\Widcomm", false);
+			Directory.Delete(Path.Combine(s_sTemp, "LocalMachine", "software"), true);
 		}
 
 		[Fact]

@@ -311,6 +311,8 @@ namespace PhoneTest
 						lvwPort.SubItems.Add(strHint);
 					}
 				}
+				// Closed, so that Refresh reads the ports again rather than a copy held open.
+				sbkLM.Close();
 
 				// Bluetooth ports have additional info under the Widcomm key path.
 				sbkLM = sbkLM1.OpenSubKey("Software\\Widcomm\\BTConfig\\Applications");
