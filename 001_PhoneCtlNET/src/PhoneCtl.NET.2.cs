@@ -451,7 +451,7 @@ namespace PhoneCtl.NET
 					}
 					pi_oButton.SoundDevice = m_oAppDevice;
 					//Assign ON CLICK Sound
-					pi_oButton.AssignSoundFile(l_sOnClickSound, SoundType.ClickSound);
+					pi_oButton.AssignSoundFile(l_sOnClickSound, zControls.SoundType.ClickSound);
 				}
 				if(l_sOnFocusSound != null)
 				{
@@ -464,7 +464,7 @@ namespace PhoneCtl.NET
 						pi_oButton.SoundDevice = m_oAppDevice;
 					}
 					//Assign ON FOCUS Sound
-					pi_oButton.AssignSoundFile(l_sOnFocusSound, SoundType.FocusSound);
+					pi_oButton.AssignSoundFile(l_sOnFocusSound, zControls.SoundType.FocusSound);
 				}
 			}
 			catch(Exception e)

@@ -438,7 +438,7 @@ namespace PhoneCtl.NET {
           pi_oPanel.SoundDevice = m_oAppDevice;
           // The click sound uses PreventReentry, so a new click does not restart a sound that is
           // still playing. The focus sound uses PreventNone.
-          pi_oPanel.AssignSoundFile(sClickSound, SoundType.PreventReentry);
+          pi_oPanel.AssignSoundFile(sClickSound, zControls.SoundType.PreventReentry);
         }
 
         if (sFocusSound != null) {
@@ -446,7 +446,7 @@ namespace PhoneCtl.NET {
           // present.
           if (pi_oPanel.SoundDevice == null) pi_oPanel.SoundDevice = m_oAppDevice;
           if (m_fBuildAbsolutePath) sFocusSound = Application.StartupPath + @"\" + sFocusSound;
-          pi_oPanel.AssignSoundFile(sFocusSound, SoundType.PreventNone);
+          pi_oPanel.AssignSoundFile(sFocusSound, zControls.SoundType.PreventNone);
         }
       }
       catch (System.Exception ex) {

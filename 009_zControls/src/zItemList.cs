@@ -14,6 +14,15 @@ namespace zControls
 		public void Remove(zListboxItem Item)
 		{	List.Remove(Item);	}
 
+		/// <summary>
+		/// -1 when the item is not in the list.
+		/// </summary>
+		public int IndexOf(zListboxItem Item)
+		{	return(List.IndexOf(Item));	}
+
+		public void Sort(System.Collections.IComparer Comparer)
+		{	InnerList.Sort(Comparer);	}
+
 		
 		/// <summary>
 		/// Out-of-range index throws ArgumentOutOfRangeException.
