@@ -566,13 +566,13 @@ namespace zControls
 
 					pen = new Pen(Color.FromArgb(60, Color.White), 2);
 					if (oRoundedRect.IsRound)
-						pe.Graphics.DrawArc(pen, new Rectangle(loc.X + 2, loc.Y + 2, loc.X + shape.Width - 4, loc.Y + shape.Height - 4), 225, 90);
+						pe.Graphics.DrawArc(pen, new Rectangle(loc.X + 2, loc.Y + 2, shape.Width - 4, shape.Height - 4), 225, 90);
 					else
 						pe.Graphics.DrawLine(pen, new Point(loc.X + edge, loc.Y + 3), new Point(loc.X + shape.Width - edge, loc.Y + 3));
 
 					pen = new Pen(Color.FromArgb(30, Color.DimGray), 2);
 					if (oRoundedRect.IsRound)
-						pe.Graphics.DrawArc(pen, new Rectangle(loc.X + 3, loc.Y + 3, loc.X + shape.Width - 6, loc.Y + shape.Height - 6), 30, 120);
+						pe.Graphics.DrawArc(pen, new Rectangle(loc.X + 3, loc.Y + 3, shape.Width - 6, shape.Height - 6), 30, 120);
 					else
 						pe.Graphics.DrawLine(pen, new Point(loc.X + edge, loc.Y + shape.Height - 4), new Point(loc.X + shape.Width - edge, loc.Y + shape.Height - 4));
 				}
@@ -724,7 +724,8 @@ namespace zControls
 
 		/// <summary>
 		/// The timer is one-shot and is re-armed here for 300 ms. OnClick gets null so that it does
-		/// not kill this timer. Stopping the sound first makes it restart on each repeat.
+		/// not kill this timer; it runs on the UI thread, as Click handlers expect. Stopping the
+		/// sound first makes it restart on each repeat.
 		/// </summary>
 		private void RepeatClick(Object pi_oState)
 		{
@@ -734,7 +735,7 @@ namespace zControls
 			if (null != m_oSndBufferClick)
 				m_oSndBufferClick.Stop();
 
-			OnClick(null);
+			BeginInvoke((MethodInvoker)delegate { OnClick(null); });
 
 			if (m_oTmrRepeatClick != null)
 				m_oTmrRepeatClick.Change(300, -1);
