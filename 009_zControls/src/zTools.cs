@@ -106,9 +106,8 @@ namespace zControls
 		}
 
 		/// <summary>
-		/// Copies the screen below a window, from x/y on, to be used as its background. Reading
-		/// another window's pixels needs the Windows desktop; here no screenshot is made and null
-		/// is returned.
+		/// Picture of the window pi_iHwnd at x/y, for a form placed into it as background. Another
+		/// program's window cannot be read here, so there is no picture: null.
 		/// </summary>
 		public static Image MakeScreenshot(IntPtr pi_iHwnd, int pi_iX, int pi_iY)
 		{
