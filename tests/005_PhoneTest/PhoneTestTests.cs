@@ -24,6 +24,7 @@ namespace PhoneControl.Tests
 			Directory.CreateDirectory(s_sTemp);
 			// Mono's registry lives in files: it is pointed at the temp folder before its first use.
 			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", s_sTemp);
+			AppDomain.CurrentDomain.DomainUnload += delegate { Directory.Delete(s_sTemp, true); };
 		}
 
 		public PhoneTestTests()
@@ -180,9 +181,9 @@ namespace PhoneControl.Tests
 			using (Process p = SilentPort("COM2"))
 			{
 				string[] asResult = TestPort("COM2");
+				p.Kill();
 				Assert.Equal("No response", asResult[0]);
 				Assert.Equal("...", asResult[1]);
-				p.Kill();
 			}
 			Assert.Equal("Port not present", TestPort("COM3")[0]);
 		}
@@ -197,15 +198,18 @@ namespace PhoneControl.Tests
 			// The program looks for the Bluetooth stack's tray process by name.
 			string sTray = Path.Combine(s_sTemp, "BtTray");
 			File.Copy("/bin/sleep", sTray, true);
+			string[] asSelected = null;
 			using (Process p = Process.Start(sTray, "60"))
 			{
 				using (Form1 frm = Start())
 				{
 					Field<Button>(frm, "btnBTWiz").PerformClick();
-					Assert.Equal(new string[] { "COM6" }, Field<ListView>(frm, "lvwPorts").SelectedItems.Cast<ListViewItem>().Select(i => i.Text).ToArray());
+					asSelected = Field<ListView>(frm, "lvwPorts").SelectedItems.Cast<ListViewItem>().Select(i => i.Text).ToArray();
 				}
 				p.Kill();
 			}
+			// SPP is preferred to DUN: its port is selected.
+			Assert.Equal(new string[] { "COM6" }, asSelected);
 		}
 	}
 }
