@@ -3,7 +3,8 @@
 // environment variable COMn, else /dev/ttyS(n-1). A real serial device is driven through
 // System.IO.Ports.SerialPort; a pseudo-terminal, which Mono's SerialPort cannot open, through a
 // FileStream. A reader thread of its own collects the input, and OnComm is raised on the thread
-// that created the control (the UI thread).
+// that created the control (the UI thread), through a control of its own: Mono's
+// WindowsFormsSynchronizationContext posts to the first UI thread of the process only.
 using System;
 using System.IO;
 using System.IO.Ports;
@@ -77,7 +78,7 @@ namespace AxMSCommLib
 		public short SThreshold;
 
 		private static readonly Encoding m_oEncoding = Encoding.GetEncoding(28591);
-		private readonly SynchronizationContext m_oContext = SynchronizationContext.Current;
+		private readonly System.Windows.Forms.Control m_oInvoker = new System.Windows.Forms.Control();
 		private readonly StringBuilder m_oInput = new StringBuilder();
 		private short m_iCommEvent;
 		private SerialPort m_oSerial;
@@ -96,6 +97,11 @@ namespace AxMSCommLib
 
 		[DllImport("libc", SetLastError = true)]
 		private static extern int poll(ref PollFd fds, uint nfds, int timeout);
+
+		public AxMSComm()
+		{
+			m_oInvoker.CreateControl();
+		}
 
 		public short CommEvent
 		{
@@ -323,7 +329,7 @@ namespace AxMSCommLib
 
 		private void RaiseOnComm(OnCommConstants pi_iEvent)
 		{
-			SendOrPostCallback oRaise = delegate
+			System.Windows.Forms.MethodInvoker oRaise = delegate
 			{
 				if (m_oReader != null && InBufferCount > 0 && OnComm != null)
 				{
@@ -331,13 +337,13 @@ namespace AxMSCommLib
 					OnComm(this, EventArgs.Empty);
 				}
 			};
-			if (m_oContext != null)
+			try
 			{
-				m_oContext.Post(oRaise, null);
+				m_oInvoker.BeginInvoke(oRaise);
 			}
-			else
+			catch (InvalidOperationException)
 			{
-				oRaise(null);
+				// the control is disposed: its thread has ended
 			}
 		}
 
@@ -347,6 +353,7 @@ namespace AxMSCommLib
 			{
 				Close();
 			}
+			m_oInvoker.Dispose();
 			base.Dispose(disposing);
 		}
 	}
