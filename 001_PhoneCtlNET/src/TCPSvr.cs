@@ -385,6 +385,9 @@ namespace PhoneCtl.NET
 			{
 				//End Receive
 				int iRead = m_oClient.EndReceive(pi_oAR);
+				//0 bytes: client closed the connection (not we, by Stop)
+				if(iRead == 0 && m_fStopped == false)
+					throw new SocketException(10054);
 				m_iOfs += iRead;
 
 				if((m_iOfs>0)&&(m_bBuffer[m_iOfs-1]=='\r'))
@@ -424,6 +427,11 @@ namespace PhoneCtl.NET
 				}
 				m_fStopped = true;
 			} 
+			catch(Exception)
+			{
+				//Stop() closed the socket while a receive was pending
+				m_fStopped = true;
+			}
 		}
 
 		private void OnCallBackSend(IAsyncResult pi_oAR)

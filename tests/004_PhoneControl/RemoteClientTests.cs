@@ -142,5 +142,66 @@ namespace PhoneControl.Tests
 				Assert.Equal("Connect", ((Button)Field("btnConnect")).Text);
 			}
 		}
+
+		[Fact]
+		public void TwoEventsInOneReadAreBothRaised()
+		{
+			using (LoopbackListener oSrv = new LoopbackListener())
+			{
+				PhoCoInterface oIfc = new PhoCoInterface();
+				List<string> oSeen = new List<string>();
+				AutoResetEvent oDone = new AutoResetEvent(false);
+				oIfc.InCall += (s, e) => oSeen.Add("incall " + e.State);
+				oIfc.RemoteKey += (s, e) => { oSeen.Add("key " + e.Key + " " + e.Pressed); oDone.Set(); };
+				oIfc.Init(oSrv.Port, "127.0.0.1");
+				try
+				{
+					oSrv.Send("<PhoneControl.NET><InCall>True</InCall></PhoneControl.NET>\r<PhoneControl.NET><RemoteKey key=\"5\" state=\"pressed\"/></PhoneControl.NET>");
+					Assert.True(oDone.WaitOne(5000));
+					Assert.Equal(new[] { "incall True", "key 5 True" }, oSeen.ToArray());
+				}
+				finally { oIfc.Deinit(); }
+			}
+		}
+
+		[Fact]
+		public void NonAsciiTextBothWaysAndIncomingSMSFields()
+		{
+			using (LoopbackListener oSrv = new LoopbackListener())
+			{
+				PhoCoInterface oIfc = new PhoCoInterface();
+				IncomingSMSArgs oSMS = null;
+				AutoResetEvent oDone = new AutoResetEvent(false);
+				oIfc.IncomingSMS += (s, e) => { oSMS = e; oDone.Set(); };
+				oIfc.Init(oSrv.Port, "127.0.0.1");
+				try
+				{
+					oIfc.SendSMS("0171", "Grüße");
+					Assert.Contains(">Grüße</SendSMS>", oSrv.Read());
+					// as 001's server sends a message without an XML declaration: iso-8859-1
+					oSrv.Peer.Send(Encoding.GetEncoding("iso-8859-1").GetBytes("<PhoneControl.NET><IncomingSMS name=\"Jörg\" number=\"0171\" date=\"24.12.05\" time=\"18:30\">Schöne Grüße</IncomingSMS></PhoneControl.NET>\r"));
+					Assert.True(oDone.WaitOne(5000));
+					Assert.Equal("Jörg 0171 Schöne Grüße 24.12.05 18:30", string.Join(" ", oSMS.Name, oSMS.Number, oSMS.Message, oSMS.RecvDate, oSMS.RecvTime));
+				}
+				finally { oIfc.Deinit(); }
+			}
+		}
+
+		[Fact]
+		public void ServerGoneIsReportedAsError()
+		{
+			PhoCoInterface oIfc = new PhoCoInterface();
+			List<SocketException> oErrors = new List<SocketException>();
+			oIfc.Error += (s, e) => oErrors.Add(e);
+			using (LoopbackListener oSrv = new LoopbackListener())
+			{
+				oIfc.Init(oSrv.Port, "127.0.0.1");
+				oIfc.GetPhonebooks();
+				oSrv.Read();
+			}
+			Thread.Sleep(1000);
+			Assert.Equal(SocketError.ConnectionReset, Assert.Single(oErrors).SocketErrorCode);
+			oIfc.Deinit();
+		}
 	}
 }

@@ -393,21 +393,25 @@ namespace PhoneControl
 				try
 				{
 					// Receives into the free tail of a fixed 128 KiB buffer. A message longer than
-					// that leaves a count of zero free bytes.
+					// that leaves a count of zero free bytes, and ends the loop as below.
 					iLength = m_oClient.Receive(RecBuf, iRecCnt, RecBuf.Length - iRecCnt, SocketFlags.None);
+					// Zero bytes: the server has closed the connection; reported below as a reset.
+					if (iLength == 0) throw new SocketException((int)SocketError.ConnectionReset);
 
 					iRecCnt += iLength;
 
-					// A message counts as complete only when the last byte received is CR (13),
-					// the terminator SendXML appends on the way out. Until then bytes keep
+					// The received bytes count as complete only when the last one is CR (13),
+					// the terminator that ends each message. Until then bytes keep
 					// accumulating at RecBuf[iRecCnt], so one message may arrive over several
-					// Receive calls.
+					// Receive calls. Several messages may arrive in one read: each CR ends
+					// one, and each is decoded and parsed on its own.
 					if (iRecCnt > 0 && RecBuf[iRecCnt - 1] == 13)
 					{
-						int iPos = 0;
-                					string sEncoding = "utf-8";
+						for (int iStart = 0, iPos = 0; iStart < iRecCnt; iStart = ++iPos)
+						{
+                					string sEncoding = "iso-8859-1";
                 					while (RecBuf[iPos] != 13) iPos++;
-                					string sSniff = Encoding.UTF8.GetString(RecBuf, 0, iPos);
+                					string sSniff = Encoding.UTF8.GetString(RecBuf, iStart, iPos - iStart);
                 					if (sSniff.StartsWith("<?"))
                 					{
                 						int iEncAttrPos = sSniff.IndexOf("encoding=\"");
@@ -423,27 +427,27 @@ namespace PhoneControl
                 							}
                 					}
 
-						// Decodes the whole accumulated buffer, including the trailing CR, with
-						// the encoding named in the prolog. Without a prolog, UTF-8 is used.
-						sInXML = Encoding.GetEncoding(sEncoding).GetString(RecBuf, 0, iRecCnt);
+						// Decodes the message, without its CR, with the encoding named in its
+						// prolog. Without a prolog, iso-8859-1 is used, as the server sends it.
+						sInXML = Encoding.GetEncoding(sEncoding).GetString(RecBuf, iStart, iPos - iStart);
 						
 						DelegateParseXML oParseXML = new DelegateParseXML(ParseXML);
 						// Called directly through the delegate, so every event below is raised on
 						// this receiver thread, not on the UI thread. Handlers that touch Windows
 						// Forms controls must marshal back themselves.
 						oParseXML(sInXML);
+						}
 
-						// Reset only after a complete message has been parsed. If two messages
-						// arrive together, both are decoded as one string and handed to ParseXML
-						// at once.
+						// Reset only after all complete messages have been parsed.
 						iRecCnt = 0;
 					}
 				}
 				catch(SocketException e)
 				{
-					// Socket errors go to the Error event and the loop continues. There is no exit
-					// from the loop other than Deinit aborting the thread.
+					// Socket errors, a closed connection included, go to the Error event and
+					// end the loop; the socket stays open until Deinit.
 					if (null != Error) Error(this, e);
+					return;
 				}
 				Thread.Sleep(10);
 			}
@@ -587,8 +591,8 @@ namespace PhoneControl
 					string sSenderName   = ((XmlAttribute)oNode.Attributes.GetNamedItem("name")).Value.ToString();
 					string sSenderNumber = ((XmlAttribute)oNode.Attributes.GetNamedItem("number")).Value.ToString();
 
-					string sReceiverName   = ((XmlAttribute)oNode.Attributes.GetNamedItem("name")).Value.ToString();
-					string sReceiverNumber = ((XmlAttribute)oNode.Attributes.GetNamedItem("number")).Value.ToString();
+					string sReceiverName   = ((XmlAttribute)oNode.Attributes.GetNamedItem("date")).Value.ToString();
+					string sReceiverNumber = ((XmlAttribute)oNode.Attributes.GetNamedItem("time")).Value.ToString();
 
 					if (null != IncomingSMS) IncomingSMS(this, new IncomingSMSArgs(sSenderName, sSenderNumber, sMessage, sReceiverName, sReceiverNumber));
 				}
