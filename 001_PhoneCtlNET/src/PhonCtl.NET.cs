@@ -25,6 +25,11 @@ namespace PhoneCtl.NET {
 	public partial class frmMain : Form {
 
 		private void ReadIncomingSMS(object pi_oState)	{
+			// the timer calls on a thread of its own; the SMS panel and the port are the UI thread's
+			if (InvokeRequired) {
+				BeginInvoke(new TimerCallback(ReadIncomingSMS), pi_oState);
+				return;
+			}
 			TimerIncomingSMS	state = (TimerIncomingSMS)pi_oState;
 			if (ReadSMS(state.MessageStore, state.Index)) {
 				SendToFront();

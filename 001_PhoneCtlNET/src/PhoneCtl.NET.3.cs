@@ -162,9 +162,11 @@ namespace PhoneCtl.NET
 				}
 				
 				// sWrkData may still be null here; string concatenation treats null as empty.
-				sWrkData += "\r\n\r\n" + ((SMS) m_oAllSMS[m_iLastSMSIndex]).Message;
-
+				m_sCurCallerName = ((SMS) m_oAllSMS[m_iLastSMSIndex]).Name;
 				m_sCurCallerNumber = ((SMS) m_oAllSMS[m_iLastSMSIndex]).Number;
+				sWrkData += "\r\n" + m_sSMSFrom + " " + (m_sCurCallerName != null ? m_sCurCallerName : m_sCurCallerNumber) +
+					"\r\n\r\n" + ((SMS) m_oAllSMS[m_iLastSMSIndex]).Message;
+
 				FindCurCaller();
 			}
 
@@ -555,7 +557,7 @@ namespace PhoneCtl.NET
 		/// <returns>readable string</returns>
 		private string FromUCS2(string pi_sSrc)
 		{
-			return FromUCS2(pi_sSrc, "utf-8");
+			return FromUCS2(pi_sSrc, "unicode");
 		}
 
 
@@ -588,16 +590,15 @@ namespace PhoneCtl.NET
 				bLoH = (byte) Convert.ToInt16(pi_sSrc.Substring(a + 3, 1), 16);
 
 				// Byte order is swapped: the third and fourth hex digits form the low byte first,
-				// while the first two digits are stored nibble-reversed (bLo then bHi) as the
-				// second byte. Example: "0041" gives yWrkIn = { 0x41, 0x00 }.
+				// the first two digits the high byte second. Example: "20AC" gives
+				// yWrkIn = { 0xAC, 0x20 }.
 				yWrkIn[i] = (byte) ((bHiH << 4) + bLoH);
-				yWrkIn[i + 1] = (byte) ((bLo << 4) + bHi);
+				yWrkIn[i + 1] = (byte) ((bHi << 4) + bLo);
 
 				a = a + 4;
 			}
 
-			// The decoded bytes are read with the given code page rather than as UTF-16, so the
-			// result depends on pi_sEncoding; the default overload passes "utf-8".
+			// The bytes are little-endian UTF-16, which the default overload reads as "unicode".
 			sResult = cp.GetString(yWrkIn);
 
 			return sResult;

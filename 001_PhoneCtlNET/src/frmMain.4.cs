@@ -338,7 +338,7 @@ namespace PhoneCtl.NET
 		{
 			m_iLastSMSIndex = -1;
 
-			ReadSMS(zTools.Quote(m_oPhoneBooks[m_iCurPBIndex].Location),-1);
+			ReadSMS(m_sSMSStore, -1);
 			SetCurrentMessage();
 		}
 

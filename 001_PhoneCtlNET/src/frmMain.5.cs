@@ -361,7 +361,7 @@ namespace PhoneCtl.NET
 			oXmlNode = pi_oDoc.SelectSingleNode("descendant::RefreshSMS");
 			if(oXmlNode != null)
 			{
-				ReadSMS(zTools.Quote(m_oPhoneBooks[m_iCurPBIndex].Location), -1);
+				ReadSMS(m_sSMSStore, -1);
 				sRespond = GetAllSMSXml();
 				pi_oArgs.Client.Send(sRespond);
 			}
