@@ -400,6 +400,12 @@ namespace PhoneCtl.NET
 				this.txtSMS.Text = ((SMS)m_oAllSMS[m_iLastSMSIndex]).Message;
 				this.txtSMS.SelectAll();
 			}
+			else if (m_iLastSMSIndex > -1 && ((SMS)m_oAllSMS[m_iLastSMSIndex]).Name == null)
+			{
+				// no phone book entry to select: the sender is answered in the "#number text" form
+				this.txtSMS.Text = "#" + ((SMS)m_oAllSMS[m_iLastSMSIndex]).Number + " ";
+				this.txtSMS.SelectionStart = this.txtSMS.Text.Length;
+			}
 		}
 
 		private void pnlSQ_DoubleClick(object sender, System.EventArgs e)

@@ -231,6 +231,10 @@ namespace PhoneCtl.NET
 				{
 					WriteLog("Reading phonebook: " + oEx.ToString());
 				}
+				if (m_fReadAllSMS)
+				{
+					ReadSMS(m_sSMSStore, -1);
+				}
 				m_fInitDone = true;
 				StartCheckTimer();
 				if (m_oTmrCheckPhone == null)
