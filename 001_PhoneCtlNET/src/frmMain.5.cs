@@ -244,11 +244,11 @@ namespace PhoneCtl.NET
 				{
 					sRespond = m_cREMOTEHEADER;
 					sRespond = String.Format(sRespond, String.Format("<SMS name=\"{0}\" number=\"{1}\" date=\"{2}\" time=\"{3}\">{4}</SMS>",
-						((SMS)m_oAllSMS[m_iLastSMSIndex]).Name,
-						((SMS)m_oAllSMS[m_iLastSMSIndex]).Number,
+						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Name),
+						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Number),
 						((SMS)m_oAllSMS[m_iLastSMSIndex]).Date,
 						((SMS)m_oAllSMS[m_iLastSMSIndex]).Time,
-						((SMS)m_oAllSMS[m_iLastSMSIndex]).Message));
+						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Message)));
 					pi_oArgs.Client.Send(sRespond);
 				}
 			}

@@ -305,7 +305,8 @@ namespace PhoneCtl.NET
 
 		private bool IsError(string pi_sBuffer)
 		{
-			return StartsLine(pi_sBuffer, m_sErrorString1) || StartsLine(pi_sBuffer, m_sErrorString2);
+			// the SMS commands (+CPMS, +CMGR, +CMGD, +CMGS ...) fail with "+CMS ERROR: n"
+			return StartsLine(pi_sBuffer, m_sErrorString1) || StartsLine(pi_sBuffer, m_sErrorString2) || StartsLine(pi_sBuffer, "+CMS ERROR");
 		}
 
 		private bool IsPrompt(string pi_sBuffer)
