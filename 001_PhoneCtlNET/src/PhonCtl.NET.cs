@@ -35,6 +35,8 @@ namespace PhoneCtl.NET {
 				SendToFront();
 				if (!pnlReadSMS.Visible)
 					ShowSMSPanel();
+				else
+					SetCurrentMessage();
 
 				if (m_oSndBufferSMS != null) {
 					// stop whatever is playing

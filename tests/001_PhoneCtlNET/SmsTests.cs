@@ -88,8 +88,13 @@ namespace PhoneControl.Tests
 		{
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
 			{
+				// the SMS sound: music stopped, the tone played, music restarted
+				XmlElement oTone = oRun.Config.CreateElement("SMStone");
+				oTone.InnerText = "sms.wav";
+				oRun.Config.SelectSingleNode("descendant::MainWindow").AppendChild(oTone);
 				oRun.StartPhone();
 				oRun.Start();
+				Assert.NotNull(oRun.Field<object>("m_oSndBufferSMS"));
 				PhoCoInterface oClient = new PhoCoInterface();
 				IncomingSMSArgs oEvent = null;
 				oClient.IncomingSMS += delegate(object sender, IncomingSMSArgs e) { oEvent = e; };
@@ -111,6 +116,11 @@ namespace PhoneControl.Tests
 				zPanel oPanel = oRun.Field<zPanel>("pnlReadSMS");
 				Assert.True(oRun.Ui(() => oPanel.Visible));
 				Assert.Matches(@"^\d\d\.\d\d\.\d{4} .*\r\nSMS from \+4915199999999\r\n\r\nHello <neighbour> & co$", oRun.Ui(() => oPanel.Text));
+
+				// a second SMS while the panel is open is shown in it
+				oRun.Tell("sms +4915199999999 Second");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Ui(() => oPanel.Text).EndsWith("Second")));
+				Assert.Equal(1, oRun.Field<int>("m_iLastSMSIndex"));
 
 				// the sender is in no phone book: the reply names the number
 				oRun.Call("btnReplySMS_Click", null, EventArgs.Empty);
