@@ -182,7 +182,6 @@ namespace PhoneCtl.NET
 				}
 			}
 			StartCheckTimer();
-			WriteLog("SMS to " + pi_sNumber + (fSent ? " sent" : " not sent"));
 			SetCallInfo(fSent ? m_sSMSOK : m_sSMSError);
 			ShowCallInfo(true);
 			return fSent;
