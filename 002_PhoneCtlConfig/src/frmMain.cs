@@ -791,6 +791,9 @@ namespace PhoneCtlConfig
 		private void SetupTreeView()
 		{
 			this.Cursor = Cursors.WaitCursor;
+			// The rebuild replaces every tree node, so the current one is found again by its path.
+			string sPath = (m_oCurTreeNode != null ? m_oCurTreeNode.FullPath : null);
+			m_oCurTreeNode = null;
 			try
 			{
 				XmlNode oAttr = ((XmlNamedNodeMap)m_oXMLCfg.DocumentElement.Attributes).GetNamedItem("id");
@@ -806,6 +809,10 @@ namespace PhoneCtlConfig
 				{
 					// expand first "level" node
 					tvwMain.Nodes[0].Expand();
+				}
+				if (sPath != null)
+				{
+					this.FindNode(tvwMain.Nodes[0],sPath);
 				}
 			}
 			catch (Exception) 
@@ -1055,6 +1062,7 @@ namespace PhoneCtlConfig
 					this.btnAppendChild.Enabled = true;
 				}
 			}
+			mnuInsert.MenuItems.Clear();
 			mnuInsert.MergeMenu(mnuPopupAppend);
 
 			if (oNode != null)
@@ -1520,6 +1528,7 @@ namespace PhoneCtlConfig
 				sAttribName = sAttribName.Replace(".","");
 				XmlNode oTmpNode = m_oXMLCfg.CreateElement(sAttribName);
 				((XmlNode)m_oCurTreeNode.Tag).AppendChild(oTmpNode);
+				this.Dirty = true;
 				// The path is taken before the rebuild because SetupTreeView replaces every tree
 				// node. The parent is selected again afterwards.
 				string sPath = m_oCurTreeNode.FullPath;
@@ -1539,6 +1548,7 @@ namespace PhoneCtlConfig
 			{
 				XmlNode oTmpNode = (XmlNode)this.tvwMain.SelectedNode.Tag;
 				oTmpNode.ParentNode.RemoveChild(oTmpNode);
+				this.Dirty = true;
 				// After deletion the previous sibling is selected, or the parent if the node was
 				// the first child.
 				TreeNode oSelNode = (m_oCurTreeNode.PrevNode != null ? m_oCurTreeNode.PrevNode : m_oCurTreeNode.Parent);
@@ -1572,6 +1582,7 @@ namespace PhoneCtlConfig
 			{
 				XmlNode oTmpNode = (XmlNode)m_oCurTreeNode.Tag;
 				((XmlNode)this.tvwMain.SelectedNode.Tag).ParentNode.InsertAfter(oTmpNode.CloneNode(true),oTmpNode);
+				this.Dirty = true;
 				this.SetupTreeView();
 			}
 		}

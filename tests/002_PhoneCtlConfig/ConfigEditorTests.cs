@@ -1,0 +1,219 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace PhoneControl.Tests
+{
+	/// <summary>The configurator started from bin/ (its Tags file), then switched to a copy of the test config in a temp folder, as "..." does.</summary>
+	public class ConfigEditor : IDisposable
+	{
+		public PhoneCtlConfig.frmMain Form = new PhoneCtlConfig.frmMain();
+		public string Dir = Path.Combine(Path.GetTempPath(), "PhoneCtlConfig." + Guid.NewGuid().ToString("N"));
+		public string File;
+
+		public ConfigEditor()
+		{
+			Directory.CreateDirectory(Dir);
+			File = Path.Combine(Dir, "PhoneCtl.Config.xml");
+			System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "tests", "002_PhoneCtlConfig", "PhoneCtl.Config.xml"), File);
+			Form.Show();
+			Set("m_sCfgName", File);
+			Call("LoadXmlFile");
+			Call("SetupTreeView");
+			Application.DoEvents();
+		}
+
+		public T Get<T>(string pi_sName) { return (T)Form.GetType().GetField(pi_sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form); }
+		public void Set(string pi_sName, object pi_oValue) { Form.GetType().GetField(pi_sName, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, pi_oValue); }
+		public object Call(string pi_sName, params object[] pi_oArgs) { return Form.GetType().GetMethod(pi_sName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, pi_oArgs); }
+
+		public TreeNode Node(string pi_sPath)
+		{
+			TreeNodeCollection oNodes = Get<TreeView>("tvwMain").Nodes;
+			TreeNode oNode = null;
+			foreach (string sPart in pi_sPath.Split('/'))
+			{
+				oNode = oNodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == sPart);
+				if (oNode == null) return null;
+				oNodes = oNode.Nodes;
+			}
+			return oNode;
+		}
+
+		public void Select(string pi_sPath)
+		{
+			Get<TreeView>("tvwMain").SelectedNode = Node(pi_sPath);
+			Application.DoEvents();
+		}
+
+		public string[] Items(string pi_sMenu) { return Get<Menu>(pi_sMenu).MenuItems.Cast<MenuItem>().Select(m => m.Text).ToArray(); }
+
+		public void Click(string pi_sMenu, string pi_sItem)
+		{
+			Get<Menu>(pi_sMenu).MenuItems.Cast<MenuItem>().First(m => m.Text == pi_sItem).PerformClick();
+			Application.DoEvents();
+		}
+
+		/// <summary>Right click on a cell of the attribute grid, which fills its menu.</summary>
+		public void RightClickGrid(int pi_iRow, int pi_iColumn)
+		{
+			DataGrid oGrid = Get<DataGrid>("grdAttribs");
+			Rectangle r = oGrid.GetCellBounds(pi_iRow, pi_iColumn);
+			Call("grdAttribs_MouseDown", oGrid, new MouseEventArgs(MouseButtons.Right, 1, r.X + 3, r.Y + 3, 0));
+		}
+
+		public int Row(string pi_sAttrib)
+		{
+			DataGrid oGrid = Get<DataGrid>("grdAttribs");
+			int iCount = ((CurrencyManager)oGrid.BindingContext[oGrid.DataSource, oGrid.DataMember]).Count;
+			for (int i = 0; i < iCount; i++) if (oGrid[i, 0].ToString() == pi_sAttrib) return i;
+			return -1;
+		}
+
+		public XmlDocument Saved()
+		{
+			XmlDocument oDoc = new XmlDocument();
+			oDoc.Load(File);
+			return oDoc;
+		}
+
+		public void Dispose()
+		{
+			Set("m_fIsDirty", false);
+			Form.Close();
+			Form.Dispose();
+			Directory.Delete(Dir, true);
+		}
+	}
+
+	public class ConfigEditorTests
+	{
+		const string COMM = "PhoneControl.NET/Communication  [home]";
+
+		[Fact]
+		public void EditValueAndAttributesAppendDeleteAndSave()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				e.Select(COMM + "/Port");
+				e.Get<NumericUpDown>("spnValue").Value = 3;
+				e.Select(COMM + "/PhoneBookLocation  [1]");
+				// value menu of "id", then the name menu adds "startup" and its value menu sets it
+				e.RightClickGrid(e.Row("id"), 1);
+				e.Click("mnuPopupGrid", "2");
+				e.RightClickGrid(0, 0);
+				e.Click("mnuPopupGrid", "startup");
+				e.RightClickGrid(e.Row("startup"), 1);
+				Assert.Equal(new[] { "True", "False" }, e.Items("mnuPopupGrid"));
+				e.Click("mnuPopupGrid", "True");
+				e.Select(COMM);
+				Assert.NotNull(e.Node(COMM + "/PhoneBookLocation  [2]"));
+				e.Click("mnuPopupAppend", "UseCBC");
+				Assert.Equal(COMM, e.Get<TreeView>("tvwMain").SelectedNode.FullPath);
+				e.Select(COMM + "/Vendor");
+				e.Get<Button>("btnDeleteItem").PerformClick();
+				e.Get<Button>("btnSave").PerformClick();
+
+				XmlNode oComm = e.Saved().SelectSingleNode("descendant::Communication[@id='home']");
+				Assert.Equal("3", oComm.SelectSingleNode("Port").InnerText);
+				Assert.Equal("True", oComm.SelectSingleNode("PhoneBookLocation[@id='2']/@startup").Value);
+				Assert.NotNull(oComm.SelectSingleNode("UseCBC"));
+				Assert.Null(oComm.SelectSingleNode("Vendor"));
+				Assert.Equal("none", oComm.SelectSingleNode("Handshake").InnerText);
+			}
+		}
+
+		[Fact]
+		public void EachOptionKindShowsItsEditor()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				ComboBox cbo = e.Get<ComboBox>("cboOptions");
+				TextBox txt = e.Get<TextBox>("txtContent");
+				NumericUpDown spn = e.Get<NumericUpDown>("spnValue");
+				Button btnFile = e.Get<Button>("btnFile");
+
+				e.Select(COMM + "/Handshake");
+				Assert.Equal("Handshake of the serial line.", e.Get<Label>("lblDesc").Text);
+				Assert.True(cbo.Visible && !txt.Visible);
+				Assert.Equal(new object[] { "none", "hardware", "software" }, cbo.Items.Cast<object>().ToArray());
+				Assert.Equal("none", cbo.Text);
+
+				e.Select("PhoneControl.NET/UseLanguage");
+				Assert.Equal(new object[] { "en", "de" }, cbo.Items.Cast<object>().ToArray());
+
+				// a description after a no-break space is shown, not stored
+				e.Select("PhoneControl.NET/MainWindow/StartupMode");
+				cbo.SelectedIndex = 1;
+				Assert.Equal("HIDDEN", txt.Text);
+
+				e.Select("PhoneControl.NET/MainWindow/Tooltip");
+				Assert.Equal(new object[] { "True", "False" }, cbo.Items.Cast<object>().ToArray());
+				Assert.Equal(0, cbo.SelectedIndex);
+				e.RightClickGrid(e.Row("backColor"), 1);
+				Assert.Empty(e.Items("mnuPopupGrid"));
+
+				e.Select(COMM + "/Port");
+				Assert.True(spn.Visible && !cbo.Visible);
+				Assert.Equal(new decimal[] { 1, 32, 1 }, new[] { spn.Minimum, spn.Maximum, spn.Value });
+
+				e.Select("PhoneControl.NET/UseDesign  [day]");
+				Assert.True(btnFile.Visible && txt.Visible);
+				Assert.Equal("Design files|*.xml|All files|*.*", btnFile.Tag);
+
+				e.Select("PhoneControl.NET/Texts  [en]/Text  [OKText]");
+				Assert.True(txt.Visible && !cbo.Visible && !spn.Visible && !btnFile.Visible);
+				Assert.Equal("OK", txt.Text);
+			}
+		}
+
+		[Fact]
+		public void FreeTextAppendAsksForTheName()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				PhoneCtlConfig.frmInput oInput = e.Get<PhoneCtlConfig.frmInput>("m_oInput");
+				Timer oTimer = new Timer();
+				oTimer.Interval = 50;
+				oTimer.Tick += delegate
+				{
+					if (!oInput.Visible) return;
+					oTimer.Stop();
+					oInput.Input = "My item.1";
+					((Button)oInput.AcceptButton).PerformClick();
+				};
+				// the tree's submenu holds the selected node's children only
+				e.Select(COMM);
+				e.Select("PhoneControl.NET/Texts  [en]");
+				Assert.Equal(new[] { "Text", "-", "Free text" }, e.Items("mnuInsert"));
+				oTimer.Start();
+				e.Click("mnuPopupAppend", "Free text");
+
+				Assert.NotNull(e.Node("PhoneControl.NET/Texts  [en]/Myitem1"));
+				Assert.True(e.Get<bool>("m_fIsDirty"));
+				e.Get<Button>("btnSave").PerformClick();
+				Assert.NotNull(e.Saved().SelectSingleNode("descendant::Texts[@id='en']/Myitem1"));
+			}
+		}
+
+		[Fact]
+		public void CopyThenDeleteRemovesOneOfTheTwo()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				e.Select(COMM + "/Vendor");
+				e.Get<Button>("btnCopyItem").PerformClick();
+				Assert.Equal(2, e.Node(COMM).Nodes.Cast<TreeNode>().Count(n => n.Text == "Vendor"));
+				e.Get<Button>("btnDeleteItem").PerformClick();
+				Assert.Equal(1, e.Node(COMM).Nodes.Cast<TreeNode>().Count(n => n.Text == "Vendor"));
+				e.Get<Button>("btnSave").PerformClick();
+				Assert.Equal(1, e.Saved().SelectNodes("descendant::Vendor").Count);
+			}
+		}
+	}
+}
