@@ -1611,6 +1611,11 @@ namespace PhoneCtlConfig
 
 		private void frmMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			// an edit not yet written, e.g. a value picked in the combo box, is a change too
+			if (Valid == true)
+			{
+				UpdateData();
+			}
 			if (Dirty == true)
 			{
 				DialogResult oResult = MessageBox.Show(this,GetResString("strQuit"),m_sAppName,MessageBoxButtons.YesNoCancel,MessageBoxIcon.Question);
@@ -1687,8 +1692,7 @@ namespace PhoneCtlConfig
 				{
 					// a selection from menu
 					this.dlgOpen.Filter = this.m_sFileMask;
-					this.dlgOpen.ShowDialog(this);
-					if (this.dlgOpen.FileName != null && this.dlgOpen.FileName != "") 
+					if (this.dlgOpen.ShowDialog(this) == DialogResult.OK) 
 					{
 						if (this.m_fRelPath)
 						{
@@ -1721,8 +1725,7 @@ namespace PhoneCtlConfig
 		{
 			// select other input config file
 			this.dlgOpen.Filter = "XML files|*.xml|All files|*.*";
-			dlgOpen.ShowDialog(this);
-			if (this.dlgOpen.FileName != null && this.dlgOpen.FileName != "")
+			if (dlgOpen.ShowDialog(this) == DialogResult.OK)
 			{
 				this.m_sCfgName = this.dlgOpen.FileName;
 				this.LoadXmlFile();
@@ -1791,8 +1794,7 @@ namespace PhoneCtlConfig
 		{
 			// Tag holds the filter set by SelectFile.
 			this.dlgOpen.Filter = (string)this.btnFile.Tag;
-			dlgOpen.ShowDialog(this);
-			if (this.dlgOpen.FileName != null) 
+			if (dlgOpen.ShowDialog(this) == DialogResult.OK) 
 			{
 				if (m_fRelPath)
 				{

@@ -75,6 +75,23 @@ namespace PhoneControl.Tests
 			return -1;
 		}
 
+		/// <summary>Answers the next modal box or dialog with pi_eResult, after pi_oFill has filled it in.</summary>
+		public void Answer(DialogResult pi_eResult, Action<Form> pi_oFill = null)
+		{
+			m_oTimer.Interval = 50;
+			m_oTimer.Tick += delegate
+			{
+				Form oBox = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible);
+				if (oBox == null) return;
+				m_oTimer.Stop();
+				if (pi_oFill != null) pi_oFill(oBox);
+				oBox.DialogResult = pi_eResult;
+			};
+			m_oTimer.Start();
+		}
+		Timer m_oTimer = new Timer();
+		public bool Answered { get { return !m_oTimer.Enabled; } }
+
 		public XmlDocument Saved()
 		{
 			XmlDocument oDoc = new XmlDocument();
@@ -84,8 +101,7 @@ namespace PhoneControl.Tests
 
 		public void Dispose()
 		{
-			Set("m_fIsDirty", false);
-			Form.Close();
+			m_oTimer.Dispose();
 			Form.Dispose();
 			Directory.Delete(Dir, true);
 		}
@@ -165,6 +181,10 @@ namespace PhoneControl.Tests
 				e.Select("PhoneControl.NET/UseDesign  [day]");
 				Assert.True(btnFile.Visible && txt.Visible);
 				Assert.Equal("Design files|*.xml|All files|*.*", btnFile.Tag);
+				e.Answer(DialogResult.Cancel);
+				btnFile.PerformClick();
+				Assert.True(e.Answered);
+				Assert.Equal(@"Designs\Default.xml", txt.Text);
 
 				e.Select("PhoneControl.NET/Texts  [en]/Text  [OKText]");
 				Assert.True(txt.Visible && !cbo.Visible && !spn.Visible && !btnFile.Visible);
@@ -177,27 +197,32 @@ namespace PhoneControl.Tests
 		{
 			using (ConfigEditor e = new ConfigEditor())
 			{
-				PhoneCtlConfig.frmInput oInput = e.Get<PhoneCtlConfig.frmInput>("m_oInput");
-				Timer oTimer = new Timer();
-				oTimer.Interval = 50;
-				oTimer.Tick += delegate
-				{
-					if (!oInput.Visible) return;
-					oTimer.Stop();
-					oInput.Input = "My item.1";
-					((Button)oInput.AcceptButton).PerformClick();
-				};
 				// the tree's submenu holds the selected node's children only
 				e.Select(COMM);
 				e.Select("PhoneControl.NET/Texts  [en]");
 				Assert.Equal(new[] { "Text", "-", "Free text" }, e.Items("mnuInsert"));
-				oTimer.Start();
+				e.Answer(DialogResult.OK, f => ((PhoneCtlConfig.frmInput)f).Input = "My item.1");
 				e.Click("mnuPopupAppend", "Free text");
 
 				Assert.NotNull(e.Node("PhoneControl.NET/Texts  [en]/Myitem1"));
 				Assert.True(e.Get<bool>("m_fIsDirty"));
 				e.Get<Button>("btnSave").PerformClick();
 				Assert.NotNull(e.Saved().SelectSingleNode("descendant::Texts[@id='en']/Myitem1"));
+			}
+		}
+
+		[Fact]
+		public void ExitAfterAPickAsksAndNoSaves()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				e.Select(COMM + "/Handshake");
+				e.Get<ComboBox>("cboOptions").SelectedIndex = 1;
+				e.Answer(DialogResult.No);
+				e.Form.Close();
+				Assert.True(e.Answered);
+				Assert.True(e.Form.IsDisposed);
+				Assert.Equal("hardware", e.Saved().SelectSingleNode("descendant::Handshake").InnerText);
 			}
 		}
 
