@@ -9,19 +9,20 @@ using Xunit;
 
 namespace PhoneControl.Tests
 {
-	/// <summary>The configurator started from bin/ (its Tags file), then switched to a copy of the test config in a temp folder, as "..." does.</summary>
+	/// <summary>The configurator started from bin/ (its Tags file and 001's config), then switched to a copy of the test config in a temp folder, as "..." does.</summary>
 	public class ConfigEditor : IDisposable
 	{
 		public PhoneCtlConfig.frmMain Form = new PhoneCtlConfig.frmMain();
 		public string Dir = Path.Combine(Path.GetTempPath(), "PhoneCtlConfig." + Guid.NewGuid().ToString("N"));
 		public string File;
 
-		public ConfigEditor()
+		public ConfigEditor(bool pi_fTestConfig = true)
 		{
+			Form.Show();
+			if (!pi_fTestConfig) return;
 			Directory.CreateDirectory(Dir);
 			File = Path.Combine(Dir, "PhoneCtl.Config.xml");
 			System.IO.File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "tests", "002_PhoneCtlConfig", "PhoneCtl.Config.xml"), File);
-			Form.Show();
 			Set("m_sCfgName", File);
 			Call("LoadXmlFile");
 			Call("SetupTreeView");
@@ -103,13 +104,34 @@ namespace PhoneControl.Tests
 		{
 			m_oTimer.Dispose();
 			Form.Dispose();
-			Directory.Delete(Dir, true);
+			if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
 		}
 	}
 
 	public class ConfigEditorTests
 	{
-		const string COMM = "PhoneControl.NET/Communication  [home]";
+		const string COMM = "PhoneControl/Communication  [home]";
+
+		[Fact]
+		public void StartsWithTheInstalledConfigAndDescribesEachElement()
+		{
+			using (ConfigEditor e = new ConfigEditor(false))
+			{
+				TreeView tvw = e.Get<TreeView>("tvwMain");
+				Assert.Equal("PhoneControl", tvw.Nodes[0].Text);
+				System.Collections.Generic.List<string> lMissing = new System.Collections.Generic.List<string>();
+				System.Collections.Generic.Stack<TreeNode> oTodo = new System.Collections.Generic.Stack<TreeNode>();
+				oTodo.Push(tvw.Nodes[0]);
+				while (oTodo.Count > 0)
+				{
+					TreeNode oNode = oTodo.Pop();
+					foreach (TreeNode oChild in oNode.Nodes) oTodo.Push(oChild);
+					tvw.SelectedNode = oNode;
+					if (string.IsNullOrEmpty(e.Get<Label>("lblDesc").Text)) lMissing.Add(oNode.FullPath);
+				}
+				Assert.Empty(lMissing);
+			}
+		}
 
 		[Fact]
 		public void EditValueAndAttributesAppendDeleteAndSave()
@@ -160,15 +182,15 @@ namespace PhoneControl.Tests
 				Assert.Equal(new object[] { "none", "hardware", "software" }, cbo.Items.Cast<object>().ToArray());
 				Assert.Equal("none", cbo.Text);
 
-				e.Select("PhoneControl.NET/UseLanguage");
+				e.Select("PhoneControl/UseLanguage");
 				Assert.Equal(new object[] { "en", "de" }, cbo.Items.Cast<object>().ToArray());
 
 				// a description after a no-break space is shown, not stored
-				e.Select("PhoneControl.NET/MainWindow/StartupMode");
+				e.Select("PhoneControl/MainWindow/StartupMode");
 				cbo.SelectedIndex = 1;
 				Assert.Equal("HIDDEN", txt.Text);
 
-				e.Select("PhoneControl.NET/MainWindow/Tooltip");
+				e.Select("PhoneControl/MainWindow/Tooltip");
 				Assert.Equal(new object[] { "True", "False" }, cbo.Items.Cast<object>().ToArray());
 				Assert.Equal(0, cbo.SelectedIndex);
 				e.RightClickGrid(e.Row("backColor"), 1);
@@ -178,7 +200,7 @@ namespace PhoneControl.Tests
 				Assert.True(spn.Visible && !cbo.Visible);
 				Assert.Equal(new decimal[] { 1, 32, 1 }, new[] { spn.Minimum, spn.Maximum, spn.Value });
 
-				e.Select("PhoneControl.NET/UseDesign  [day]");
+				e.Select("PhoneControl/UseDesign  [day]");
 				Assert.True(btnFile.Visible && txt.Visible);
 				Assert.Equal("Design files|*.xml|All files|*.*", btnFile.Tag);
 				e.Answer(DialogResult.Cancel);
@@ -186,7 +208,7 @@ namespace PhoneControl.Tests
 				Assert.True(e.Answered);
 				Assert.Equal(@"Designs\Default.xml", txt.Text);
 
-				e.Select("PhoneControl.NET/Texts  [en]/Text  [OKText]");
+				e.Select("PhoneControl/Texts  [en]/Text  [OKText]");
 				Assert.True(txt.Visible && !cbo.Visible && !spn.Visible && !btnFile.Visible);
 				Assert.Equal("OK", txt.Text);
 			}
@@ -199,12 +221,12 @@ namespace PhoneControl.Tests
 			{
 				// the tree's submenu holds the selected node's children only
 				e.Select(COMM);
-				e.Select("PhoneControl.NET/Texts  [en]");
+				e.Select("PhoneControl/Texts  [en]");
 				Assert.Equal(new[] { "Text", "-", "Free text" }, e.Items("mnuInsert"));
 				e.Answer(DialogResult.OK, f => ((PhoneCtlConfig.frmInput)f).Input = "My item.1");
 				e.Click("mnuPopupAppend", "Free text");
 
-				Assert.NotNull(e.Node("PhoneControl.NET/Texts  [en]/Myitem1"));
+				Assert.NotNull(e.Node("PhoneControl/Texts  [en]/Myitem1"));
 				Assert.True(e.Get<bool>("m_fIsDirty"));
 				e.Get<Button>("btnSave").PerformClick();
 				Assert.NotNull(e.Saved().SelectSingleNode("descendant::Texts[@id='en']/Myitem1"));
