@@ -86,6 +86,8 @@ namespace PhoneCtl.NET
 			oXmlNode = pi_oDoc.SelectSingleNode("descendant::Dial");
 			if(oXmlNode != null)
 			{
+				m_sCurCallerName = null;
+				m_sCurCallerNumber = null;
 				oMyTools.ApplySetting(oXmlNode.Attributes.GetNamedItem("name"), ref m_sCurCallerName);
 				oMyTools.ApplySetting(oXmlNode.Attributes.GetNamedItem("number"), ref m_sCurCallerNumber);
 				FindCurCaller();

@@ -15,12 +15,168 @@ namespace PhoneCtl.NET
 		private void GetOperator() { throw new NotImplementedException(); }
 
 		// [001-calls] issue 7
-		private void DialEntry(int pi_iSlot) { throw new NotImplementedException(); }
-		private void DialNumber(string pi_sNumber, bool pi_fManual) { throw new NotImplementedException(); }
-		private string FilterNumber(string pi_sNumber) { throw new NotImplementedException(); }
-		private void ExtractCLIP() { throw new NotImplementedException(); }
-		private void HandleIncomingCall() { throw new NotImplementedException(); }
-		private void AcceptOrHangup(bool pi_fAccept) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Dials number pi_iSlot (0 mobile, 1 work, 2 home, 3 fax, 4 other) of the selected entry.
+		/// </summary>
+		private void DialEntry(int pi_iSlot)
+		{
+			if (m_oCurEntry == null || ((string[])m_oCurEntry.ItemObj)[pi_iSlot] == "")
+			{
+				return;
+			}
+			m_sCurCallerName = m_oCurEntry.Text;
+			m_sCurCallerNumber = ((string[])m_oCurEntry.ItemObj)[pi_iSlot];
+			SetCallInfo(m_sDialingText + "\n" + m_sCurCallerName);
+			DialNumber(m_sCurCallerNumber, false);
+		}
+
+		/// <summary>
+		/// Dials with the Dial command (quoted, ';'-terminated as configured), then sends the
+		/// afterDial command. A number typed in the dialer (pi_fManual) sets the call info itself.
+		/// </summary>
+		private void DialNumber(string pi_sNumber, bool pi_fManual)
+		{
+			string sNumber = FilterNumber(pi_sNumber);
+			if (sNumber == null || sNumber == "")
+			{
+				return;
+			}
+			if (pi_fManual)
+			{
+				m_sCurCallerName = null;
+				m_sCurCallerNumber = sNumber;
+				SetCallInfo(m_sDialingText + "\n" + sNumber);
+			}
+			ShowCallInfo(true);
+			StopMusic();
+
+			string sCmd = m_sCD + (m_fQuoteDial ? zControls.zTools.Quote(sNumber) : sNumber);
+			if (m_fTerminateDial)
+			{
+				sCmd += ";";
+			}
+			SendATCommand(sCmd);
+			if (m_sAfterDial != null && m_sAfterDial != "")
+			{
+				SendATCommand(m_sAfterDial);
+			}
+			btnHangUp.Enabled = true;
+		}
+
+		/// <summary>
+		/// Leaves the digits, '+' and '*' of a number ('#' too with DontFilterHash); null stays null.
+		/// </summary>
+		private string FilterNumber(string pi_sNumber)
+		{
+			if (pi_sNumber == null)
+			{
+				return null;
+			}
+			string sResult = "";
+			foreach (char c in pi_sNumber)
+			{
+				if (Char.IsDigit(c) || c == '+' || c == '*' || (c == '#' && m_fDontFilterHash))
+				{
+					sResult += c;
+				}
+			}
+			return sResult;
+		}
+
+		/// <summary>
+		/// Takes the caller's number from the line +CLIP: "number",type and removes the line.
+		/// </summary>
+		private void ExtractCLIP()
+		{
+			string sClip = GetStringAfter(m_sEOL + m_sCLIP + ": ", true);
+			if (sClip != null)
+			{
+				m_sCurCallerNumber = sClip.Split(',')[0].Trim('"');
+			}
+		}
+
+		/// <summary>
+		/// Announces a ringing call: the caller's name from the main phone book (else the Unknown
+		/// text) and number in the call info or the quick info, the ringtone, the media players
+		/// paused, and &lt;IncomingCall name number photo/&gt; to remote clients.
+		/// </summary>
+		private void HandleIncomingCall()
+		{
+			// IncomingCallTimeout runs on a timer thread
+			if (InvokeRequired)
+			{
+				BeginInvoke(new System.Windows.Forms.MethodInvoker(HandleIncomingCall));
+				return;
+			}
+			string sType = null;
+			m_fHandlingIncomingCall = true;
+			m_fCallerAnnounced = true;
+			// the ringing call holds the call info between the rings, until it ends
+			m_fIsInCall = true;
+
+			m_sCurCallerName = LookupMainPhonebook(m_sCurCallerNumber, ref sType);
+			if (m_sCurCallerName == null)
+			{
+				m_sCurCallerName = m_sUnknown;
+			}
+			string sPhoto = System.Windows.Forms.Application.StartupPath + "/Photos/" + m_sCurCallerName + ".jpg";
+			if (!System.IO.File.Exists(sPhoto))
+			{
+				sPhoto = "";
+			}
+			string sInfo = m_sCallFrom + "\n" + m_sCurCallerName + "\n" + "(" + m_sCurCallerNumber + ")";
+
+			StopMusic();
+			SetRingtone(true);
+			btnAccept.Enabled = true;
+			btnHangUp.Enabled = true;
+			if (m_fQuickInfo)
+			{
+				m_oQuickInfo.Text = sInfo;
+				m_oQuickInfo.Show();
+			}
+			else
+			{
+				SetCallInfo(sInfo);
+				ShowCallInfo(true);
+				SendToFront();
+			}
+			SendRemoteEvent(String.Format("<IncomingCall name=\"{0}\" number=\"{1}\" photo=\"{2}\"/>",
+				System.Security.SecurityElement.Escape(m_sCurCallerName),
+				System.Security.SecurityElement.Escape(m_sCurCallerNumber),
+				System.Security.SecurityElement.Escape(sPhoto)));
+		}
+
+		/// <summary>
+		/// Accepts the ringing call (Accept command) or ends the call (Hangup command); the call
+		/// info and quick info go once no call is left.
+		/// </summary>
+		private void AcceptOrHangup(bool pi_fAccept)
+		{
+			SetRingtone(false);
+			if (pi_fAccept)
+			{
+				SendATCommand(m_sCA);
+				if (IsOK(m_sRecvBuffer))
+				{
+					m_fIsInCall = true;
+					btnAccept.Enabled = false;
+				}
+			}
+			else
+			{
+				SendATCommand(m_sCHUP);
+				m_fIsInCall = false;
+			}
+			m_fIsRinging = false;
+			m_fHandlingIncomingCall = false;
+			if (!m_fIsInCall)
+			{
+				m_oQuickInfo.Hide();
+			}
+			IsInCall();
+			HideCall();
+		}
 
 		// [001-phonebook] issue 8
 		private void RefreshPB(bool pi_fFromPhone, int pi_iPBIndex) { throw new NotImplementedException(); }

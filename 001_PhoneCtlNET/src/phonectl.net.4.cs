@@ -854,7 +854,7 @@ namespace PhoneCtl.NET
 						// The caller's photo is a JPEG in the Photos folder, named after the
 						// caller's name. A missing or unreadable file just leaves the label
 						// without an image.
-						string sFileName = Application.StartupPath + "\\Photos\\" + m_sCurCallerName + ".jpg";
+						string sFileName = Application.StartupPath + "/Photos/" + m_sCurCallerName + ".jpg";
 						FileInfo fInfo = new FileInfo(sFileName);
 						if (fInfo.Exists)
 						{
