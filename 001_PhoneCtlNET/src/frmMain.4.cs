@@ -890,10 +890,10 @@ namespace PhoneCtl.NET
 				e.Handled = true;
 			}
 
-			// F12 - Accept incoming call
+			// F12 - Accept incoming call (also between two rings, while it is announced and not accepted)
 			if (e.KeyCode == Keys.F12) 
 			{
-				AcceptOrHangup(m_fIsRinging);
+				AcceptOrHangup(m_fIsRinging || (m_fCallerAnnounced && btnAccept.Enabled));
 				e.Handled = true;
 			}
 

@@ -113,6 +113,10 @@ namespace PhoneControl.Tests
 
 				oRun.Tell("ring 0309999999");
 				Assert.True(PhoneCtlRun.WaitUntil(() => CallInfo(oRun) == "Call from\nUnknown\n(0309999999)"));
+				// F12 between two rings accepts the call still announced
+				Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Field<bool>("m_fIsRinging")));
+				Key(oRun, Keys.F12);
+				Assert.True(oRun.WaitForPhone("ANSWER"));
 				Assert.Empty(oRun.Exceptions);
 			}
 		}
