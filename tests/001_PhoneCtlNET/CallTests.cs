@@ -173,6 +173,8 @@ namespace PhoneControl.Tests
 						Assert.True(PhoneCtlRun.WaitUntil(() => CallInfo(oRun) == "Dialing\n0309999999"));
 						oClient.Hangup();
 						Assert.True(oRun.WaitForPhone("HANGUP"));
+						// the hang-up is done when the call info has gone
+						Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Field<bool>("m_fCallerAnnounced") && CallInfo(oRun) == null));
 
 						oRun.Tell("ring +491701234567");
 						Assert.True(PhoneCtlRun.WaitUntil(() => oCall != null));
