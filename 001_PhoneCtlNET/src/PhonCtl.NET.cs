@@ -268,6 +268,7 @@ namespace PhoneCtl.NET {
 				string	sId			= null;
 				string	sArgs		= null;
 				foreach (XmlNode node in lst) {
+					sId = sState = sAction = sCmd = sWin = sProc = sDesc = sArgs = null;
 					Tools.ApplySetting(node.Attributes.GetNamedItem("id"), ref sId);
 					// A mapping entry applies when the key definition named by its id matches the
 					// phone key; only the first matching entry with a fitting state runs, because
@@ -661,7 +662,7 @@ namespace PhoneCtl.NET {
 		}
 
 		private void HideToolTip(object pi_oState) {
-			m_oTooltip.Hide();
+			BeginInvoke(new MethodInvoker(m_oTooltip.Hide));
 			if (m_oTmrHideTooltip != null) {
 				m_oTmrHideTooltip.Dispose();
 				m_oTmrHideTooltip = null;

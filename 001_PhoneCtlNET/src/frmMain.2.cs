@@ -601,7 +601,9 @@ namespace PhoneCtl.NET
 				}
 				
 				oMapId = m_oXMLKeyCfg.DocumentElement.Attributes.GetNamedItem("description");
+				m_sCurKeyMapDesc = sName;
 				oTools.ApplySetting(oMapId, ref m_sCurKeyMapDesc);
+				pnlKeymap.Text = m_sCurKeyMapDesc;
 				
 				// Repaints the form so the new key map panel and description are shown.
 				Invalidate();

@@ -757,6 +757,26 @@ namespace PhoneCtl.NET
 
 		private void DoUserScript(string pi_sScriptFile)
 		{
+			// one action a line, as a user button names it: atcommand::X or func::Y
+			try
+			{
+				foreach(string sLine in System.IO.File.ReadAllLines(pi_sScriptFile))
+				{
+					int iPos = sLine.IndexOf("::");
+					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "atcommand")
+					{
+						DoUserCommand(sLine.Substring(iPos+2).Trim());
+					}
+					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "func")
+					{
+						DoUserFunction(sLine.Substring(iPos+2).Trim());
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				this.WriteLog("Exception in user script \""+pi_sScriptFile+"\": "+e.Message);
+			}
 		}
 
 		private void DoUserCommand(string pi_sCommand)

@@ -31,9 +31,59 @@ namespace PhoneCtl.NET
 		private bool SendSMS(string pi_sNumber, string pi_sText) { throw new NotImplementedException(); }
 
 		// [001-keys] issue 10 (and the body of DoUserScript in frmMain.5.cs)
-		private void DoSwitchMap(string pi_sMap, string pi_sDesc) { throw new NotImplementedException(); }
-		private void ToggleRemoteKeyLocking() { throw new NotImplementedException(); }
-		private void DoSay(string pi_sText) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Makes the key map named by its file, as UseKeyMap names it, the current one; an empty name takes the next
+		/// map of the config. pnlKeymap shows the given description, else the map's own.
+		/// </summary>
+		private void DoSwitchMap(string pi_sMap, string pi_sDesc)
+		{
+			int iMap = Array.IndexOf(m_sKeyMapFiles, pi_sMap);
+			if (iMap < 0 && (pi_sMap == null || pi_sMap == ""))
+			{
+				iMap = (m_iCurKeyMapFile + 1) % m_sKeyMapFiles.Length;
+			}
+			if (iMap < 0)
+			{
+				WriteLog("Keymap \"" + pi_sMap + "\" is not configured!");
+				return;
+			}
+			m_iCurKeyMapFile = iMap;
+			m_sKeyMapFile = m_sKeyMapFiles[iMap];
+			InitKeyMapSettings();
+			if (pi_sDesc != null && pi_sDesc != "")
+			{
+				pnlKeymap.Text = pi_sDesc;
+			}
+		}
+
+		/// <summary>
+		/// Locks or unlocks the phone's keys for the key map, and the phone itself where the map allows it.
+		/// </summary>
+		private void ToggleRemoteKeyLocking()
+		{
+			m_fRemoteKeysLocked = !m_fRemoteKeysLocked;
+			if (m_fLockPhone)
+			{
+				LockPhone(m_fRemoteKeysLocked);
+			}
+			SetRemoteKeyState();
+			pnlInfo.Text = m_fRemoteKeysLocked ? m_sKeysLocked : m_sKeysUnlocked;
+			pnlInfo.Show();
+			TimerHideState oState = new TimerHideState(pnlInfo);
+			oState.Timer = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), oState, m_iHidePanelTimeout, 0);
+			Invalidate();
+		}
+
+		/// <summary>
+		/// Reads the text aloud, without waiting; nothing when SpeechEnabled is off.
+		/// </summary>
+		private void DoSay(string pi_sText)
+		{
+			if (m_oVoice != null)
+			{
+				((SpeechLib.SpVoice)m_oVoice).Speak(pi_sText, SpeechLib.SpeechVoiceSpeakFlags.SVSFlagsAsync);
+			}
+		}
 
 		// [001-bluetooth] issue 11
 		private void ConnectBTHeadset(string pi_sDevice, bool pi_fConnect) { throw new NotImplementedException(); }

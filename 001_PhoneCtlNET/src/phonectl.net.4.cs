@@ -1058,7 +1058,7 @@ namespace PhoneCtl.NET
 		private void btnUsr_Click(object sender, System.EventArgs e)
 		{
 			string[] sParts;
-			string sTag = ((zControls.zButton)sender).Tag.ToString();
+			string sTag = (string)((zControls.zButton)sender).Tag;
 
 			if (sTag != null)
 			{
