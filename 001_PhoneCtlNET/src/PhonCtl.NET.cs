@@ -953,15 +953,23 @@ namespace PhoneCtl.NET {
 		}
 
 		private bool IsInCall() {
+			// In "oncall" mode the headset is connected while a call is in progress.
+			bool fHeadsetOnCall = m_oBTH != null  &&  m_fControlHeadset  &&  !m_fHSPOnStartup;
 			if (m_fIsInCall) {
 				btnHangUp.Enabled = true;
 				SendRemoteEvent("<InCall>True</InCall>");
+				if (fHeadsetOnCall  &&  !pnlHeadset.Visible) {
+					ConnectBTHeadset(m_sBTDevice, true);
+				}
 				return true;
 			}
 			// The call state is cleared on the UI and remote side only when neither a call nor
 			// ringing is active.
 			if (!m_fIsInCall  &&  !m_fIsRinging) {
 				SendRemoteEvent("<InCall>False</InCall>");
+				if (fHeadsetOnCall  &&  pnlHeadset.Visible) {
+					ConnectBTHeadset(m_sBTDevice, false);
+				}
 				btnHangUp.Enabled = false;
 				if (! pnlDial.Visible  &&  btnAccept.Enabled) {
 					btnAccept.Enabled = false;

@@ -553,9 +553,9 @@ namespace PhoneCtl.NET
 			oPrevSib.Value = pi_sDevice;
 			if(oDevice != null)
 			{
+				m_oBTH.RefreshServices(oDevice);
 				foreach (BTService oService in oDevice.BTServices.Values)
 				{
-					m_oBTH.RefreshServices(oDevice);
 					oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "BTService", null));
 					oNode.InnerText = oService.Name;
 					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("guid"));
@@ -712,6 +712,8 @@ namespace PhoneCtl.NET
 
 		private void m_oBTH_SPPStateChange(BTDevice device, short Port, bool Connected)
 		{
+			// sent first: a lost link re-inits, which reports the link anew
+			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "SPP", device.NameString, Connected.ToString()));
 			if( m_iPort == Port && Connected==false )
 			{
 				m_iEscalationLevel = 3;
@@ -725,18 +727,18 @@ namespace PhoneCtl.NET
 					m_oBTDevice = device;
 				}
 			}
-			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "SPP", device.NameString, Connected.ToString()));
 		}
 
 		private void m_oBTH_DUNStateChange(BTDevice device, short Port, bool Connected)
 		{
+			// sent first: a lost link re-inits, which reports the link anew
+			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "DUN", device.NameString, Connected.ToString()));
 			if( m_iPort == Port && Connected==false )
 			{
 				m_iEscalationLevel = 3;
 				this.EscalateTimeout();
 				this.WriteLog("Bluetooth DUN on device '"+device.NameString+"' has lost connection!");
 			}
-			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "DUN", device.NameString, Connected.ToString()));
 		}
 
 		private void m_oBTH_HSPStateChange(BTDevice device, int Handle, int Status)

@@ -169,6 +169,7 @@ namespace PhoneCtl.NET
 			StopCheckTimer();
 			m_fInitDone = false;
 			m_iEscalationLevel = 0;
+			InitBTManager();
 			try
 			{
 				if (!comMain.PortOpen)

@@ -86,8 +86,100 @@ namespace PhoneCtl.NET
 		}
 
 		// [001-bluetooth] issue 11
-		private void ConnectBTHeadset(string pi_sDevice, bool pi_fConnect) { throw new NotImplementedException(); }
-		private void ConnectBTSerial(string pi_sDevice, bool pi_fConnect, bool pi_fDUN) { throw new NotImplementedException(); }
+		/// <summary>
+		/// With UseBTManager: creates the Bluetooth helper once, with its events handled on the UI thread, finds the
+		/// devices and connects the headset where the mode says at start-up. Each time it connects the configured
+		/// device's serial link, before the port opens.
+		/// </summary>
+		private void InitBTManager()
+		{
+			if (!m_fUseBT)
+			{
+				return;
+			}
+			if (m_oBTH == null)
+			{
+				zBTHelper.BTHelper oBTH = new zBTHelper.BTHelper();
+				if (oBTH.DeviceUp() == 0)
+				{
+					WriteLog("Bluetooth stack is not running!");
+					return;
+				}
+				oBTH.InitSPP();
+				oBTH.InitDUN();
+				oBTH.InitHSP();
+				oBTH.SPPStateChange += delegate(zBTHelper.BTDevice oDevice, short iPort, bool fConnected) { BeginInvoke(new zBTHelper.BTHelper.SPPStateChangeHandler(m_oBTH_SPPStateChange), oDevice, iPort, fConnected); };
+				oBTH.DUNStateChange += delegate(zBTHelper.BTDevice oDevice, short iPort, bool fConnected) { BeginInvoke(new zBTHelper.BTHelper.SPPStateChangeHandler(m_oBTH_DUNStateChange), oDevice, iPort, fConnected); };
+				oBTH.HSPStateChange += delegate(zBTHelper.BTDevice oDevice, int iHandle, int iStatus) { BeginInvoke(new zBTHelper.BTHelper.HSPStateChangeHandler(m_oBTH_HSPStateChange), oDevice, iHandle, iStatus); };
+				System.Threading.ManualResetEvent oFound = new System.Threading.ManualResetEvent(false);
+				oBTH.InquiryComplete += delegate(int iFound) { oFound.Set(); };
+				oBTH.StartInquiry();
+				oFound.WaitOne(12000, false);
+				m_oBTH = oBTH;
+				if (m_fControlHeadset && m_fHSPOnStartup)
+				{
+					ConnectBTHeadset(m_sBTDevice, true);
+				}
+			}
+			ConnectBTSerial(m_sBTDevice, true, false);
+		}
+
+		private void ConnectBTHeadset(string pi_sDevice, bool pi_fConnect)
+		{
+			zBTHelper.BTDevice oDevice = zBTHelper.BTDevice.FindDevice(pi_sDevice);
+			if (oDevice == null)
+			{
+				WriteLog("Bluetooth device '" + pi_sDevice + "' not found!");
+			}
+			else if (pi_fConnect)
+			{
+				m_oBTH.HSPConnect(oDevice);
+			}
+			else
+			{
+				m_oBTH.HSPDisconnect(oDevice);
+			}
+		}
+
+		/// <summary>
+		/// Connects the device's serial port (SPP) or dial-up (DUN) service, unless it is connected, or disconnects it.
+		/// </summary>
+		private void ConnectBTSerial(string pi_sDevice, bool pi_fConnect, bool pi_fDUN)
+		{
+			zBTHelper.BTDevice oDevice = zBTHelper.BTDevice.FindDevice(pi_sDevice);
+			zBTHelper.BTService oService = null;
+			if (oDevice != null)
+			{
+				m_oBTH.RefreshServices(oDevice);
+				oService = oDevice.FindService(pi_fDUN ? zBTHelper.BTHelper.GuidDUN : zBTHelper.BTHelper.GuidSPP);
+			}
+			if (oService == null)
+			{
+				WriteLog("Bluetooth device '" + pi_sDevice + "' with " + (pi_fDUN ? "DUN" : "SPP") + " not found!");
+			}
+			else if (pi_fConnect && oService.ConnectedPort == 0)
+			{
+				if (pi_fDUN)
+				{
+					m_oBTH.DUNConnect(oDevice);
+				}
+				else
+				{
+					m_oBTH.SPPConnect(oDevice, oService.Name);
+				}
+			}
+			else if (!pi_fConnect && oService.ConnectedPort != 0)
+			{
+				if (pi_fDUN)
+				{
+					m_oBTH.DUNDisconnect((short)oService.ConnectedPort);
+				}
+				else
+				{
+					m_oBTH.SPPDisconnect((short)oService.ConnectedPort);
+				}
+			}
+		}
 	}
 }
 

@@ -1068,6 +1068,8 @@ namespace PhoneCtl.NET
 				sParts = sTag.Split("::".ToCharArray());
 				if (sParts.Length > 2)
 				{
+					// the value is all after "::", colons included (Bluetooth addresses)
+					sParts[2] = sTag.Substring(sTag.IndexOf("::") + 2);
 					switch (sParts[0].ToLower()) 
 					{
 						case "script":

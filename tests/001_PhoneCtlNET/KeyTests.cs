@@ -106,10 +106,10 @@ namespace PhoneControl.Tests
 		{
 			using (PhoneCtlRun oRun = StartWithMaps())
 			{
-				// Designs\Day.xml: User1 atcommand::+COPS?, User3 script::PhoneCtl.Script.txt, User4 nothing
+				// Designs\Day.xml: User1 atcommand::+COPS?, User3 script::PhoneCtl.Script.txt, User5 nothing
 				oRun.Call("btnUsr_Click", oRun.Field<zButton>("btnUsr1"), EventArgs.Empty);
 				Assert.True(oRun.WaitForPhone("CMD AT+COPS?"));
-				oRun.Call("btnUsr_Click", oRun.Field<zButton>("btnUsr4"), EventArgs.Empty);
+				oRun.Call("btnUsr_Click", oRun.Field<zButton>("btnUsr5"), EventArgs.Empty);
 				oRun.Call("btnUsr_Click", oRun.Field<zButton>("btnUsr3"), EventArgs.Empty);
 				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.PhoneLines.Count(s => s == "CMD AT+CMER=3,2,0,1") == 2));
 				Assert.Empty(oRun.Exceptions);
