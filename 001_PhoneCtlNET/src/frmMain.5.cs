@@ -555,9 +555,9 @@ namespace PhoneCtl.NET
 			oPrevSib.Value = pi_sDevice;
 			if(oDevice != null)
 			{
+				m_oBTH.RefreshServices(oDevice);
 				foreach (BTService oService in oDevice.BTServices.Values)
 				{
-					m_oBTH.RefreshServices(oDevice);
 					oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "BTService", null));
 					oNode.InnerText = oService.Name;
 					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("guid"));
@@ -714,6 +714,8 @@ namespace PhoneCtl.NET
 
 		private void m_oBTH_SPPStateChange(BTDevice device, short Port, bool Connected)
 		{
+			// sent first: a lost link re-inits, which reports the link anew
+			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "SPP", device.NameString, Connected.ToString()));
 			if( m_iPort == Port && Connected==false )
 			{
 				m_iEscalationLevel = 3;
@@ -727,18 +729,18 @@ namespace PhoneCtl.NET
 					m_oBTDevice = device;
 				}
 			}
-			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "SPP", device.NameString, Connected.ToString()));
 		}
 
 		private void m_oBTH_DUNStateChange(BTDevice device, short Port, bool Connected)
 		{
+			// sent first: a lost link re-inits, which reports the link anew
+			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "DUN", device.NameString, Connected.ToString()));
 			if( m_iPort == Port && Connected==false )
 			{
 				m_iEscalationLevel = 3;
 				this.EscalateTimeout();
 				this.WriteLog("Bluetooth DUN on device '"+device.NameString+"' has lost connection!");
 			}
-			SendRemoteEvent(String.Format("<BTService type=\"{0}\" device=\"{1}\" connected=\"{2}\" />", "DUN", device.NameString, Connected.ToString()));
 		}
 
 		private void m_oBTH_HSPStateChange(BTDevice device, int Handle, int Status)
@@ -759,6 +761,26 @@ namespace PhoneCtl.NET
 
 		private void DoUserScript(string pi_sScriptFile)
 		{
+			// one action a line, as a user button names it: atcommand::X or func::Y
+			try
+			{
+				foreach(string sLine in System.IO.File.ReadAllLines(pi_sScriptFile))
+				{
+					int iPos = sLine.IndexOf("::");
+					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "atcommand")
+					{
+						DoUserCommand(sLine.Substring(iPos+2).Trim());
+					}
+					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "func")
+					{
+						DoUserFunction(sLine.Substring(iPos+2).Trim());
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				this.WriteLog("Exception in user script \""+pi_sScriptFile+"\": "+e.Message);
+			}
 		}
 
 		private void DoUserCommand(string pi_sCommand)
