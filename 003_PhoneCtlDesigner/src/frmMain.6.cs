@@ -452,6 +452,23 @@ namespace PhoneCtlDesigner {
 			}
 		}
 
+		/// <summary>
+		/// Selects every shown control that the rubber band touches; the grid shows the last one. The
+		/// band is dragged in any direction and is cleared, so a later plain click selects nothing.
+		/// </summary>
+		private void ApplySelection() {
+			Rectangle l_oRect = Rectangle.FromLTRB(Math.Min(m_oSelectRect.Left, m_oSelectRect.Right), Math.Min(m_oSelectRect.Top, m_oSelectRect.Bottom),
+				Math.Max(m_oSelectRect.Left, m_oSelectRect.Right), Math.Max(m_oSelectRect.Top, m_oSelectRect.Bottom));
+			this.m_oSelectRect = Rectangle.Empty;
+			if (l_oRect.Width == 0 || l_oRect.Height == 0) return;
+			foreach (zCtlContainer l_oCtl in this.m_oCurrentPanel.Controls) {
+				if (l_oCtl.Visible && l_oCtl.Bounds.IntersectsWith(l_oRect)) {
+					l_oCtl.Selected = true;
+					this.grdProps.SelectedObject = l_oCtl.PropertyObject;
+				}
+			}
+		}
+
 		private void pnlWindow_BackgroundImageChanged(object sender, System.EventArgs e) {
 			if (!this.m_fBitmapChange) {
 				this.m_fBitmapChange = true;

@@ -8,15 +8,8 @@ using System.Resources;
 using System.Windows.Forms;
 
 using  Infragistics.Win;
-using  Infragistics.Win.Misc;
 using  Infragistics.Win.UltraWinToolbars;
 using  Infragistics.Win.UltraWinDock;
-using  zUtilityLibrary;
-using  zDBGDotNet;
-using  zArtLib;
-using  zLicenseLib;
-using  zClipboardLibrary;
-using  zPhoneCtlLib; 
 
 using Chilkat;
 #endregion using directives

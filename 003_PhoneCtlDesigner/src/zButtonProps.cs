@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using zControls.zHelpers;
 
 namespace PhoneCtlDesigner
 {
@@ -358,6 +357,32 @@ namespace PhoneCtlDesigner
         private string m_sTooltip;
         private string m_sCode;
         private bool m_fExport;
+        #endregion
+
+        #region Constructors
+        public zButtonProps() : this(null)
+        {
+        }
+
+        /// <summary>
+        /// A new button with the defaults of zButton; a null type gives "Button".
+        /// </summary>
+        public zButtonProps(string pi_sType)
+        {
+            m_sType = (pi_sType == null) ? "Button" : pi_sType;
+            m_oFillColor = Color.Silver;
+            m_oFocusColor = Color.Silver;
+            m_oFontColor = Color.Black;
+            m_iTransparency = 180;
+            m_iFocusTransparency = 200;
+            m_oFont = new Font("Tahoma", 10);
+            m_oSize = new Size(100, 45);
+            m_oImageAlign = ContentAlignment.MiddleCenter;
+            m_oCaptionAlign = ContentAlignment.MiddleCenter;
+            m_fVisible = true;
+            m_iRadius = 8;
+            m_fExport = true;
+        }
         #endregion
 
         #region Methods

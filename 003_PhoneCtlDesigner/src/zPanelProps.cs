@@ -36,6 +36,26 @@ namespace PhoneCtlDesigner
 		private bool				m_fExport;		
 		
 		
+		public zPanelProps() : this(null) {}
+		/// <summary>
+		/// A new panel with the defaults of zPanel; a null type gives "Panel".
+		/// </summary>
+		public zPanelProps(string pi_sType)
+		{
+			m_sType			= (pi_sType == null) ? "Panel" : pi_sType;
+			m_oFillColor	= System.Drawing.Color.SteelBlue;
+			m_oFontColor	= System.Drawing.Color.White;
+			m_iTransparency	= 200;
+			m_oFont			= new System.Drawing.Font("Tahoma", 10);
+			m_oSize			= new System.Drawing.Size(100, 45);
+			m_oImageAlign	= System.Drawing.ContentAlignment.MiddleCenter;
+			m_oCaptionAlign	= System.Drawing.ContentAlignment.MiddleCenter;
+			m_fVisible		= true;
+			m_iRadius		= 8;
+			m_fExport		= true;
+		}
+		
+		
 		/// <summary>
 		/// Read-only because there is no setter, so the grid shows it greyed out. A subclass may
 		/// hide this with its own Type.
