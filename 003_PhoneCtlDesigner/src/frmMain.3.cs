@@ -602,12 +602,12 @@ namespace PhoneCtlDesigner
 		{
 			switch (pi_iDir)
 			{
-				// Down arrow passes a negative step and Up a positive one. Ctrl, or a disabled
+				// Up arrow passes a negative step and Down a positive one. Ctrl, or a disabled
 				// grid, moves by one pixel instead of one grid cell.
-				case (int)WindowsKeyCodes.VK_DOWN:	NudgeControls(0, (m_oAppProps.UseGrid && !pi_fCtrlPressed) ? -m_oAppProps.Grid.Y : -1); break;
+				case (int)WindowsKeyCodes.VK_DOWN:	NudgeControls(0, (m_oAppProps.UseGrid && !pi_fCtrlPressed) ? m_oAppProps.Grid.Y : 1); break;
 				case (int)WindowsKeyCodes.VK_LEFT:	NudgeControls((m_oAppProps.UseGrid && !pi_fCtrlPressed) ? -m_oAppProps.Grid.X : -1, 0); break;
 				case (int)WindowsKeyCodes.VK_RIGHT:	NudgeControls((m_oAppProps.UseGrid && !pi_fCtrlPressed) ? m_oAppProps.Grid.X : 1, 0);  break;
-				case (int)WindowsKeyCodes.VK_UP:		NudgeControls(0, (m_oAppProps.UseGrid && !pi_fCtrlPressed) ? m_oAppProps.Grid.Y : 1);  break;
+				case (int)WindowsKeyCodes.VK_UP:		NudgeControls(0, (m_oAppProps.UseGrid && !pi_fCtrlPressed) ? -m_oAppProps.Grid.Y : -1);  break;
 				default: return;
 			}	
 		}

@@ -74,7 +74,7 @@ namespace PhoneCtlDesigner
 				// The window font is written under the MainWindow node, not under Title.
 				oSubNode = AddNode("Font",null,oNode,doc);
 				AddAttribute(m_cXML_ID,"MainWindow",oSubNode,doc);
-				AddNode("Name",((WindowProps)(m_oWindowProps)).Font.Name.ToString(),oSubNode,doc);
+				AddNode("Name",((WindowProps)(m_oWindowProps)).Font.OriginalFontName ?? ((WindowProps)(m_oWindowProps)).Font.Name,oSubNode,doc);
 				AddNode("Size",((WindowProps)(m_oWindowProps)).Font.Size.ToString(),oSubNode,doc);
 				AddNode("Style",((WindowProps)(m_oWindowProps)).Font.Style.ToString(),oSubNode,doc);
 				AddNode("Color",((WindowProps)(m_oWindowProps)).FontColor.Name,oSubNode,doc);
@@ -276,7 +276,7 @@ namespace PhoneCtlDesigner
 			AddNode("Export",pi_oCtl.GetProperty("Export").ToString(), oCurNode, pi_oDoc);
 		
 			oCurSubNode = AddNode("Font",null, oCurNode, pi_oDoc);
-			AddNode("Name",((Font)pi_oCtl.GetProperty("Font")).Name, oCurSubNode, pi_oDoc);
+			AddNode("Name",((Font)pi_oCtl.GetProperty("Font")).OriginalFontName ?? ((Font)pi_oCtl.GetProperty("Font")).Name, oCurSubNode, pi_oDoc);
 			AddNode("Size",((Font)pi_oCtl.GetProperty("Font")).Size.ToString(), oCurSubNode, pi_oDoc);
 			AddNode("Style",((Font)pi_oCtl.GetProperty("Font")).Style.ToString(), oCurSubNode, pi_oDoc);
 			AddNode("Color",((Color)pi_oCtl.GetProperty("FontColor")).Name, oCurSubNode, pi_oDoc);

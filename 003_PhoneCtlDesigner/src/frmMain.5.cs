@@ -177,18 +177,21 @@ namespace PhoneCtlDesigner
 					((WindowProps)m_oWindowProps).ShowNumberInButton = fVal;
 
 					// Resize phonebook ?
+					fVal = false;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/ResizePhonebook"), ref fVal);
 					((WindowProps)m_oWindowProps).ResizePhonebook = fVal;
 
-					// Padding
+					// Padding; a missing side is 0
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Padding[@id='Top']"), ref iVal);
 					((WindowProps)m_oWindowProps).PaddingTop = iVal;
-					// iVal is not reset between the padding reads, so a missing padding side takes
-					// the value read for the previous one.
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Padding[@id='Left']"), ref iVal);
 					((WindowProps)m_oWindowProps).PaddingLeft = iVal;
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Padding[@id='Right']"), ref iVal);
 					((WindowProps)m_oWindowProps).PaddingRight = iVal;
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Padding[@id='Bottom']"), ref iVal);
 					((WindowProps)m_oWindowProps).PaddingBottom = iVal;
 
@@ -201,8 +204,10 @@ namespace PhoneCtlDesigner
 					((WindowProps)m_oWindowProps).Font = new Font(sVal, fLoadedFontSize, GetFontStyle(sVal2));
 
 					// Title window placement
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Title/Position[@id='Top']"), ref iVal);
 					((WindowProps)m_oWindowProps).TitleTop = iVal;
+					iVal = 0;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Title/Position[@id='Left']"), ref iVal);
 					((WindowProps)m_oWindowProps).TitleLeft = iVal;
 

@@ -67,6 +67,7 @@ namespace PhoneCtlDesigner {
                         m_sRootNode = "<" + l_sCMDLine.Substring(i + 1) + "/>";
                         m_sCurrentMode = l_sCMDLine.Substring(i + 1);
                     } else {
+                        m_sRootNode = "<Other/>";
                         m_sCurrentMode = "***";
                     }
                 }
@@ -112,7 +113,8 @@ namespace PhoneCtlDesigner {
                 case "Switch mode":
                     {
                         m_fOther = !m_fOther;
-                        if (m_fOther) m_sCurrentMode = "***";
+                        m_sCurrentMode = m_fOther ? "***" : "PhoneControl";
+                        m_sRootNode = m_fOther ? "<Other/>" : "<PhoneControl/>";
                         SwitchMode();
                         break;
                     }
@@ -502,6 +504,13 @@ namespace PhoneCtlDesigner {
 			if (this.grdProps.SelectedObject.Equals(this.m_oWindowProps)) {
 				this.SetWindowProperty(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
 			} else {
+                // The grid has already written the new value into the property object. It is put
+                // back, so that the undo buffer keeps the old value and a refused Id change below
+                // leaves the old Id.
+                object l_oValue = e.ChangedItem.Value;
+                if (e.ChangedItem.PropertyDescriptor.ComponentType.IsInstanceOfType(this.grdProps.SelectedObject)) {
+                    e.ChangedItem.PropertyDescriptor.SetValue(this.grdProps.SelectedObject, e.OldValue);
+                }
                 // In the normal mode an Id change ends here, so it is never pushed to the selected
                 // controls. In the alternate mode the control list entries are renamed from the
                 // old Id to the new one first.
@@ -509,14 +518,14 @@ namespace PhoneCtlDesigner {
                     if (m_fOther) {
                         for (int i = 0; i < lstControls.Items.Count; i++) {
                             if (lstControls.Items[i].ToString() == e.OldValue.ToString()) {
-                                lstControls.Items[i] = e.ChangedItem.Value;
+                                lstControls.Items[i] = l_oValue;
                             }
                         }
                     } else {
                         return;
                     }
                 }
-				this.SetPropertyOnSelected(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
+				this.SetPropertyOnSelected(e.ChangedItem.Label.ToString(), l_oValue);
 			}
 			Screenshot(false);
 		}

@@ -360,6 +360,10 @@ namespace PhoneCtlDesigner
 					// Check for container properties
 					try
 					{
+						// The property object takes the value first, so it keeps it even when the
+						// hosted control lacks that property. A value of the wrong type throws
+						// here and changes nothing.
+						m_oPropObject.GetType().GetProperty(pi_sName).SetValue(m_oPropObject, pi_oValue, null);
 						// A leading "*" names an image property on the control. The value must be
 						// a zBitmap, and its Image is what gets assigned.
 						if (sName.StartsWith("*") == true)
@@ -396,9 +400,6 @@ namespace PhoneCtlDesigner
 									m_oControl.GetType().GetProperty(sName).SetValue(m_oControl, pi_oValue, null);
 									break;
 							}
-						// This runs only if applying to the control succeeded. Any exception skips
-						// it silently, so the property object keeps its old value.
-						m_oPropObject.GetType().GetProperty(pi_sName).SetValue(m_oPropObject, pi_oValue, null);
 					}
 					catch (Exception)
 					{

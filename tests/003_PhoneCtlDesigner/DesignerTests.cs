@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using PhoneCtlDesigner;
+using Timer = System.Windows.Forms.Timer;
+using Xunit;
+
+namespace PhoneControl.Tests
+{
+	public class DesignerTests : IDisposable
+	{
+		const BindingFlags m_cAll = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+		readonly string m_sDir = Path.Combine(Path.GetTempPath(), "designer" + Guid.NewGuid().ToString("N"));
+		readonly frmMain m_oMain;
+
+		// The designer reads its pictures from the entry assembly, which the test domain lacks: the
+		// program is started once (and closed by a timer) to become the entry assembly.
+		static DesignerTests()
+		{
+			Timer oTimer = new Timer() { Interval = 200 };
+			oTimer.Tick += delegate { oTimer.Stop(); Application.OpenForms[0].Close(); };
+			oTimer.Start();
+			AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(Application.StartupPath, "PhoneCtlDesigner.exe"));
+		}
+
+		public DesignerTests()
+		{
+			Directory.CreateDirectory(m_sDir);
+			m_oMain = new frmMain(new string[0]);
+			m_oMain.Show();
+			Application.DoEvents();
+		}
+
+		public void Dispose()
+		{
+			m_oMain.Dispose();
+			Directory.Delete(m_sDir, true);
+		}
+
+		object Field(string pi_sName) { return typeof(frmMain).GetField(pi_sName, m_cAll).GetValue(m_oMain); }
+
+		object Call(object pi_oObject, string pi_sMethod, params object[] pi_aArgs)
+		{
+			return pi_oObject.GetType().GetMethod(pi_sMethod, m_cAll).Invoke(pi_oObject, pi_aArgs);
+		}
+
+		// Opens the test design (a copy in the temp folder) as Open does once the dialog is closed.
+		void Open()
+		{
+			string sFile = Path.Combine(m_sDir, "Design.xml");
+			File.Copy(Path.Combine(Application.StartupPath, "..", "tests", "003_PhoneCtlDesigner", "Design.xml"), sFile);
+			((OpenFileDialog)Field("dlgOpen")).FileName = sFile;
+			Call(m_oMain, "LoadFile");
+			typeof(frmMain).GetField("m_sCurFile", m_cAll).SetValue(m_oMain, sFile);
+		}
+
+		XmlDocument Save()
+		{
+			string sFile = Path.Combine(m_sDir, "Saved.xml");
+			typeof(frmMain).GetField("m_sCurFile", m_cAll).SetValue(m_oMain, sFile);
+			Call(m_oMain, "SaveFile");
+			XmlDocument oDoc = new XmlDocument();
+			oDoc.Load(sFile);
+			return oDoc;
+		}
+
+		// Clicks the menu or toolbar item with this caption.
+		void Tool(string pi_sCaption)
+		{
+			Stack<object> aItems = new Stack<object>(new object[] { m_oMain });
+			while (aItems.Count > 0)
+			{
+				object oItem = aItems.Pop();
+				if (oItem is ToolStripItem && ("" + ((ToolStripItem)oItem).Text).Replace("&", "") == pi_sCaption)
+				{
+					((ToolStripItem)oItem).PerformClick();
+					Application.DoEvents();
+					return;
+				}
+				if (oItem is ToolStrip)
+					foreach (ToolStripItem oChild in ((ToolStrip)oItem).Items) aItems.Push(oChild);
+				else if (oItem is ToolStripDropDownItem)
+					foreach (ToolStripItem oChild in ((ToolStripDropDownItem)oItem).DropDownItems) aItems.Push(oChild);
+				if (oItem is Control)
+					foreach (Control oChild in ((Control)oItem).Controls) aItems.Push(oChild);
+			}
+			throw new ArgumentException(pi_sCaption);
+		}
+
+		zCtlContainer Control(string pi_sId)
+		{
+			return (zCtlContainer)Call(m_oMain, "FindControl", pi_sId);
+		}
+
+		// Selects the control as a click on it does.
+		zCtlContainer Select(string pi_sId)
+		{
+			zCtlContainer oCtl = Control(pi_sId);
+			Call(m_oMain, "UserControl_GotFocus", oCtl, EventArgs.Empty);
+			return oCtl;
+		}
+
+		void Drag(zCtlContainer pi_oCtl, int pi_iX, int pi_iY)
+		{
+			Call(pi_oCtl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+			Call(pi_oCtl, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 10 + pi_iX, 10 + pi_iY, 0));
+			Call(pi_oCtl, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 10 + pi_iX, 10 + pi_iY, 0));
+		}
+
+		// Changes a property in the grid as the user does: the grid writes the value, then raises
+		// PropertyValueChanged.
+		void Edit(string pi_sProperty, object pi_oValue)
+		{
+			PropertyGrid oGrid = (PropertyGrid)Field("grdProps");
+			GridItem oItem = oGrid.SelectedGridItem;
+			while (oItem.Parent != null) oItem = oItem.Parent;
+			Stack<GridItem> aItems = new Stack<GridItem>(new GridItem[] { oItem });
+			while (oItem.Label != pi_sProperty || oItem.PropertyDescriptor == null)
+			{
+				oItem = aItems.Pop();
+				foreach (GridItem oChild in oItem.GridItems) aItems.Push(oChild);
+			}
+			object oOld = oItem.Value;
+			oItem.PropertyDescriptor.SetValue(oGrid.SelectedObject, pi_oValue);
+			Call(m_oMain, "grdProps_PropertyValueChanged", oGrid, new PropertyValueChangedEventArgs(oItem, oOld));
+		}
+
+		// Every element, attribute and text of a design as "path=value", elements told apart by id.
+		static HashSet<string> Flatten(XmlNode pi_oNode, string pi_sPath, HashSet<string> pi_aSet)
+		{
+			foreach (XmlNode oChild in pi_oNode.ChildNodes)
+			{
+				if (oChild is XmlText)
+					pi_aSet.Add(pi_sPath + "=" + oChild.Value);
+				if (!(oChild is XmlElement))
+					continue;
+				string sPath = pi_sPath + "/" + oChild.Name + "[" + ((XmlElement)oChild).GetAttribute("id") + "]";
+				foreach (XmlAttribute oAttribute in oChild.Attributes)
+					pi_aSet.Add(sPath + "@" + oAttribute.Name + "=" + oAttribute.Value);
+				Flatten(oChild, sPath, pi_aSet);
+			}
+			return pi_aSet;
+		}
+
+		[Fact]
+		public void SavingAnOpenedDesignKeepsEveryControlAndProperty()
+		{
+			Open();
+			XmlDocument oIn = new XmlDocument();
+			oIn.Load(Path.Combine(m_sDir, "Design.xml"));
+			XmlDocument oOut = Save();
+			HashSet<string> aOut = Flatten(oOut, "", new HashSet<string>());
+			foreach (string sEntry in Flatten(oIn, "", new HashSet<string>()))
+				Assert.Contains(sEntry, aOut);
+			// and every control of VDesigner.CtlConfig.xml
+			Assert.Equal(51, oOut.SelectNodes("/PhoneControl/Buttons/Button").Count);
+			Assert.Equal(16, oOut.SelectNodes("/PhoneControl/Panels/Panel").Count);
+		}
+
+		[Fact]
+		public void AGridEditReachesTheSavedFileAndUndoTakesItBack()
+		{
+			Open();
+			Select("DialMobile");
+			Edit("Caption", "Handy");
+			Edit("FillColor", Color.Gold);
+			Assert.Equal("Handy", ((zControls.zButton)Control("DialMobile").ContainedControl).Text);
+			XmlNode oButton = Save().SelectSingleNode("//Button[@id='DialMobile']");
+			Assert.Equal("Handy", oButton["Caption"].InnerText);
+			Assert.Equal("Gold", oButton["FillColor"].InnerText);
+
+			Tool("Undo");
+			Assert.Equal(Color.Red, Control("DialMobile").GetProperty("FillColor"));
+			// A renamed control in PhoneControl mode keeps the id PhoneControl.NET reads.
+			Edit("Id", "Mobile");
+			Assert.Equal("DialMobile", Select("DialMobile").GetProperty("Id"));
+		}
+
+		[Fact]
+		public void DragKeysAndNudgeMoveTheSelectedControlAndUndoMovesItBack()
+		{
+			Open();
+			zCtlContainer oCtl = Select("DialMobile");
+			Drag(oCtl, 17, 9);
+			// On the 8 pixel grid: from (10,5) by (16,8)
+			Assert.Equal(new Point(26, 13), oCtl.Location);
+			Assert.Equal(26, oCtl.GetProperty("Left"));
+			Tool("Undo");
+			Assert.Equal(new Point(10, 5), oCtl.Location);
+
+			foreach (Keys iKey in new Keys[] { Keys.Right, Keys.Down, Keys.Down, Keys.Up })
+				Call(m_oMain, "frmMain_KeyUp", m_oMain, new KeyEventArgs(iKey));
+			Tool("Nudge left");
+			Assert.Equal(new Point(10, 13), oCtl.Location);
+			XmlNode oButton = Save().SelectSingleNode("//Button[@id='DialMobile']");
+			Assert.Equal("13", oButton.SelectSingleNode("Position[@id='Top']").InnerText);
+		}
+	}
+}
