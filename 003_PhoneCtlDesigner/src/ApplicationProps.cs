@@ -15,13 +15,13 @@ namespace PhoneCtlDesigner
 		[Category("Files"), Description("Read relative file names of a design relative to the program folder.")]
 		public bool BuildAbsolutePath { get; set; } = true;
 
-		[Category("Grid"), Description("Move and size the controls on the grid.")]
+		[Category("Layout"), Description("Move and size the controls on the grid.")]
 		public bool UseGrid { get; set; } = true;
 
-		[Category("Grid"), Description("Draw the grid.")]
+		[Category("Layout"), Description("Draw the grid.")]
 		public bool ShowGrid { get; set; } = false;
 
-		[Category("Grid"), Description("Grid spacing in pixels.")]
+		[Category("Layout"), Description("Grid spacing in pixels.")]
 		public Point Grid { get; set; } = new Point(8, 8);
 
 		[Category("View"), Description("Show the preview of the window.")]

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace PhoneCtlDesigner
@@ -16,7 +15,7 @@ namespace PhoneCtlDesigner
 		public frmAbout()
 		{
 			lblAbout = new Label();
-			lblAbout.Text = "PhoneControl.NET Visual Designer\r\nVersion " + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "\r\n\r\nDesigns the skins of PhoneControl.NET.";
+			lblAbout.Text = "PhoneControl.NET Visual Designer\r\n\r\nDesigns the skins of PhoneControl.NET.";
 			lblAbout.Location = new Point(12, 12);
 			lblAbout.Size = new Size(276, 70);
 			btnOK = new Button();
