@@ -661,7 +661,6 @@ namespace PhoneCtlDesigner
             _ctl33.Image = ((object)(resources.GetObject("appearance30.Image")));
             _ProButtonTool126.SharedProps.AppearancesSmall.Appearance = _ctl33;
             _ProButtonTool126.SharedProps.Caption = "&Export skin";
-            _ProButtonTool126.SharedProps.Shortcut = System.Windows.Forms.Shortcut.F12;
             _ProButtonTool127.SharedProps.Caption = "Slider";
             _ProButtonTool128.SharedProps.Caption = "Switch mode";
             this.ultbMain.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {

@@ -361,17 +361,19 @@ namespace PhoneCtlDesigner
 					l_fScaleY = (float)m_oAppProps.ScaleSize.Height / (float)m_oAppProps.OrgSize.Height;
 					m_oCurrentPanel.Scale(l_fScaleX, l_fScaleY);
 					picPreview.Scale(l_fScaleX, l_fScaleY);
-					picPreview.Top = (int)(picPreview.Top * l_fScaleX);
-					picPreview.Left = (int)(picPreview.Left * l_fScaleY);
+					picPreview.Top = (int)(picPreview.Top * l_fScaleY);
+					picPreview.Left = (int)(picPreview.Left * l_fScaleX);
 					m_oWindowProps.Size = m_oCurrentPanel.Size;
 					ArrayList l_aControls = GetAllControls();
 					Font l_oFont;
 					foreach (zCtlContainer l_oControl in l_aControls)
 					{
 						l_oControl.ContainedControl.GetType().InvokeMember("Invalidate", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.InvokeMethod, null, l_oControl.ContainedControl, null);
-						// The container takes its size from the contained control after that
-						// control has been invalidated at the new scale.
-						l_oControl.Size = (Size)l_oControl.ContainedControl.GetType().GetProperty("Size").GetValue(l_oControl.ContainedControl, null);
+						// The contained control takes the container's scaled size (Mono's Scale
+						// scales it twice), and the property object the scaled bounds.
+						l_oControl.ContainedControl.GetType().GetProperty("Size").SetValue(l_oControl.ContainedControl, l_oControl.Size, null);
+						l_oControl.SetProperty("Location", l_oControl.Location);
+						l_oControl.SetProperty("Size", l_oControl.Size);
 						l_oFont        = (Font)l_oControl.ContainedControl.GetType().GetProperty("Font").GetValue(l_oControl.ContainedControl, null);
 						// Each font is rebuilt at its size times the vertical factor only. For
 						// example, 8pt with ScaleY 2.0 becomes 16pt.
@@ -515,7 +517,7 @@ namespace PhoneCtlDesigner
 				stbMain.Panels[1].Text = GetResString("strPacking") + l_sRelFile;
 				// Only WriteZipAndClose is inside the try. Failures while appending are not caught
 				// here.
-				l_oZip.AppendFilesEx(l_sFile, false, true, false, false, false);
+				l_oZip.AppendFilesEx(l_sRelFile, false, true, false, false, false);
 			}
 			try
 			{

@@ -444,16 +444,16 @@ namespace PhoneCtlDesigner
 				// "_down", so each pair of files holds the same image. For "design.xml" the output
 				// is "design_off.png" and so on, in the same folder.
 				Image oOff = DrawScreen(1,true); //"Free" screen
-				sFile = oFile.DirectoryName + "\\" + sName + "_off" + sExt;
+				sFile = Path.Combine(oFile.DirectoryName, sName + "_off" + sExt);
 				this.stbMain.Panels[1].Text = sFile;
 				oOff.Save(sFile, oFrmt);
-				sFile = oFile.DirectoryName + "\\" + sName + "_empty" + sExt;
+				sFile = Path.Combine(oFile.DirectoryName, sName + "_empty" + sExt);
 				oOff.Save(sFile, oFrmt);
 				oOff = DrawScreen(2,true); //"Pressed/On" screen
-				sFile = oFile.DirectoryName + "\\" + sName + "_on" + sExt;
+				sFile = Path.Combine(oFile.DirectoryName, sName + "_on" + sExt);
 				this.stbMain.Panels[1].Text = sFile;
 				oOff.Save(sFile, oFrmt);
-				sFile = oFile.DirectoryName + "\\" + sName + "_down" + sExt;
+				sFile = Path.Combine(oFile.DirectoryName, sName + "_down" + sExt);
 				oOff.Save(sFile, oFrmt);
 
 				// This lets the status bar repaint before a possibly slow provider call.
@@ -523,7 +523,7 @@ namespace PhoneCtlDesigner
 						m_oWindowProps.AdditionalInfo
 					});
 
-				foreach (zCtlContainer ctl in m_oCurrentPanel.Controls) 
+				foreach (zCtlContainer ctl in GetAllControls()) 
 				{	
 					Object oProps = ctl.PropertyObject;
 
@@ -619,7 +619,7 @@ namespace PhoneCtlDesigner
 				// pass and is never drawn.
 				for (int i = 10; i >= 0; i--)
 				{
-					foreach (zCtlContainer obj in m_oCurrentPanel.Controls) 
+					foreach (zCtlContainer obj in GetAllControls()) 
 					{
 						if (i == (int)obj.GetProperty("ZOrder")) {
 							Type ctlType = obj.ContainedControl.GetType();
@@ -629,8 +629,10 @@ namespace PhoneCtlDesigner
 								| BindingFlags.Instance;
 
 							Rectangle oRect = new Rectangle(new System.Drawing.Point(0, 0), obj.Size);
-							object[] args = new object[] {new PaintEventArgs(g, oRect), obj.Location};
-							object[] argsBack = new object[] {new PaintEventArgs(g, oRect), obj.Location, state};
+							// A control inside a panel is placed relative to the panel's container.
+							System.Drawing.Point oLocation = (obj.Parent == m_oCurrentPanel) ? obj.Location : new System.Drawing.Point(obj.Parent.Parent.Left + obj.Left, obj.Parent.Parent.Top + obj.Top);
+							object[] args = new object[] {new PaintEventArgs(g, oRect), oLocation};
+							object[] argsBack = new object[] {new PaintEventArgs(g, oRect), oLocation, state};
 							string sLabel = null;
 							zBitmap oImage = null;
 							try 
@@ -705,8 +707,8 @@ namespace PhoneCtlDesigner
 		//-----------------------------------------------------------------
 		private bool CheckForSave()
 		{				
-			// Yes saves to the current file and continues, No continues without saving, and Cancel
-			// returns false to stop the calling action.
+			// Yes saves (to a file chosen first if the design has none) and continues, No continues
+			// without saving, and Cancel returns false to stop the calling action.
 			if (!m_fIsDirty) return true;
 
 			DialogResult yn = MessageBox.Show(this, GetResString("msgPromptSave"), m_sAppName, 
@@ -714,7 +716,10 @@ namespace PhoneCtlDesigner
 
 			if (yn == DialogResult.Yes)
 			{
-				this.SaveFile();
+				if (m_sCurFile == null)
+					this.SaveFileAs();
+				else
+					this.SaveFile();
 				return true;
 			}
 			else if (yn == DialogResult.No)

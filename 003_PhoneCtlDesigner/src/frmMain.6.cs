@@ -273,7 +273,7 @@ namespace PhoneCtlDesigner {
                         // The loop casts every child of the panel to zCtlContainer, so the panel
                         // must hold only those controls. InFront is set on every control, so
                         // afterwards only the selected ones are marked in front.
-                        foreach (zCtlContainer l_oSelCtl in this.m_oCurrentPanel.Controls) {
+                        foreach (zCtlContainer l_oSelCtl in GetAllControls()) {
                             if (l_oSelCtl.Selected) {
                                 l_oSelCtl.BringToFront();
                                 l_oSelCtl.InFront = true;
@@ -287,7 +287,7 @@ namespace PhoneCtlDesigner {
                     {
                         // This is the reverse of Bring2front: the selected controls become
                         // not-in-front and all the others become in-front.
-                        foreach (zCtlContainer l_oSelCtl in this.m_oCurrentPanel.Controls) {
+                        foreach (zCtlContainer l_oSelCtl in GetAllControls()) {
                             if (l_oSelCtl.Selected) {
                                 l_oSelCtl.SendToBack();
                                 l_oSelCtl.InFront = false;

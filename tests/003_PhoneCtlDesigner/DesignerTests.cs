@@ -15,7 +15,8 @@ namespace PhoneControl.Tests
 	{
 		const BindingFlags m_cAll = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 		readonly string m_sDir = Path.Combine(Path.GetTempPath(), "designer" + Guid.NewGuid().ToString("N"));
-		readonly frmMain m_oMain;
+		frmMain m_oMain;
+		Timer m_oAnswers;
 
 		// The designer reads its pictures from the entry assembly, which the test domain lacks: the
 		// program is started once (and closed by a timer) to become the entry assembly.
@@ -30,15 +31,45 @@ namespace PhoneControl.Tests
 		public DesignerTests()
 		{
 			Directory.CreateDirectory(m_sDir);
-			m_oMain = new frmMain(new string[0]);
-			m_oMain.Show();
-			Application.DoEvents();
 		}
 
 		public void Dispose()
 		{
+			if (m_oAnswers != null) m_oAnswers.Dispose();
 			m_oMain.Dispose();
 			Directory.Delete(m_sDir, true);
+		}
+
+		void Start(params string[] pi_aArgs)
+		{
+			m_oMain = new frmMain(pi_aArgs);
+			m_oMain.Show();
+			Application.DoEvents();
+		}
+
+		// Answers the next dialogs and message boxes, one by one, with the button of that text.
+		void Answer(params string[] pi_aButtons)
+		{
+			Queue<string> aAnswers = new Queue<string>(pi_aButtons);
+			m_oAnswers = new Timer() { Interval = 100 };
+			m_oAnswers.Tick += delegate
+			{
+				Stack<Control> aControls = new Stack<Control>();
+				foreach (Form oForm in Application.OpenForms)
+					if (oForm != m_oMain) aControls.Push(oForm);
+				while (aControls.Count > 0 && aAnswers.Count > 0)
+				{
+					Control oControl = aControls.Pop();
+					if (oControl is Button && oControl.Text.Replace("&", "") == aAnswers.Peek())
+					{
+						aAnswers.Dequeue();
+						((Button)oControl).PerformClick();
+						return;
+					}
+					foreach (Control oChild in oControl.Controls) aControls.Push(oChild);
+				}
+			};
+			m_oAnswers.Start();
 		}
 
 		object Field(string pi_sName) { return typeof(frmMain).GetField(pi_sName, m_cAll).GetValue(m_oMain); }
@@ -48,14 +79,15 @@ namespace PhoneControl.Tests
 			return pi_oObject.GetType().GetMethod(pi_sMethod, m_cAll).Invoke(pi_oObject, pi_aArgs);
 		}
 
-		// Opens the test design (a copy in the temp folder) as Open does once the dialog is closed.
-		void Open()
+		// Opens a copy of the test design in the folder with File/Open.
+		void Open(string pi_sDir)
 		{
-			string sFile = Path.Combine(m_sDir, "Design.xml");
+			Start();
+			string sFile = Path.Combine(pi_sDir, "Design.xml");
 			File.Copy(Path.Combine(Application.StartupPath, "..", "tests", "003_PhoneCtlDesigner", "Design.xml"), sFile);
 			((OpenFileDialog)Field("dlgOpen")).FileName = sFile;
-			Call(m_oMain, "LoadFile");
-			typeof(frmMain).GetField("m_sCurFile", m_cAll).SetValue(m_oMain, sFile);
+			Answer("Open");
+			Tool("Open");
 		}
 
 		XmlDocument Save()
@@ -149,7 +181,7 @@ namespace PhoneControl.Tests
 		[Fact]
 		public void SavingAnOpenedDesignKeepsEveryControlAndProperty()
 		{
-			Open();
+			Open(m_sDir);
 			XmlDocument oIn = new XmlDocument();
 			oIn.Load(Path.Combine(m_sDir, "Design.xml"));
 			XmlDocument oOut = Save();
@@ -164,7 +196,7 @@ namespace PhoneControl.Tests
 		[Fact]
 		public void AGridEditReachesTheSavedFileAndUndoTakesItBack()
 		{
-			Open();
+			Open(m_sDir);
 			Select("DialMobile");
 			Edit("Caption", "Handy");
 			Edit("FillColor", Color.Gold);
@@ -183,7 +215,7 @@ namespace PhoneControl.Tests
 		[Fact]
 		public void DragKeysAndNudgeMoveTheSelectedControlAndUndoMovesItBack()
 		{
-			Open();
+			Open(m_sDir);
 			zCtlContainer oCtl = Select("DialMobile");
 			Drag(oCtl, 17, 9);
 			// On the 8 pixel grid: from (10,5) by (16,8)
@@ -198,6 +230,103 @@ namespace PhoneControl.Tests
 			Assert.Equal(new Point(10, 13), oCtl.Location);
 			XmlNode oButton = Save().SelectSingleNode("//Button[@id='DialMobile']");
 			Assert.Equal("13", oButton.SelectSingleNode("Position[@id='Top']").InnerText);
+		}
+	
+		[Fact]
+		public void TheScreenshotShowsTheControlsInsidePanelsAndIsSavedBesideTheDesign()
+		{
+			Open(m_sDir);
+			Tool("Dial panel");
+			Answer("OK");
+			Tool("Make screenshot");
+			using (Bitmap oJpg = new Bitmap(Path.Combine(m_sDir, "Design.jpg")))
+				Assert.Equal(new Size(120, 160), oJpg.Size);
+			// DialNumber1 (yellow) inside Dial (dark blue)
+			Bitmap oScreen = (Bitmap)Call(m_oMain, "DrawScreen", 0, false);
+			Assert.True(oScreen.GetPixel(40, 85).R > oScreen.GetPixel(40, 85).B + 50);
+			Assert.True(oScreen.GetPixel(150, 150).B > oScreen.GetPixel(150, 150).R + 50);
+		}
+
+		[Fact]
+		public void TheZipHoldsTheDesignItsScreenshotImagesAndSoundsBelowTheProgramFolder()
+		{
+			string sName = "zip" + Guid.NewGuid().ToString("N");
+			string sDir = Path.Combine(Application.StartupPath, sName);
+			Directory.CreateDirectory(sDir);
+			try
+			{
+				Open(sDir);
+				File.WriteAllText(Path.Combine(sDir, "click.wav"), "RIFF");
+				using (Bitmap oImage = new Bitmap(4, 4)) oImage.Save(Path.Combine(sDir, "pic.png"));
+				Select("DialMobile");
+				Edit("OnClickSound", sDir + "/click.wav");
+				Edit("Image", new zBitmap(sDir + "/pic.png"));
+				Call(m_oMain, "SaveFile");
+				Answer("OK");
+				Tool("Build ZIP");
+				List<string> aEntries = new List<string>();
+				using (System.IO.Compression.ZipArchive oZip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(Application.StartupPath, "Design.zip")))
+					foreach (System.IO.Compression.ZipArchiveEntry oEntry in oZip.Entries) aEntries.Add(oEntry.FullName);
+				aEntries.Sort(StringComparer.Ordinal);
+				Assert.Equal(new string[] { sName + "/Design.jpg", sName + "/Design.xml", sName + "/click.wav", sName + "/pic.png" }, aEntries);
+			}
+			finally
+			{
+				Directory.Delete(sDir, true);
+				File.Delete(Path.Combine(Application.StartupPath, "Design.zip"));
+			}
+		}
+
+		[Fact]
+		public void ExportWritesTheFourPicturesAndFollowsTheProviderToItsMessage()
+		{
+			Start("-other");
+			Tool("Button");
+			Tool("Label");
+			typeof(frmMain).GetField("m_sCurFile", m_cAll).SetValue(m_oMain, Path.Combine(m_sDir, "Skin.xml"));
+			Answer("OK", "OK", "OK");
+			Tool("Export skin");
+			foreach (string sState in new string[] { "off", "empty", "on", "down" })
+				using (Bitmap oImage = new Bitmap(Path.Combine(m_sDir, "Skin_" + sState + ".png")))
+					Assert.Equal(m_oMain.Controls.Find("pnlWindow", true)[0].Size, oImage.Size);
+		}
+
+		[Fact]
+		public void CopyAndPasteMakeANewControlWithTheSameProperties()
+		{
+			Start("-other");
+			Tool("Button");
+			Edit("Caption", "Twin");
+			Drag(Control("zButton1"), 40, 40);
+			Tool("Copy");
+			Tool("Paste");
+			zCtlContainer oCopy = Control("zButton2");
+			Assert.Equal("Twin", oCopy.GetProperty("Caption"));
+			Assert.Equal(new Point(0, 0), oCopy.Location);
+			Assert.Equal(new Point(40, 40), Control("zButton1").Location);
+			Assert.True(oCopy.Selected && !Control("zButton1").Selected);
+		}
+
+		[Fact]
+		public void ScaleWindowScalesTheWindowAndTheControlsAndTheSavedDesign()
+		{
+			Open(m_sDir);
+			ApplicationProps oProps = (ApplicationProps)Field("m_oAppProps");
+			oProps.OrgSize = new Size(320, 240);
+			oProps.ScaleSize = new Size(640, 360);
+			Answer("Yes");
+			Tool("Scale window");
+			Assert.Equal(new Size(640, 360), m_oMain.Controls.Find("pnlWindow", true)[0].Size);
+			// (10,5) 60x30 by 2 and 1.5
+			Rectangle oBounds = Control("DialMobile").Bounds;
+			Assert.Equal(new Point(20, 8), oBounds.Location);
+			Assert.Equal(120, oBounds.Width);
+			Assert.InRange(oBounds.Height, 44, 45);
+			Assert.Equal(oBounds.Size, ((Control)Control("DialMobile").ContainedControl).Size);
+			XmlNode oButton = Save().SelectSingleNode("//Button[@id='DialMobile']");
+			Assert.Equal("20", oButton.SelectSingleNode("Position[@id='Left']").InnerText);
+			Assert.Equal(oBounds.Height.ToString(), oButton.SelectSingleNode("Size[@id='Height']").InnerText);
+			Assert.Equal("12", oButton.SelectSingleNode("Font/Size").InnerText);
 		}
 	}
 }
