@@ -67,7 +67,13 @@ namespace Infragistics.Win.UltraWinDock
 	}
 
 	public class UnpinnedTabArea : DockControlBase { }
-	public class AutoHideControl : DockControlBase { }
+	/// <summary>
+	/// Shows an unpinned pane; panes are not unpinned here, so it stays hidden.
+	/// </summary>
+	public class AutoHideControl : DockControlBase
+	{
+		public AutoHideControl() { Visible = false; }
+	}
 	public class DockableWindow : DockControlBase { }
 	public class WindowDockingArea : DockControlBase { }
 
