@@ -79,12 +79,12 @@ namespace PhoneControl.Tests
 			return pi_oObject.GetType().GetMethod(pi_sMethod, m_cAll).Invoke(pi_oObject, pi_aArgs);
 		}
 
-		// Opens a copy of the test design in the folder with File/Open.
-		void Open(string pi_sDir)
+		// Opens a copy of the test design (or of another) in the folder with File/Open.
+		void Open(string pi_sDir, string pi_sDesign = "../tests/003_PhoneCtlDesigner/Design.xml")
 		{
 			Start();
 			string sFile = Path.Combine(pi_sDir, "Design.xml");
-			File.Copy(Path.Combine(Application.StartupPath, "..", "tests", "003_PhoneCtlDesigner", "Design.xml"), sFile);
+			File.Copy(Path.Combine(Application.StartupPath, pi_sDesign), sFile);
 			((OpenFileDialog)Field("dlgOpen")).FileName = sFile;
 			Answer("Open");
 			Tool("Open");
@@ -232,6 +232,25 @@ namespace PhoneControl.Tests
 			Assert.Equal("13", oButton.SelectSingleNode("Position[@id='Top']").InnerText);
 		}
 	
+		[Fact]
+		public void ADesignSavedHereLoadsInPhoneCtlNET()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				Open(oRun.Folder, "../001_PhoneCtlNET/Designs/Day.xml");
+				Drag(Select("DialWork"), 0, 16);
+				Edit("Caption", "Work!");
+				Edit("FillColor", Color.BlueViolet);
+				Call(m_oMain, "SaveFile");
+				oRun.Config.SelectSingleNode("descendant::UseDesign[@id='day']").InnerText = Uri.UnescapeDataString(
+					new Uri(Application.StartupPath + "/").MakeRelativeUri(new Uri(Path.Combine(oRun.Folder, "Design.xml"))).ToString());
+				oRun.Start();
+				zControls.zButton oWork = oRun.Field<zControls.zButton>("btnDialWork");
+				Assert.Equal("Work!@{X=70,Y=352}@BlueViolet", oRun.Ui(() => oWork.Text + "@" + oWork.Location + "@" + oWork.FillColor.Name));
+				Assert.Empty(oRun.Exceptions);
+			}
+		}
+
 		[Fact]
 		public void TheScreenshotShowsTheControlsInsidePanelsAndIsSavedBesideTheDesign()
 		{
