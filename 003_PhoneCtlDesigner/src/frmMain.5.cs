@@ -728,7 +728,8 @@ namespace PhoneCtlDesigner
 
 		/// <summary>
 		/// Relative names are resolved against the startup folder only when BuildAbsolutePath is
-		/// set; a drive letter such as "C:\x.bmp" or a UNC path is kept as is.
+		/// set; a drive letter such as "C:\x.bmp", a UNC path or a path from the root ("/x.bmp") is
+		/// kept as is.
 		/// </summary>
 		private string GetAbsolutePath(string pi_sFilename)
 		{
@@ -739,7 +740,7 @@ namespace PhoneCtlDesigner
 			if(m_oAppProps.BuildAbsolutePath)
 			{
 				// A one-character name makes Substring throw here.
-				if(pi_sFilename.Substring(1,1) == ":" || pi_sFilename.StartsWith(@"\\"))
+				if(pi_sFilename.Substring(1,1) == ":" || pi_sFilename.StartsWith(@"\\") || pi_sFilename.StartsWith("/"))
 				{
 					return pi_sFilename;
 				}
