@@ -43,6 +43,8 @@ namespace PhoneControl.Tests
 		void Start(params string[] pi_aArgs)
 		{
 			m_oMain = new frmMain(pi_aArgs);
+			// the default options, whatever the installation's PhoneCtlDesigner.Config.xml holds
+			typeof(frmMain).GetField("m_oAppProps", m_cAll).SetValue(m_oMain, new ApplicationProps());
 			m_oMain.Show();
 			Application.DoEvents();
 		}
