@@ -67,6 +67,7 @@ namespace PhoneCtlDesigner {
                         m_sRootNode = "<" + l_sCMDLine.Substring(i + 1) + "/>";
                         m_sCurrentMode = l_sCMDLine.Substring(i + 1);
                     } else {
+                        m_sRootNode = "<Other/>";
                         m_sCurrentMode = "***";
                     }
                 }
@@ -112,7 +113,8 @@ namespace PhoneCtlDesigner {
                 case "Switch mode":
                     {
                         m_fOther = !m_fOther;
-                        if (m_fOther) m_sCurrentMode = "***";
+                        m_sCurrentMode = m_fOther ? "***" : "PhoneControl";
+                        m_sRootNode = m_fOther ? "<Other/>" : "<PhoneControl/>";
                         SwitchMode();
                         break;
                     }
@@ -271,7 +273,7 @@ namespace PhoneCtlDesigner {
                         // The loop casts every child of the panel to zCtlContainer, so the panel
                         // must hold only those controls. InFront is set on every control, so
                         // afterwards only the selected ones are marked in front.
-                        foreach (zCtlContainer l_oSelCtl in this.m_oCurrentPanel.Controls) {
+                        foreach (zCtlContainer l_oSelCtl in GetAllControls()) {
                             if (l_oSelCtl.Selected) {
                                 l_oSelCtl.BringToFront();
                                 l_oSelCtl.InFront = true;
@@ -285,7 +287,7 @@ namespace PhoneCtlDesigner {
                     {
                         // This is the reverse of Bring2front: the selected controls become
                         // not-in-front and all the others become in-front.
-                        foreach (zCtlContainer l_oSelCtl in this.m_oCurrentPanel.Controls) {
+                        foreach (zCtlContainer l_oSelCtl in GetAllControls()) {
                             if (l_oSelCtl.Selected) {
                                 l_oSelCtl.SendToBack();
                                 l_oSelCtl.InFront = false;
@@ -452,6 +454,23 @@ namespace PhoneCtlDesigner {
 			}
 		}
 
+		/// <summary>
+		/// Selects every shown control that the rubber band touches; the grid shows the last one. The
+		/// band is dragged in any direction and is cleared, so a later plain click selects nothing.
+		/// </summary>
+		private void ApplySelection() {
+			Rectangle l_oRect = Rectangle.FromLTRB(Math.Min(m_oSelectRect.Left, m_oSelectRect.Right), Math.Min(m_oSelectRect.Top, m_oSelectRect.Bottom),
+				Math.Max(m_oSelectRect.Left, m_oSelectRect.Right), Math.Max(m_oSelectRect.Top, m_oSelectRect.Bottom));
+			this.m_oSelectRect = Rectangle.Empty;
+			if (l_oRect.Width == 0 || l_oRect.Height == 0) return;
+			foreach (zCtlContainer l_oCtl in this.m_oCurrentPanel.Controls) {
+				if (l_oCtl.Visible && l_oCtl.Bounds.IntersectsWith(l_oRect)) {
+					l_oCtl.Selected = true;
+					this.grdProps.SelectedObject = l_oCtl.PropertyObject;
+				}
+			}
+		}
+
 		private void pnlWindow_BackgroundImageChanged(object sender, System.EventArgs e) {
 			if (!this.m_fBitmapChange) {
 				this.m_fBitmapChange = true;
@@ -485,6 +504,13 @@ namespace PhoneCtlDesigner {
 			if (this.grdProps.SelectedObject.Equals(this.m_oWindowProps)) {
 				this.SetWindowProperty(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
 			} else {
+                // The grid has already written the new value into the property object. It is put
+                // back, so that the undo buffer keeps the old value and a refused Id change below
+                // leaves the old Id.
+                object l_oValue = e.ChangedItem.Value;
+                if (e.ChangedItem.PropertyDescriptor.ComponentType.IsInstanceOfType(this.grdProps.SelectedObject)) {
+                    e.ChangedItem.PropertyDescriptor.SetValue(this.grdProps.SelectedObject, e.OldValue);
+                }
                 // In the normal mode an Id change ends here, so it is never pushed to the selected
                 // controls. In the alternate mode the control list entries are renamed from the
                 // old Id to the new one first.
@@ -492,14 +518,14 @@ namespace PhoneCtlDesigner {
                     if (m_fOther) {
                         for (int i = 0; i < lstControls.Items.Count; i++) {
                             if (lstControls.Items[i].ToString() == e.OldValue.ToString()) {
-                                lstControls.Items[i] = e.ChangedItem.Value;
+                                lstControls.Items[i] = l_oValue;
                             }
                         }
                     } else {
                         return;
                     }
                 }
-				this.SetPropertyOnSelected(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
+				this.SetPropertyOnSelected(e.ChangedItem.Label.ToString(), l_oValue);
 			}
 			Screenshot(false);
 		}
