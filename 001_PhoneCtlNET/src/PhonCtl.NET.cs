@@ -275,6 +275,7 @@ namespace PhoneCtl.NET {
 				string	sId			= null;
 				string	sArgs		= null;
 				foreach (XmlNode node in lst) {
+					sId = sState = sAction = sCmd = sWin = sProc = sDesc = sArgs = null;
 					Tools.ApplySetting(node.Attributes.GetNamedItem("id"), ref sId);
 					// A mapping entry applies when the key definition named by its id matches the
 					// phone key; only the first matching entry with a fitting state runs, because
@@ -668,7 +669,7 @@ namespace PhoneCtl.NET {
 		}
 
 		private void HideToolTip(object pi_oState) {
-			m_oTooltip.Hide();
+			BeginInvoke(new MethodInvoker(m_oTooltip.Hide));
 			if (m_oTmrHideTooltip != null) {
 				m_oTmrHideTooltip.Dispose();
 				m_oTmrHideTooltip = null;
@@ -959,15 +960,23 @@ namespace PhoneCtl.NET {
 		}
 
 		private bool IsInCall() {
+			// In "oncall" mode the headset is connected while a call is in progress.
+			bool fHeadsetOnCall = m_oBTH != null  &&  m_fControlHeadset  &&  !m_fHSPOnStartup;
 			if (m_fIsInCall) {
 				btnHangUp.Enabled = true;
 				SendRemoteEvent("<InCall>True</InCall>");
+				if (fHeadsetOnCall  &&  !pnlHeadset.Visible) {
+					ConnectBTHeadset(m_sBTDevice, true);
+				}
 				return true;
 			}
 			// The call state is cleared on the UI and remote side only when neither a call nor
 			// ringing is active.
 			if (!m_fIsInCall  &&  !m_fIsRinging) {
 				SendRemoteEvent("<InCall>False</InCall>");
+				if (fHeadsetOnCall  &&  pnlHeadset.Visible) {
+					ConnectBTHeadset(m_sBTDevice, false);
+				}
 				btnHangUp.Enabled = false;
 				if (! pnlDial.Visible  &&  btnAccept.Enabled) {
 					btnAccept.Enabled = false;

@@ -854,7 +854,7 @@ namespace PhoneCtl.NET
 						// The caller's photo is a JPEG in the Photos folder, named after the
 						// caller's name. A missing or unreadable file just leaves the label
 						// without an image.
-						string sFileName = Application.StartupPath + "\\Photos\\" + m_sCurCallerName + ".jpg";
+						string sFileName = Application.StartupPath + "/Photos/" + m_sCurCallerName + ".jpg";
 						FileInfo fInfo = new FileInfo(sFileName);
 						if (fInfo.Exists)
 						{
@@ -1058,7 +1058,7 @@ namespace PhoneCtl.NET
 		private void btnUsr_Click(object sender, System.EventArgs e)
 		{
 			string[] sParts;
-			string sTag = ((zControls.zButton)sender).Tag.ToString();
+			string sTag = (string)((zControls.zButton)sender).Tag;
 
 			if (sTag != null)
 			{
@@ -1068,6 +1068,8 @@ namespace PhoneCtl.NET
 				sParts = sTag.Split("::".ToCharArray());
 				if (sParts.Length > 2)
 				{
+					// the value is all after "::", colons included (Bluetooth addresses)
+					sParts[2] = sTag.Substring(sTag.IndexOf("::") + 2);
 					switch (sParts[0].ToLower()) 
 					{
 						case "script":
