@@ -88,7 +88,7 @@ namespace PhoneCtl.NET {
 								// "bfrm"	Battery charge level indicator
 								//			0	Battery is exhausted, or phone is going to power off
 								//			1-7	Battery charge level*, 7 is fully charged
-								iBatt = Int32.Parse(result[1]);
+								iBatt = Int32.Parse(result[1]) * 100 / 7;
 								ApplyBatteryStatus(m_iChargerConn, iBatt);
 								break;
 							case 2:

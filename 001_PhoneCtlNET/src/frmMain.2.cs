@@ -37,8 +37,8 @@ namespace PhoneCtl.NET
 			
 			string sCurDesignFile = m_sDesignFileDay;
 
-			if (!m_dtDayTime.Equals(null) &&
-				!m_dtNightTime.Equals(null) &&
+			if (!m_dtDayTime.Equals(DateTime.MinValue) &&
+				!m_dtNightTime.Equals(DateTime.MinValue) &&
 				m_sDesignFileNight != null)
 			{
 				// The night window wraps past midnight. With night at 22:00 and day at 07:00,

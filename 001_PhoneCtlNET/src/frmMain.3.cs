@@ -114,6 +114,7 @@ namespace PhoneCtl.NET
 					objSetting.ApplySetting(oXMLNode.Attributes.GetNamedItem("port"), ref this.m_iMeedioPort);
 					// The password is only decrypted when the attribute produced a value.
 					// Otherwise m_sMeedioPwd keeps whatever it held before.
+					sBuffer = null;
 					objSetting.ApplySetting(oXMLNode.Attributes.GetNamedItem("password"), ref sBuffer);
 					if(sBuffer != null)
 					{
@@ -138,6 +139,7 @@ namespace PhoneCtl.NET
 				objSetting.ApplySetting(oXMLNode.Attributes.GetNamedItem("processName"), ref this.m_sOSKProcName);
 			}
 
+			sBuffer = null;
 			oXMLNode = objSetting.ApplySetting(oXMLDoc.SelectSingleNode(sNodePath + "/" + "MainVolumeOnCall"), ref sBuffer);
 			if(oXMLNode != null)
 			{
@@ -154,6 +156,7 @@ namespace PhoneCtl.NET
 				}
 			}
 
+			sBuffer = null;
 			oXMLNode = objSetting.ApplySetting(oXMLDoc.SelectSingleNode(sNodePath + "/" + "MainVolumeOnSMS"), ref sBuffer);
 			if(oXMLNode != null)
 			{

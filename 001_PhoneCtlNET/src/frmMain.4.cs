@@ -921,8 +921,8 @@ namespace PhoneCtl.NET
 				m_oTmrCheckPhone = null;
 			}
 
-			// Wait for "inprocess"-operations to finish - happens on slow connections  
-			while (m_fSendInProcess) 
+			// Wait for "inprocess"-operations and a running status check to finish - happens on slow connections  
+			while (m_fSendInProcess || m_fCheckPhone) 
 			{
 				System.Threading.Thread.Sleep(200);
 				System.Windows.Forms.Application.DoEvents();

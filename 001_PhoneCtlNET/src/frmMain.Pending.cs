@@ -8,11 +8,125 @@ namespace PhoneCtl.NET
 	public partial class frmMain : System.Windows.Forms.Form
 	{
 		// [001-status] issue 6
-		private bool CheckInCall() { throw new NotImplementedException(); }
-		private void SetBatteryStatus() { throw new NotImplementedException(); }
-		private void ApplyBatteryStatus(int pi_iCharger, int pi_iLevel) { throw new NotImplementedException(); }
-		private void ApplySignalQuality(int pi_iQuality) { throw new NotImplementedException(); }
-		private void GetOperator() { throw new NotImplementedException(); }
+		/// <summary>
+		/// Asks the phone whether a call is in progress, with +CLCC (a call listed that is not an
+		/// incoming one still to be taken) or +CPAS (4 = call in progress), as the configuration
+		/// chooses. Without either, or without an answer, the +CIEV call indicator's state stays.
+		/// </summary>
+		private bool CheckInCall()
+		{
+			string sRes = null;
+			if (m_fUseCLCC)
+			{
+				SendATCommand(m_sCLCC);
+				if (IsOK(m_sRecvBuffer))
+				{
+					bool fInCall = false;
+					while ((sRes = GetStringAfter(m_sEOL + m_sCLCC + ": ", true)) != null)
+					{
+						// id,dir,stat,...: stat 4 (incoming) and 5 (waiting) are not taken yet
+						string[] asFields = sRes.Split(',');
+						fInCall |= asFields.Length > 2 && asFields[2] != "4" && asFields[2] != "5";
+					}
+					return fInCall;
+				}
+			}
+			else if (m_fUseCPAS)
+			{
+				SendATCommand(m_sCPAS);
+				if (IsOK(m_sRecvBuffer))
+				{
+					return GetStringAfter(m_sEOL + m_sCPAS + ": ", true) == "4";
+				}
+			}
+			return m_fIsInCall;
+		}
+
+		/// <summary>
+		/// Shows the +CBC answer in the receive buffer: bcs 1 = charger connected (2 on the +CIEV
+		/// charger scale, else 1), bcl = level in percent.
+		/// </summary>
+		private void SetBatteryStatus()
+		{
+			string sRes = GetStringAfter(m_sEOL + m_sCBC + ": ", true);
+			if (sRes != null)
+			{
+				string[] asFields = sRes.Split(',');
+				if (asFields.Length > 1)
+				{
+					m_iChargerConn = (asFields[0] == "1") ? 2 : 1;
+					ApplyBatteryStatus(m_iChargerConn, Convert.ToInt32(asFields[1]));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Shows the battery level (percent) in its panel, with the low image at 20 % and below and
+		/// the very low one, flashing while no charger is connected (+CIEV charger 2), at 10 % and
+		/// below; remote clients get it as BatteryStatus.
+		/// </summary>
+		private void ApplyBatteryStatus(int pi_iCharger, int pi_iLevel)
+		{
+			bool fCharging = (pi_iCharger == 2);
+			m_iBatteryLevel = pi_iLevel;
+			pnlBatteryLevel.Text = pi_iLevel + "%";
+			pnlBatteryLevel.BackgndImage = (pi_iLevel > 20) ? null : m_oImgBattery[(pi_iLevel > 10) ? 0 : 1];
+			if (pi_iLevel <= 10 && !fCharging)
+			{
+				if (m_oTmrFlashBattery == null)
+				{
+					m_oTmrFlashBattery = new System.Threading.Timer(new System.Threading.TimerCallback(FlashBattery), null, 1000, 1000);
+				}
+			}
+			else if (m_oTmrFlashBattery != null)
+			{
+				m_oTmrFlashBattery.Dispose();
+				m_oTmrFlashBattery = null;
+				pnlBatteryLevel.Transparency = m_iOrgBatTransparency;
+			}
+			SendRemoteEvent(String.Format("<BatteryStatus value=\"{0}\" charging=\"{1}\"/>", pi_iLevel, fCharging ? 1 : 0));
+		}
+
+		/// <summary>
+		/// Shows a +CSQ signal quality (0-31, 99 = not known) as 0 to 6 bars, five steps a bar:
+		/// the bars above it are dimmed. Remote clients get it as SignalQuality.
+		/// </summary>
+		private void ApplySignalQuality(int pi_iQuality)
+		{
+			zControls.zPanel[] aoBars = { pnlSQ1, pnlSQ2, pnlSQ3, pnlSQ4, pnlSQ5, pnlSQ6 };
+			m_iSignalStrength = pi_iQuality;
+			m_iSignalBars = (pi_iQuality == 99) ? 0 : Math.Min(6, (pi_iQuality + 4) / 5);
+			for (int i = 0; i < aoBars.Length; i++)
+			{
+				aoBars[i].Transparency = (i < m_iSignalBars) ? m_iOrgQSTransparency : m_iOrgQSTransparency / 5;
+			}
+			SendRemoteEvent(String.Format("<SignalQuality value=\"{0}\" bars=\"{1}\"/>", m_iSignalStrength, m_iSignalBars));
+		}
+
+		/// <summary>
+		/// Reads the network with +COPS? and shows its name: a numeric code (format 2) is looked up
+		/// in PhoneCtl.NetCodes.xml and stays as it is when not found there. Remote clients get it
+		/// as Operator.
+		/// </summary>
+		private void GetOperator()
+		{
+			SendATCommand(m_sCOPS + "?");
+			if (IsOK(m_sRecvBuffer))
+			{
+				string sRes = GetStringAfter(m_sEOL + m_sCOPS + ": ", true);
+				string[] asFields = (sRes == null) ? new string[0] : sRes.Split(',');
+				m_sOperator = null;
+				if (asFields.Length > 2)
+				{
+					m_sOperator = asFields[2].Trim('"');
+					string sName = (asFields[1] == "2") ? ParseOperatorCode(m_sOperator) : null;
+					m_sOperator = sName ?? m_sOperator;
+					SendRemoteEvent("<Operator>" + System.Security.SecurityElement.Escape(m_sOperator) + "</Operator>");
+				}
+				pnlOperator.Text = m_sOperator;
+				pnlOperator.Visible = (m_sOperator != null);
+			}
+		}
 
 		// [001-calls] issue 7
 		private void DialEntry(int pi_iSlot) { throw new NotImplementedException(); }

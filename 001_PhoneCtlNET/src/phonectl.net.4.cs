@@ -411,7 +411,7 @@ namespace PhoneCtl.NET
 			}
 
 			//Check design-switch
-			if (!m_dtDayTime.Equals(null) && !m_dtNightTime.Equals(null) && m_sDesignFileNight != null)
+			if (!m_dtDayTime.Equals(DateTime.MinValue) && !m_dtNightTime.Equals(DateTime.MinValue) && m_sDesignFileNight != null)
 			{
 				// Night covers the time from the night start to midnight and from midnight to the
 				// day start. This assumes the night time is later than the day time.
@@ -435,17 +435,30 @@ namespace PhoneCtl.NET
 				if (DateTime.Now.Subtract(m_dtDayTime).Days != 0 && m_fAutoDayTime)
 				{
 					string sTime = ParseSunTimes(true);
-					m_dtDayTime = DateTime.Parse(sTime);
+					if (sTime != null)
+					{
+						m_dtDayTime = DateTime.Parse(sTime);
+					}
 				}
 				if (DateTime.Now.Subtract(m_dtNightTime).Days != 0 && m_fAutoNightTime)
 				{
 					string sTime = ParseSunTimes(false);
-					m_dtNightTime = DateTime.Parse(sTime);
+					if (sTime != null)
+					{
+						m_dtNightTime = DateTime.Parse(sTime);
+					}
 				}
 			}
 			// The timer is one-shot and re-armed only here, at the end of each run. If an
 			// exception escapes above, polling stops.
-			m_oTmrCheckPhone.Change(m_iCheckPhoneTimeout, System.Threading.Timeout.Infinite);
+			try
+			{
+				m_oTmrCheckPhone.Change(m_iCheckPhoneTimeout, System.Threading.Timeout.Infinite);
+			}
+			catch (Exception)
+			{
+				// the window has closed meanwhile and dropped the timer
+			}
 		}
 
 		/// <summary>Enable buttons after timer is fired</summary>

@@ -258,8 +258,17 @@ namespace AxMSCommLib
 
 		private void CloseStreams()
 		{
-			if (m_oReadStream != null) m_oReadStream.Close();
-			if (m_oWriteStream != null) m_oWriteStream.Close();
+			foreach (FileStream oStream in new FileStream[] { m_oReadStream, m_oWriteStream })
+			{
+				try
+				{
+					if (oStream != null) oStream.Close();
+				}
+				catch (IOException)
+				{
+					// the device is gone: what is left to write is dropped
+				}
+			}
 			m_oReadStream = null;
 			m_oWriteStream = null;
 		}

@@ -188,9 +188,6 @@ namespace PhoneControl.Tests
 				SetField("m_iReconnectTimeout", Timeout.Infinite);
 				System.Threading.Timer oReconnect = Field<System.Threading.Timer>("m_oTmrReconnect");
 				if (oReconnect != null) oReconnect.Change(Timeout.Infinite, Timeout.Infinite);
-				// no status check may be running when Closing drops its timer
-				SetField("m_fCheckTimerStopped", true);
-				WaitUntil(() => !Field<bool>("m_fCheckPhone"));
 				Ui(() => Form.Close());
 				m_oUiThread.Join(20000);
 				Application.ThreadException -= OnThreadException;
