@@ -753,7 +753,7 @@ namespace PhoneCtl.NET {
 
 		private void ReConnect(object pi_oState) {
 			DelegateReInitPhone	dri = new DelegateReInitPhone(this.ReInitPhone);
-			dri((bool)pi_oState);
+			Invoke(dri, pi_oState);
 			// The timer stops only once the port is open and initialisation completed; otherwise
 			// it is re-armed for another attempt.
 			if (comMain.PortOpen  &&  m_fInitDone) {

@@ -786,7 +786,8 @@ namespace PhoneCtl.NET
 			}
 			if(m_iEscalationLevel >= 2)
 			{
-				ReInitPhone();
+				// on the window's thread: a status check or a remote client may have timed out
+				Invoke(new DelegateReInitPhone(ReInitPhone), false);
 			}
 		}
 
