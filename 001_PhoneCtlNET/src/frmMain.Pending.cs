@@ -145,13 +145,155 @@ namespace PhoneCtl.NET
 		private bool SendSMS(string pi_sNumber, string pi_sText) { throw new NotImplementedException(); }
 
 		// [001-keys] issue 10 (and the body of DoUserScript in frmMain.5.cs)
-		private void DoSwitchMap(string pi_sMap, string pi_sDesc) { throw new NotImplementedException(); }
-		private void ToggleRemoteKeyLocking() { throw new NotImplementedException(); }
-		private void DoSay(string pi_sText) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Makes the key map named by its file, as UseKeyMap names it, the current one; an empty name takes the next
+		/// map of the config. pnlKeymap shows the given description, else the map's own.
+		/// </summary>
+		private void DoSwitchMap(string pi_sMap, string pi_sDesc)
+		{
+			int iMap = Array.IndexOf(m_sKeyMapFiles, pi_sMap);
+			if (iMap < 0 && (pi_sMap == null || pi_sMap == ""))
+			{
+				iMap = (m_iCurKeyMapFile + 1) % m_sKeyMapFiles.Length;
+			}
+			if (iMap < 0)
+			{
+				WriteLog("Keymap \"" + pi_sMap + "\" is not configured!");
+				return;
+			}
+			m_iCurKeyMapFile = iMap;
+			m_sKeyMapFile = m_sKeyMapFiles[iMap];
+			InitKeyMapSettings();
+			if (pi_sDesc != null && pi_sDesc != "")
+			{
+				pnlKeymap.Text = pi_sDesc;
+			}
+		}
+
+		/// <summary>
+		/// Locks or unlocks the phone's keys for the key map, and the phone itself where the map allows it.
+		/// </summary>
+		private void ToggleRemoteKeyLocking()
+		{
+			m_fRemoteKeysLocked = !m_fRemoteKeysLocked;
+			if (m_fLockPhone)
+			{
+				LockPhone(m_fRemoteKeysLocked);
+			}
+			SetRemoteKeyState();
+			pnlInfo.Text = m_fRemoteKeysLocked ? m_sKeysLocked : m_sKeysUnlocked;
+			pnlInfo.Show();
+			TimerHideState oState = new TimerHideState(pnlInfo);
+			oState.Timer = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), oState, m_iHidePanelTimeout, 0);
+			Invalidate();
+		}
+
+		/// <summary>
+		/// Reads the text aloud, without waiting; nothing when SpeechEnabled is off.
+		/// </summary>
+		private void DoSay(string pi_sText)
+		{
+			if (m_oVoice != null)
+			{
+				((SpeechLib.SpVoice)m_oVoice).Speak(pi_sText, SpeechLib.SpeechVoiceSpeakFlags.SVSFlagsAsync);
+			}
+		}
 
 		// [001-bluetooth] issue 11
-		private void ConnectBTHeadset(string pi_sDevice, bool pi_fConnect) { throw new NotImplementedException(); }
-		private void ConnectBTSerial(string pi_sDevice, bool pi_fConnect, bool pi_fDUN) { throw new NotImplementedException(); }
+		/// <summary>
+		/// With UseBTManager: creates the Bluetooth helper once, with its events handled on the UI thread, finds the
+		/// devices and connects the headset where the mode says at start-up. Each time it connects the configured
+		/// device's serial link, before the port opens.
+		/// </summary>
+		private void InitBTManager()
+		{
+			if (!m_fUseBT)
+			{
+				return;
+			}
+			if (m_oBTH == null)
+			{
+				zBTHelper.BTHelper oBTH = new zBTHelper.BTHelper();
+				if (oBTH.DeviceUp() == 0)
+				{
+					WriteLog("Bluetooth stack is not running!");
+					return;
+				}
+				oBTH.InitSPP();
+				oBTH.InitDUN();
+				oBTH.InitHSP();
+				oBTH.SPPStateChange += delegate(zBTHelper.BTDevice oDevice, short iPort, bool fConnected) { BeginInvoke(new zBTHelper.BTHelper.SPPStateChangeHandler(m_oBTH_SPPStateChange), oDevice, iPort, fConnected); };
+				oBTH.DUNStateChange += delegate(zBTHelper.BTDevice oDevice, short iPort, bool fConnected) { BeginInvoke(new zBTHelper.BTHelper.SPPStateChangeHandler(m_oBTH_DUNStateChange), oDevice, iPort, fConnected); };
+				oBTH.HSPStateChange += delegate(zBTHelper.BTDevice oDevice, int iHandle, int iStatus) { BeginInvoke(new zBTHelper.BTHelper.HSPStateChangeHandler(m_oBTH_HSPStateChange), oDevice, iHandle, iStatus); };
+				System.Threading.ManualResetEvent oFound = new System.Threading.ManualResetEvent(false);
+				oBTH.InquiryComplete += delegate(int iFound) { oFound.Set(); };
+				oBTH.StartInquiry();
+				oFound.WaitOne(12000, false);
+				m_oBTH = oBTH;
+				if (m_fControlHeadset && m_fHSPOnStartup)
+				{
+					ConnectBTHeadset(m_sBTDevice, true);
+				}
+			}
+			ConnectBTSerial(m_sBTDevice, true, false);
+		}
+
+		private void ConnectBTHeadset(string pi_sDevice, bool pi_fConnect)
+		{
+			zBTHelper.BTDevice oDevice = zBTHelper.BTDevice.FindDevice(pi_sDevice);
+			if (oDevice == null)
+			{
+				WriteLog("Bluetooth device '" + pi_sDevice + "' not found!");
+			}
+			else if (pi_fConnect)
+			{
+				m_oBTH.HSPConnect(oDevice);
+			}
+			else
+			{
+				m_oBTH.HSPDisconnect(oDevice);
+			}
+		}
+
+		/// <summary>
+		/// Connects the device's serial port (SPP) or dial-up (DUN) service, unless it is connected, or disconnects it.
+		/// </summary>
+		private void ConnectBTSerial(string pi_sDevice, bool pi_fConnect, bool pi_fDUN)
+		{
+			zBTHelper.BTDevice oDevice = zBTHelper.BTDevice.FindDevice(pi_sDevice);
+			zBTHelper.BTService oService = null;
+			if (oDevice != null)
+			{
+				m_oBTH.RefreshServices(oDevice);
+				oService = oDevice.FindService(pi_fDUN ? zBTHelper.BTHelper.GuidDUN : zBTHelper.BTHelper.GuidSPP);
+			}
+			if (oService == null)
+			{
+				WriteLog("Bluetooth device '" + pi_sDevice + "' with " + (pi_fDUN ? "DUN" : "SPP") + " not found!");
+			}
+			else if (pi_fConnect && oService.ConnectedPort == 0)
+			{
+				if (pi_fDUN)
+				{
+					m_oBTH.DUNConnect(oDevice);
+				}
+				else
+				{
+					m_oBTH.SPPConnect(oDevice, oService.Name);
+				}
+			}
+			else if (!pi_fConnect && oService.ConnectedPort != 0)
+			{
+				if (pi_fDUN)
+				{
+					m_oBTH.DUNDisconnect((short)oService.ConnectedPort);
+				}
+				else
+				{
+					m_oBTH.SPPDisconnect((short)oService.ConnectedPort);
+				}
+			}
+		}
 	}
 }
 

@@ -1071,7 +1071,7 @@ namespace PhoneCtl.NET
 		private void btnUsr_Click(object sender, System.EventArgs e)
 		{
 			string[] sParts;
-			string sTag = ((zControls.zButton)sender).Tag.ToString();
+			string sTag = (string)((zControls.zButton)sender).Tag;
 
 			if (sTag != null)
 			{
@@ -1081,6 +1081,8 @@ namespace PhoneCtl.NET
 				sParts = sTag.Split("::".ToCharArray());
 				if (sParts.Length > 2)
 				{
+					// the value is all after "::", colons included (Bluetooth addresses)
+					sParts[2] = sTag.Substring(sTag.IndexOf("::") + 2);
 					switch (sParts[0].ToLower()) 
 					{
 						case "script":
