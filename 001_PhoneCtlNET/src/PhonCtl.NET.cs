@@ -95,7 +95,7 @@ namespace PhoneCtl.NET {
 								// "bfrm"	Battery charge level indicator
 								//			0	Battery is exhausted, or phone is going to power off
 								//			1-7	Battery charge level*, 7 is fully charged
-								iBatt = Int32.Parse(result[1]);
+								iBatt = Int32.Parse(result[1]) * 100 / 7;
 								ApplyBatteryStatus(m_iChargerConn, iBatt);
 								break;
 							case 2:
@@ -761,7 +761,7 @@ namespace PhoneCtl.NET {
 
 		private void ReConnect(object pi_oState) {
 			DelegateReInitPhone	dri = new DelegateReInitPhone(this.ReInitPhone);
-			dri((bool)pi_oState);
+			Invoke(dri, pi_oState);
 			// The timer stops only once the port is open and initialisation completed; otherwise
 			// it is re-armed for another attempt.
 			if (comMain.PortOpen  &&  m_fInitDone) {
