@@ -114,7 +114,8 @@ namespace PhoneControl.Tests
 				}
 				Assert.Contains("CMD AT+CMGR=4", oRun.PhoneLines);
 				zPanel oPanel = oRun.Field<zPanel>("pnlReadSMS");
-				Assert.True(oRun.Ui(() => oPanel.Visible));
+				// shown by the UI thread, which alone draws it
+				Assert.True(oRun.Ui(() => oPanel.Visible && !oPanel.InvokeRequired));
 				Assert.Matches(@"^\d\d\.\d\d\.\d{4} .*\r\nSMS from \+4915199999999\r\n\r\nHello <neighbour> & co$", oRun.Ui(() => oPanel.Text));
 
 				// a second SMS while the panel is open is shown in it
