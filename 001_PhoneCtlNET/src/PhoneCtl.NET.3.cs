@@ -449,6 +449,7 @@ namespace PhoneCtl.NET
 					case "/O":  iWrkIdx = 4; break;
 					case "/@":  iWrkIdx = 5; break;
 					case "/DT": iWrkIdx = 6; break;
+					default:    iWrkIdx = 0; break;
 				}
 
 				((string[]) xItem.ItemObj)[iWrkIdx] = sNumber;
@@ -460,8 +461,10 @@ namespace PhoneCtl.NET
 			}
 
 			lstNames.Refresh();
-			// Throws if the phone book has no rows, because index 0 does not exist then.
-			lstNames.SelectedIndex = 0;
+			if (lstNames.Items.Count > 0)
+			{
+				lstNames.SelectedIndex = 0;
+			}
 		}
 
 		#endregion

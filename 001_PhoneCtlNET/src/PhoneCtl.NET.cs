@@ -20,7 +20,6 @@ namespace PhoneCtl.NET {
     /// <summary>
     /// Reads the skin file and applies it to the main window, its buttons, list boxes and panels. A
     /// setting whose node is missing keeps the value already held in its variable or field.
-    /// Suspends layout and never resumes it here, so the caller has to resume layout afterwards.
     /// </summary>
     private void InitDesignSettings(string pi_sDesignFile) {
       XmlDocument oDesignDoc = new XmlDocument();
@@ -280,6 +279,7 @@ namespace PhoneCtl.NET {
       btnNoPhone.Location = pnlQS.Location;
       btnNoPhone.Size = pnlQS.Size;
       pnlBatteryLevel.CustomDrawn = true;
+      this.ResumeLayout();
     }
     /// <summary>
     /// Loads the predefined SMS texts, sorted. Returns false and logs when the file cannot be read

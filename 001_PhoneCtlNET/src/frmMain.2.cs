@@ -418,6 +418,7 @@ namespace PhoneCtl.NET
 			if (m_fIsSymbianOS)
 			{
 				m_oSymbianContacts = new SymbianConnector.SymbianContacts();
+				((SymbianConnector.SymbianContacts)m_oSymbianContacts).DoEvents += new EventHandler(m_oSymbianContacts_DoEvents);
 				// The secondary port is opened only when a Symbian port number is given. It always
 				// uses 1200 baud, no parity, 8 data bits and 1 stop bit.
 				if (m_iSymbianPort != 0)

@@ -135,7 +135,7 @@ namespace PhoneCtl.NET
 				oMyTools.ApplySetting(oXmlNode.Attributes.GetNamedItem("id"), ref sNameOrId);
 				if(sNameOrId==null)
 				{
-					iWantedId = 0;
+					sNameOrId = m_oPhoneBooks[0].Name;
 				}
 				foreach(PhoneCtlPB oCurPB in m_oPhoneBooks)
 				{
