@@ -133,6 +133,7 @@ namespace PhoneControl.Tests
 				XmlElement oReceived = oRun.Config.CreateElement("PhoneBookLocation");
 				oReceived.SetAttribute("id", "3");
 				oReceived.SetAttribute("name", "Received");
+				oReceived.SetAttribute("static", "false");
 				oReceived.InnerText = "RC";
 				oRun.Config.SelectSingleNode("descendant::Communication").InsertAfter(oReceived, oRun.Config.SelectSingleNode("descendant::PhoneBookLocation[@id='2']"));
 				oRun.StartPhone();
