@@ -411,7 +411,7 @@ namespace PhoneCtl.NET
 			}
 
 			//Check design-switch
-			if (!m_dtDayTime.Equals(null) && !m_dtNightTime.Equals(null) && m_sDesignFileNight != null)
+			if (!m_dtDayTime.Equals(DateTime.MinValue) && !m_dtNightTime.Equals(DateTime.MinValue) && m_sDesignFileNight != null)
 			{
 				// Night covers the time from the night start to midnight and from midnight to the
 				// day start. This assumes the night time is later than the day time.
@@ -435,17 +435,30 @@ namespace PhoneCtl.NET
 				if (DateTime.Now.Subtract(m_dtDayTime).Days != 0 && m_fAutoDayTime)
 				{
 					string sTime = ParseSunTimes(true);
-					m_dtDayTime = DateTime.Parse(sTime);
+					if (sTime != null)
+					{
+						m_dtDayTime = DateTime.Parse(sTime);
+					}
 				}
 				if (DateTime.Now.Subtract(m_dtNightTime).Days != 0 && m_fAutoNightTime)
 				{
 					string sTime = ParseSunTimes(false);
-					m_dtNightTime = DateTime.Parse(sTime);
+					if (sTime != null)
+					{
+						m_dtNightTime = DateTime.Parse(sTime);
+					}
 				}
 			}
 			// The timer is one-shot and re-armed only here, at the end of each run. If an
 			// exception escapes above, polling stops.
-			m_oTmrCheckPhone.Change(m_iCheckPhoneTimeout, System.Threading.Timeout.Infinite);
+			try
+			{
+				m_oTmrCheckPhone.Change(m_iCheckPhoneTimeout, System.Threading.Timeout.Infinite);
+			}
+			catch (Exception)
+			{
+				// the window has closed meanwhile and dropped the timer
+			}
 		}
 
 		/// <summary>Enable buttons after timer is fired</summary>
@@ -854,7 +867,7 @@ namespace PhoneCtl.NET
 						// The caller's photo is a JPEG in the Photos folder, named after the
 						// caller's name. A missing or unreadable file just leaves the label
 						// without an image.
-						string sFileName = Application.StartupPath + "\\Photos\\" + m_sCurCallerName + ".jpg";
+						string sFileName = Application.StartupPath + "/Photos/" + m_sCurCallerName + ".jpg";
 						FileInfo fInfo = new FileInfo(sFileName);
 						if (fInfo.Exists)
 						{
@@ -1058,7 +1071,7 @@ namespace PhoneCtl.NET
 		private void btnUsr_Click(object sender, System.EventArgs e)
 		{
 			string[] sParts;
-			string sTag = ((zControls.zButton)sender).Tag.ToString();
+			string sTag = (string)((zControls.zButton)sender).Tag;
 
 			if (sTag != null)
 			{
@@ -1068,6 +1081,8 @@ namespace PhoneCtl.NET
 				sParts = sTag.Split("::".ToCharArray());
 				if (sParts.Length > 2)
 				{
+					// the value is all after "::", colons included (Bluetooth addresses)
+					sParts[2] = sTag.Substring(sTag.IndexOf("::") + 2);
 					switch (sParts[0].ToLower()) 
 					{
 						case "script":

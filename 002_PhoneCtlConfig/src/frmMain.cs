@@ -791,6 +791,9 @@ namespace PhoneCtlConfig
 		private void SetupTreeView()
 		{
 			this.Cursor = Cursors.WaitCursor;
+			// The rebuild replaces every tree node, so the current one is found again by its path.
+			string sPath = (m_oCurTreeNode != null ? m_oCurTreeNode.FullPath : null);
+			m_oCurTreeNode = null;
 			try
 			{
 				XmlNode oAttr = ((XmlNamedNodeMap)m_oXMLCfg.DocumentElement.Attributes).GetNamedItem("id");
@@ -806,6 +809,10 @@ namespace PhoneCtlConfig
 				{
 					// expand first "level" node
 					tvwMain.Nodes[0].Expand();
+				}
+				if (sPath != null)
+				{
+					this.FindNode(tvwMain.Nodes[0],sPath);
 				}
 			}
 			catch (Exception) 
@@ -1055,6 +1062,7 @@ namespace PhoneCtlConfig
 					this.btnAppendChild.Enabled = true;
 				}
 			}
+			mnuInsert.MenuItems.Clear();
 			mnuInsert.MergeMenu(mnuPopupAppend);
 
 			if (oNode != null)
@@ -1520,6 +1528,7 @@ namespace PhoneCtlConfig
 				sAttribName = sAttribName.Replace(".","");
 				XmlNode oTmpNode = m_oXMLCfg.CreateElement(sAttribName);
 				((XmlNode)m_oCurTreeNode.Tag).AppendChild(oTmpNode);
+				this.Dirty = true;
 				// The path is taken before the rebuild because SetupTreeView replaces every tree
 				// node. The parent is selected again afterwards.
 				string sPath = m_oCurTreeNode.FullPath;
@@ -1539,6 +1548,7 @@ namespace PhoneCtlConfig
 			{
 				XmlNode oTmpNode = (XmlNode)this.tvwMain.SelectedNode.Tag;
 				oTmpNode.ParentNode.RemoveChild(oTmpNode);
+				this.Dirty = true;
 				// After deletion the previous sibling is selected, or the parent if the node was
 				// the first child.
 				TreeNode oSelNode = (m_oCurTreeNode.PrevNode != null ? m_oCurTreeNode.PrevNode : m_oCurTreeNode.Parent);
@@ -1572,6 +1582,7 @@ namespace PhoneCtlConfig
 			{
 				XmlNode oTmpNode = (XmlNode)m_oCurTreeNode.Tag;
 				((XmlNode)this.tvwMain.SelectedNode.Tag).ParentNode.InsertAfter(oTmpNode.CloneNode(true),oTmpNode);
+				this.Dirty = true;
 				this.SetupTreeView();
 			}
 		}
@@ -1600,6 +1611,11 @@ namespace PhoneCtlConfig
 
 		private void frmMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			// an edit not yet written, e.g. a value picked in the combo box, is a change too
+			if (Valid == true)
+			{
+				UpdateData();
+			}
 			if (Dirty == true)
 			{
 				DialogResult oResult = MessageBox.Show(this,GetResString("strQuit"),m_sAppName,MessageBoxButtons.YesNoCancel,MessageBoxIcon.Question);
@@ -1676,8 +1692,7 @@ namespace PhoneCtlConfig
 				{
 					// a selection from menu
 					this.dlgOpen.Filter = this.m_sFileMask;
-					this.dlgOpen.ShowDialog(this);
-					if (this.dlgOpen.FileName != null && this.dlgOpen.FileName != "") 
+					if (this.dlgOpen.ShowDialog(this) == DialogResult.OK) 
 					{
 						if (this.m_fRelPath)
 						{
@@ -1710,8 +1725,7 @@ namespace PhoneCtlConfig
 		{
 			// select other input config file
 			this.dlgOpen.Filter = "XML files|*.xml|All files|*.*";
-			dlgOpen.ShowDialog(this);
-			if (this.dlgOpen.FileName != null && this.dlgOpen.FileName != "")
+			if (dlgOpen.ShowDialog(this) == DialogResult.OK)
 			{
 				this.m_sCfgName = this.dlgOpen.FileName;
 				this.LoadXmlFile();
@@ -1780,8 +1794,7 @@ namespace PhoneCtlConfig
 		{
 			// Tag holds the filter set by SelectFile.
 			this.dlgOpen.Filter = (string)this.btnFile.Tag;
-			dlgOpen.ShowDialog(this);
-			if (this.dlgOpen.FileName != null) 
+			if (dlgOpen.ShowDialog(this) == DialogResult.OK) 
 			{
 				if (m_fRelPath)
 				{
