@@ -452,6 +452,11 @@ namespace PhoneCtl.NET
 
 				m_fStopped = true;
 			} 
+			catch(ObjectDisposedException)
+			{
+				//Stop() closed the socket while a send was pending
+				m_fStopped = true;
+			}
 		}
 	}
 	#endregion
