@@ -60,6 +60,8 @@ namespace PhoneControl.Tests
 				AssertSms((Sms)oAll[1], 2, 1, "+33612345678", "2024-05-11", "18:40:30", "Ça va? Привет!");
 				// a stored SMS-SUBMIT: no time stamp
 				AssertSms((Sms)oAll[2], 3, 3, "+491729876543", "", "", "Yes, see you at 8. Grüße");
+				// the senders as the main phone book names them
+				Assert.Equal(new string[] { "Anna Alt", "Zoë Zola", "Bob Brown" }, new string[] { ((Sms)oAll[0]).Name, ((Sms)oAll[1]).Name, ((Sms)oAll[2]).Name });
 				Assert.Equal(2, oRun.Field<int>("m_iLastSMSIndex"));
 				Assert.Contains("Yes, see you at 8. Grüße", oRun.Ui(() => oRun.Field<zPanel>("pnlReadSMS").Text));
 				Assert.Empty(oRun.Exceptions);
@@ -118,12 +120,13 @@ namespace PhoneControl.Tests
 				Assert.True(oRun.Ui(() => oPanel.Visible && !oPanel.InvokeRequired));
 				Assert.Matches(@"^\d\d\.\d\d\.\d{4} .*\r\nSMS from \+4915199999999\r\n\r\nHello <neighbour> & co$", oRun.Ui(() => oPanel.Text));
 
-				// a second SMS while the panel is open is shown in it
-				oRun.Tell("sms +4915199999999 Second");
-				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Ui(() => oPanel.Text).EndsWith("Second")));
+				// a second SMS while the panel is open is shown in it, its sender named from the phone book
+				oRun.Tell("sms +491701234567 Second");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Ui(() => oPanel.Text).EndsWith("SMS from Anna Alt\r\n\r\nSecond")));
 				Assert.Equal(1, oRun.Field<int>("m_iLastSMSIndex"));
 
-				// the sender is in no phone book: the reply names the number
+				// the first sender is in no phone book: the reply names the number
+				oRun.Call("btnPrevSMS_Click", null, EventArgs.Empty);
 				oRun.Call("btnReplySMS_Click", null, EventArgs.Empty);
 				Assert.Equal("#+4915199999999 ", oRun.Ui(() => oRun.Field<TextBox>("txtSMS").Text));
 				Assert.Empty(oRun.Exceptions);
@@ -139,7 +142,7 @@ namespace PhoneControl.Tests
 				Setting(oRun, "StoreSentSMS", "true", "mode", "3");
 				oRun.StartPhone();
 				oRun.Start();
-				SelectEntry(oRun, "Anna Alt", "+491701234567");
+				SelectName(oRun, "Anna Alt");
 				oRun.Call("btnSMS_Click", null, EventArgs.Empty);
 				oRun.Ui(() => oRun.Field<TextBox>("txtSMS").Text = "Zwei Zeilen\nmit Ümlaut");
 				oRun.Call("btnOK_Click", null, EventArgs.Empty);
@@ -177,7 +180,7 @@ namespace PhoneControl.Tests
 				Assert.Contains("SMS +33612345678 Привет, Zoë", oRun.PhoneLines);
 
 				// the "#number text" form sends to the number it names, not to the selected entry
-				SelectEntry(oRun, "Anna Alt", "+491701234567");
+				SelectName(oRun, "Anna Alt");
 				oRun.Call("btnSMS_Click", null, EventArgs.Empty);
 				oRun.Ui(() => oRun.Field<TextBox>("txtSMS").Text = "#0301234567 On my way.");
 				oRun.Call("btnOK_Click", null, EventArgs.Empty);
@@ -224,12 +227,14 @@ namespace PhoneControl.Tests
 			pi_oRun.Config.SelectSingleNode("descendant::Communication").AppendChild(oNode);
 		}
 
-		/// <summary>The phone book entry that the compose panel sends to, as a selection in lstNames sets it.</summary>
-		private static void SelectEntry(PhoneCtlRun pi_oRun, string pi_sName, string pi_sMobile)
+		/// <summary>Selects the entry of the main phone book that the compose panel sends to, as a click on it does.</summary>
+		private static void SelectName(PhoneCtlRun pi_oRun, string pi_sName)
 		{
-			zListboxItem oEntry = new zListboxItem(pi_sName);
-			oEntry.ItemObj = new string[7] { pi_sMobile, "", "", "", "", "", "" };
-			pi_oRun.SetField("m_oCurEntry", oEntry);
+			zListbox oNames = pi_oRun.Field<zListbox>("lstNames");
+			pi_oRun.Ui(delegate
+			{
+				for (int i = 0; i < oNames.Items.Count; i++) if (oNames.Items[i].Text == pi_sName) oNames.SelectedIndex = i;
+			});
 		}
 	}
 }
