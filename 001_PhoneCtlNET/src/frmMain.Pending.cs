@@ -394,7 +394,7 @@ namespace PhoneCtl.NET
 				asEntry = sLine.Split('"');
 				if (sLine.StartsWith(sRead + ": ") && asEntry.Length > 3)
 				{
-					sName = asEntry[3];
+					sName = m_sCharSet.ToUpper() == m_cUCS2 ? FromUCS2(asEntry[3]) : asEntry[3];
 					sType = "";
 					iType = sName.LastIndexOf("/");
 					if (iType >= 0 && Array.IndexOf(new string[] { "/M", "/W", "/H", "/F", "/O", "/@", "/DT" }, sName.Substring(iType)) >= 0)

@@ -81,6 +81,8 @@ namespace PhoneControl.Tests
 				ArrayList oAll = oRun.Field<ArrayList>("m_oAllSMS");
 				Assert.Single(oAll);
 				AssertSms((Sms)oAll[0], 2, 1, "+33612345678", "2024-05-11", "18:40:30", "Ça va? Привет!");
+				// the phone book, read in UCS2 too, names the sender
+				Assert.Equal("Zoë Zola", ((Sms)oAll[0]).Name);
 				Assert.Empty(oRun.Exceptions);
 			}
 		}
