@@ -786,8 +786,12 @@ namespace PhoneCtl.NET
 			}
 			if(m_iEscalationLevel >= 2)
 			{
-				// on the window's thread: a status check or a remote client may have timed out
-				Invoke(new DelegateReInitPhone(ReInitPhone), false);
+				// on the window's thread: a status check or a remote client may have timed out. A
+				// status check does not wait for it, as the re-init waits for the check to end.
+				if (InvokeRequired)
+					BeginInvoke(new DelegateReInitPhone(ReInitPhone), false);
+				else
+					ReInitPhone(false);
 			}
 		}
 

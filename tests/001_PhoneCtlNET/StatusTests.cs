@@ -104,6 +104,14 @@ namespace PhoneControl.Tests
 					Assert.True(Got(oEvents, "ConnectionRecovered"));
 					Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Ui(() => oRun.Field<zButton>("btnNoPhone").Visible)));
 					Assert.True(oRun.WaitForPhone("CMD AT+CSQ;+CBC"));
+
+					// back before the status check gives up: its own re-init finds the phone, and polling goes on
+					lock (oEvents) oEvents.Clear();
+					oRun.StopPhone();
+					oRun.StartPhone();
+					Assert.True(Got(oEvents, "ConnectionRecovered"));
+					int iSeen = oRun.PhoneLines.Length;
+					Assert.True(PhoneCtlRun.WaitUntil(() => Array.IndexOf(oRun.PhoneLines, "CMD AT+CSQ;+CBC", iSeen) >= 0, 20000));
 					Assert.Empty(oRun.Exceptions);
 				}
 				finally { oIfc.Deinit(); }
