@@ -3,11 +3,11 @@ using System;
 namespace PhoneCtl.NET
 {
 	/// <summary>
-	/// Methods that the later 001 issues write; each group names its issue.
+	/// Phone status, calls, phone books, SMS, phone keys and Bluetooth.
 	/// </summary>
 	public partial class frmMain : System.Windows.Forms.Form
 	{
-		// [001-status] issue 6
+		// Phone status
 		/// <summary>
 		/// Asks the phone whether a call is in progress, with +CLCC (a call listed that is not an
 		/// incoming one still to be taken) or +CPAS (4 = call in progress), as the configuration
@@ -128,7 +128,7 @@ namespace PhoneCtl.NET
 			}
 		}
 
-		// [001-calls] issue 7
+		// Calls
 		/// <summary>
 		/// Dials number pi_iSlot (0 mobile, 1 work, 2 home, 3 fax, 4 other) of the selected entry.
 		/// </summary>
@@ -292,7 +292,7 @@ namespace PhoneCtl.NET
 			HideCall();
 		}
 
-		// [001-phonebook] issue 8
+		// Phone books
 		/// <summary>
 		/// Reads a phone book afresh from the phone and writes it to its cache file. Without
 		/// pi_fFromPhone, or where the phone gives no book, the cache file is read instead; a book
@@ -408,7 +408,7 @@ namespace PhoneCtl.NET
 			return true;
 		}
 
-		// [001-sms] issue 9 (and the PDU library in zPDUTools.cs)
+		// SMS (the PDU coding is in zPDUTools.cs)
 		/// <summary>the message states as text mode names them; PDU mode numbers them in this order</summary>
 		private static readonly string[] m_asSMSStates = { "REC UNREAD", "REC READ", "STO UNSENT", "STO SENT" };
 
@@ -586,7 +586,7 @@ namespace PhoneCtl.NET
 			return IsOK(m_sRecvBuffer);
 		}
 
-		// [001-keys] issue 10 (and the body of DoUserScript in frmMain.5.cs)
+		// Phone keys and key maps (DoUserScript is in frmMain.5.cs)
 		/// <summary>
 		/// Makes the key map named by its file, as UseKeyMap names it, the current one; an empty name takes the next
 		/// map of the config. pnlKeymap shows the given description, else the map's own.
@@ -641,7 +641,7 @@ namespace PhoneCtl.NET
 			}
 		}
 
-		// [001-bluetooth] issue 11
+		// Bluetooth
 		/// <summary>
 		/// With UseBTManager: creates the Bluetooth helper once, with its events handled on the UI thread, finds the
 		/// devices and connects the headset where the mode says at start-up. Each time it connects the configured
