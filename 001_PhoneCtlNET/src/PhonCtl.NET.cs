@@ -721,8 +721,8 @@ namespace PhoneCtl.NET {
 					m_oRemote = null;
 				}
 
-				// 0x0010 is WM_CLOSE, posted so the form closes on its own UI thread.
-				User32.PostMessage(Handle, (IntPtr)0x0010, IntPtr.Zero, IntPtr.Zero);
+				// Close is posted so the form closes on its own UI thread.
+				BeginInvoke(new MethodInvoker(Close));
 			}
 		}
 

@@ -364,7 +364,8 @@ namespace PhoneCtl.NET
 
 				if(m_fStopped == false)
 				{
-					byte [] b = System.Text.Encoding.GetEncoding(sEncoding).GetBytes(pi_sXML + "\r");
+					// CR ends a message: one inside (SMS text, modem replies) goes as a reference
+					byte [] b = System.Text.Encoding.GetEncoding(sEncoding).GetBytes(pi_sXML.Replace("\r", "&#13;") + "\r");
 					m_oClient.BeginSend(b,0,b.Length,SocketFlags.Partial,m_oCallBackSend,null);
 				}
 			}

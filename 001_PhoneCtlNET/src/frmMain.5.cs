@@ -64,7 +64,8 @@ namespace PhoneCtl.NET
 				WriteLog("RemoteCommand: "+e.XML);
 				oXmlIn.LoadXml(e.XML);
 				frmMain.DelegateParseXml delegMainParser = new DelegateParseXml(ParseXml);
-				e.Quit = delegMainParser(oXmlIn, e);
+				// commands touch the window: run them on its UI thread
+				e.Quit = (bool)this.Invoke(delegMainParser, new object[] {oXmlIn, e});
 			}
 			catch (Exception)
 			{
@@ -215,7 +216,7 @@ namespace PhoneCtl.NET
 				// Only one client allowed refering to the remote control!
 				if (m_oRemote.ActiveClients <= 1)
 				{
-					m_oTmrCheckPhone.Dispose();
+					if (m_oTmrCheckPhone != null) m_oTmrCheckPhone.Dispose();
 					m_oTmrCheckPhone = null;
 					m_fQuitOnRemote = true;
 					return true;
@@ -258,7 +259,7 @@ namespace PhoneCtl.NET
 			{
 				oMyTools.ApplySetting(oXmlNode, ref sCommand);
 				SendATCommand(sCommand);
-            sRespond = String.Format(m_cREMOTEHEADER, "<ATResponse>"+m_sRecvBuffer+"</ATResponse>");
+            sRespond = String.Format(m_cREMOTEHEADER, "<ATResponse>"+System.Security.SecurityElement.Escape(m_sRecvBuffer+"")+"</ATResponse>");
 				pi_oArgs.Client.Send(sRespond);
 			}
 			// <SendKey>ENTER</SendKey>

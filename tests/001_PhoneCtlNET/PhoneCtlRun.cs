@@ -182,7 +182,7 @@ namespace PhoneControl.Tests
 
 		public void Dispose()
 		{
-			if (m_oUiThread != null)
+			if (m_oUiThread != null && !Form.IsDisposed)
 			{
 				// a reconnect still armed would fire on a closed window; one running re-arms with this timeout
 				SetField("m_iReconnectTimeout", Timeout.Infinite);
