@@ -203,5 +203,36 @@ namespace PhoneControl.Tests
 			Assert.Equal(SocketError.ConnectionReset, Assert.Single(oErrors).SocketErrorCode);
 			oIfc.Deinit();
 		}
+
+		[Fact]
+		public void SampleShowsRepliesAndEventsOnItsOwnThread()
+		{
+			using (LoopbackListener oSrv = new LoopbackListener())
+			using (Form oForm = (Form)Activator.CreateInstance(Type.GetType("PhoneCtlRemoteSample.Form1, PhoneCtlRemoteSample")))
+			{
+				Type t = oForm.GetType();
+				Func<string, object> Field = n => t.GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oForm);
+				oForm.Show();
+				((NumericUpDown)Field("spnPort")).Value = oSrv.Port;
+				t.GetMethod("btnConnect_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { Field("btnConnect"), EventArgs.Empty });
+				// more lines than the event box shows, so it scrolls
+				StringBuilder oEvents = new StringBuilder("<PhoneControl.NET><PhoneBooks><PhoneBook id=\"SM\" static=\"False\" showDate=\"False\" showTime=\"False\" sorted=\"True\"/></PhoneBooks></PhoneControl.NET>");
+				for (int i = 0; i < 12; i++) oEvents.Append("\r<PhoneControl.NET><InCall>True</InCall></PhoneControl.NET>");
+				TextBox oLog = (TextBox)Field("txtEvents");
+				bool fOffThread = false;
+				oLog.TextChanged += (o, e) => fOffThread |= oLog.InvokeRequired;
+				oSrv.Send(oEvents.ToString());
+				DateTime dtEnd = DateTime.Now.AddSeconds(10);
+				while (oLog.Lines.Length < 13 && DateTime.Now < dtEnd)
+				{
+					Application.DoEvents();
+					Thread.Sleep(50);
+				}
+				Assert.Equal(13, oLog.Lines.Length);
+				Assert.False(fOffThread);
+				Assert.Equal("SM", ((ListView)Field("lvwData")).Items[0].Text);
+				t.GetMethod("btnConnect_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oForm, new object[] { Field("btnConnect"), EventArgs.Empty });
+			}
+		}
 	}
 }

@@ -790,6 +790,8 @@ namespace PhoneCtlRemoteSample
 
 		private void LogEvents( string pi_sText )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new MethodInvoker( delegate { LogEvents( pi_sText ); } ) ); return; }
 			// No line break is added here, so callers end their own text with one.
 			txtEvents.AppendText( DateTime.Now + "  " + pi_sText );
 		}
@@ -823,6 +825,8 @@ namespace PhoneCtlRemoteSample
 
 		private void m_oPhoCoIfc_BatteryStatus( object sender, PhoneControl.BatteryStatusArgs e )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.BatteryStatusHandler( m_oPhoCoIfc_BatteryStatus ), new object[] { sender, e } ); return; }
 			// The bar keeps the default range 0..100. A value outside that range makes the Value
 			// setter throw ArgumentOutOfRangeException.
 			this.pgbBattery.Value = e.Value;
@@ -885,6 +889,8 @@ namespace PhoneCtlRemoteSample
 
 		private void m_oPhoCoIfc_PhonebookEntry( object sender, PhoneControl.PhonebookEntryArgs e )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.PhonebookEntryHandler( m_oPhoCoIfc_PhonebookEntry ), new object[] { sender, e } ); return; }
 			ListViewItem li = null;
          string sType = null;
 
@@ -925,6 +931,8 @@ namespace PhoneCtlRemoteSample
 
 		private void m_oPhoCoIfc_SignalQuality( object sender, PhoneControl.SignalQualityArgs e )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.SignalQualityHandler( m_oPhoCoIfc_SignalQuality ), new object[] { sender, e } ); return; }
 			// pgbSignal.Maximum is 6, so Bars must be in 0..6 or the setter throws. The raw
 			// e.Value is only logged.
 			pgbSignal.Value = e.Bars;
@@ -941,6 +949,8 @@ namespace PhoneCtlRemoteSample
 
       private void m_oPhoCoIfc_AllSMS( object sender, SMS[] AllSMS )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.AllSMSHandler( m_oPhoCoIfc_AllSMS ), new object[] { sender, AllSMS } ); return; }
 			ListViewItem oItem = null;
 
 			// lvwData is rebuilt for every result, so it shows one result set at a time. The
@@ -967,6 +977,8 @@ namespace PhoneCtlRemoteSample
 
       private void m_oPhoCoIfc_BTDevices( object sender, BTDevice[] BTDevices )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.BTDevicesHandler( m_oPhoCoIfc_BTDevices ), new object[] { sender, BTDevices } ); return; }
 			ListViewItem oItem = null;
 
 			lvwData.Items.Clear();
@@ -991,6 +1003,8 @@ namespace PhoneCtlRemoteSample
 
       private void m_oPhoCoIfc_BTServices( object sender, string BTDevice, BTService[] BTServices )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.BTServicesHandler( m_oPhoCoIfc_BTServices ), new object[] { sender, BTDevice, BTServices } ); return; }
 			ListViewItem oItem = null;
 
 			lvwData.Items.Clear();
@@ -1011,6 +1025,8 @@ namespace PhoneCtlRemoteSample
 
       private void m_oPhoCoIfc_Phonebooks( object sender, Phonebook[] Phonebooks )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.PhonebooksHandler( m_oPhoCoIfc_Phonebooks ), new object[] { sender, Phonebooks } ); return; }
 			ListViewItem oItem = null;
 
 			lvwData.Items.Clear();
@@ -1035,6 +1051,8 @@ namespace PhoneCtlRemoteSample
 
       private void m_oPhoCoIfc_Operator( object sender, string Operator )
 		{
+			// Events come on the receiver thread; the controls are written on their own.
+			if( InvokeRequired ) { BeginInvoke( new PhoCoInterface.OperatorHandler( m_oPhoCoIfc_Operator ), new object[] { sender, Operator } ); return; }
 			// The operator name overwrites the "Connected" status text. The disconnect branch sets
 			// it back to "Not connected".
 			lblText1.Text = Operator;
