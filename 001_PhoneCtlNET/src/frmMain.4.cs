@@ -890,10 +890,10 @@ namespace PhoneCtl.NET
 				e.Handled = true;
 			}
 
-			// F12 - Accept incoming call
+			// F12 - Accept incoming call (also between two rings, while it is announced and not accepted)
 			if (e.KeyCode == Keys.F12) 
 			{
-				AcceptOrHangup(m_fIsRinging);
+				AcceptOrHangup(m_fIsRinging || (m_fCallerAnnounced && btnAccept.Enabled));
 				e.Handled = true;
 			}
 
@@ -921,8 +921,8 @@ namespace PhoneCtl.NET
 				m_oTmrCheckPhone = null;
 			}
 
-			// Wait for "inprocess"-operations to finish - happens on slow connections  
-			while (m_fSendInProcess) 
+			// Wait for "inprocess"-operations and a running status check to finish - happens on slow connections  
+			while (m_fSendInProcess || m_fCheckPhone) 
 			{
 				System.Threading.Thread.Sleep(200);
 				System.Windows.Forms.Application.DoEvents();
