@@ -42,7 +42,8 @@ namespace PhoneCtl.NET
 		private Socket m_oSvr = null;
 		private bool m_fStopped = true;
 		private string m_sHello = null;
-		private ArrayList m_oClients = new ArrayList();
+		// clients leave from their own threads (ConnectionLost): lists are walked as snapshots
+		private ArrayList m_oClients = ArrayList.Synchronized(new ArrayList());
 		
 		/// <summary>
 		/// Event called when we receive data from a listener.
@@ -113,7 +114,7 @@ namespace PhoneCtl.NET
 			
 			m_fStopped = true;
 			
-			foreach(ClientListener l in m_oClients)
+			foreach(ClientListener l in m_oClients.ToArray())
 			{
 				l.Stop();
 			}
@@ -180,7 +181,7 @@ namespace PhoneCtl.NET
 		/// <param name="pi_sXML"></param>
 		public void Send(string pi_sXML)
 		{
-			foreach(ClientListener l in m_oClients)
+			foreach(ClientListener l in m_oClients.ToArray())
 				l.Send(pi_sXML);
 		}
 		#endregion
@@ -195,7 +196,7 @@ namespace PhoneCtl.NET
 		private void l_oListner_ConnectionLost(object sender, EventArgs e)
 		{
 			//client disconnected
-			foreach(ClientListener listener in m_oClients)
+			foreach(ClientListener listener in m_oClients.ToArray())
 			{
 				if(listener.Equals(sender))
 				{
@@ -453,6 +454,11 @@ namespace PhoneCtl.NET
 
 				m_fStopped = true;
 			} 
+			catch(Exception)
+			{
+				//Stop() closed the socket while a send was pending
+				m_fStopped = true;
+			}
 		}
 	}
 	#endregion

@@ -64,7 +64,9 @@ namespace PhoneCtl.NET
 				WriteLog("RemoteCommand: "+e.XML);
 				oXmlIn.LoadXml(e.XML);
 				frmMain.DelegateParseXml delegMainParser = new DelegateParseXml(ParseXml);
-				// commands touch the window: run them on its UI thread
+				// commands touch the window: run them on its UI thread, once no AT command
+				// is pending there (they would wait inside its DoEvents for it in vain)
+				while (m_fSendInProcess) Thread.Sleep(100);
 				e.Quit = (bool)this.Invoke(delegMainParser, new object[] {oXmlIn, e});
 			}
 			catch (Exception)
