@@ -68,11 +68,11 @@ namespace PhoneControl.Tests
 				{
 					oIfc.GetPhonebook("SM");
 					oIfc.Dial("0123456");
-					oIfc.SendSMS("0171", "Hi");
+					oIfc.SendSMS("0171", "Hi\r\nthere");
 					oIfc.BTConnectHSP("Headset", true);
 					Assert.Equal("<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><PhoneControl.NET><GetPhoneBook id=\"SM\" /></PhoneControl.NET>", oSrv.Read());
 					Assert.Contains("<Dial number=\"0123456\" />", oSrv.Read());
-					Assert.Contains("<SendSMS number=\"0171\">Hi</SendSMS>", oSrv.Read());
+					Assert.Contains("<SendSMS number=\"0171\">Hi&#13;&#10;there</SendSMS>", oSrv.Read());
 					Assert.Contains("<BTConnectHSP device=\"Headset\">True</BTConnectHSP>", oSrv.Read());
 				}
 				finally { oIfc.Deinit(); }

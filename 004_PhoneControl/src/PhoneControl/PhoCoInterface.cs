@@ -342,16 +342,17 @@ namespace PhoneControl
 		}
 
 		/// <summary>
-		/// Strips CR and LF from the serialized document, so the single CR appended afterwards is
-		/// the only terminator the receiver sees. Send failures are only written to the debug
-		/// output, and the caller is not told.
+		/// Writes CR and LF of the serialized document as character references, so the single CR
+		/// appended afterwards is the only terminator the receiver sees, and line breaks in a text
+		/// (an SMS) arrive. Send failures are only written to the debug output, and the caller is
+		/// not told.
 		/// </summary>
 		void SendXML()
 		{
 			string sToSend = null;
 
-			sToSend = m_oXMLout.InnerXml.Replace("\r","");
-			sToSend = sToSend.Replace("\n","");
+			sToSend = m_oXMLout.InnerXml.Replace("\r","&#13;");
+			sToSend = sToSend.Replace("\n","&#10;");
 
 			try
 			{
