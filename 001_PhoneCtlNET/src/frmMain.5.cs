@@ -770,13 +770,14 @@ namespace PhoneCtl.NET
 				foreach(string sLine in System.IO.File.ReadAllLines(pi_sScriptFile))
 				{
 					int iPos = sLine.IndexOf("::");
-					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "atcommand")
+					switch(iPos > -1 ? sLine.Substring(0, iPos).Trim().ToLower() : "")
 					{
-						DoUserCommand(sLine.Substring(iPos+2).Trim());
-					}
-					if(iPos > -1 && sLine.Substring(0, iPos).Trim().ToLower() == "func")
-					{
-						DoUserFunction(sLine.Substring(iPos+2).Trim());
+						case "atcommand":
+							DoUserCommand(sLine.Substring(iPos+2).Trim());
+							break;
+						case "func":
+							DoUserFunction(sLine.Substring(iPos+2).Trim());
+							break;
 					}
 				}
 			}

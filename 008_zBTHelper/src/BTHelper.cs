@@ -151,7 +151,7 @@ namespace zBTHelper
 		{
 			BTDevice oDevice=new BTDevice(bd_addr as byte[],bd_name as byte[],dev_class as byte[]);
 			oDevice.IsPaired=m_oStack.IsPaired(bd_addr);
-			if (GetDevice(bd_addr)==null) BTDevice.BTDevices()[oDevice.BDAString]=oDevice;
+			if (!BTDevice.BTDevices().ContainsKey(oDevice.BDAString)) BTDevice.BTDevices()[oDevice.BDAString]=oDevice;
 		}
 		private void m_oStack_InquiryComplete(int num_responses)
 		{

@@ -1,6 +1,6 @@
 // Stand-in for JH.CommBase (CommBase, CommLine), the Win32 serial-port library that 005 PhoneTest uses.
 // Written over System.IO.Ports.SerialPort; a pseudo-terminal, which Mono's SerialPort cannot open, is read and written
-// as a file. Port "COMn" is the device named in environment variable COMn, else /dev/ttyS(n-1).
+// as a file. Port "COMn" is the device named in environment variable COMn, else /dev/ttyS(n-1), as the MSComm stand-in maps it.
 // CommPortException is 005's own file (005_PhoneTest/src/JH/CommBase/CommPortException.cs), compiled into this library.
 using System;
 using System.IO;
@@ -140,12 +140,7 @@ namespace JH.CommBase
 
 		private static string PortPath(string pi_sPort)
 		{
-			string sPath = Environment.GetEnvironmentVariable(pi_sPort);
-			if (sPath == null || sPath == "")
-			{
-				sPath = "/dev/ttyS" + (int.Parse(pi_sPort.Substring(3)) - 1);
-			}
-			return sPath;
+			return AxMSCommLib.AxMSComm.DevicePath(int.Parse(pi_sPort.Substring(3)));
 		}
 
 		private static Stream OpenStream(string pi_sPath, int pi_iBaud)

@@ -185,18 +185,19 @@ namespace AxMSCommLib
 			}
 		}
 
-		public string DevicePath
+		/// <summary>
+		/// The device of port n: the one named by the environment variable COMn, else /dev/ttyS(n-1).
+		/// The CommBase stand-in maps its ports with it too.
+		/// </summary>
+		internal static string DevicePath(int pi_iPort)
 		{
-			get
-			{
-				string sPath = Environment.GetEnvironmentVariable("COM" + CommPort);
-				return string.IsNullOrEmpty(sPath) ? "/dev/ttyS" + (CommPort - 1) : sPath;
-			}
+			string sPath = Environment.GetEnvironmentVariable("COM" + pi_iPort);
+			return string.IsNullOrEmpty(sPath) ? "/dev/ttyS" + (pi_iPort - 1) : sPath;
 		}
 
 		private void Open()
 		{
-			string sPath = DevicePath;
+			string sPath = DevicePath(CommPort);
 			string[] sParts = Settings.Split(',');
 			lock (m_oInput) m_oInput.Length = 0;
 			try
