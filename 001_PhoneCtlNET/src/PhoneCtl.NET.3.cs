@@ -408,6 +408,9 @@ namespace PhoneCtl.NET
 			string sNumber;
 			int iWrkIdx = 0;
 		
+			// the book shown is the current one
+			m_iCurPBIndex = pi_iPBIndex;
+			btnPBSelect.Text = m_oPhoneBooks[pi_iPBIndex].Name;
 			lstNames.Items.Clear();
 
 			zListboxItem xItem;

@@ -190,5 +190,33 @@ namespace PhoneControl.Tests
 				Assert.Empty(oRun.Exceptions);
 			}
 		}
+
+		[Fact]
+		public void RemoteDialByNameFindsTheMainBookAfterAnotherBookWasRead()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				oRun.StartPhone();
+				oRun.Start();
+				PhoCoInterface oClient = new PhoCoInterface();
+				bool fSIMRead = false;
+				oClient.PhonebookEntry += (s, e) => fSIMRead |= e.Name == "Voicemail";
+				oClient.Init(oRun.RemotePort, "127.0.0.1");
+				try
+				{
+					oClient.GetPhonebook("SIM");
+					Assert.True(PhoneCtlRun.WaitUntil(() => fSIMRead));
+					using (System.Net.Sockets.TcpClient oOther = new System.Net.Sockets.TcpClient("127.0.0.1", oRun.RemotePort))
+					{
+						byte[] abDial = System.Text.Encoding.UTF8.GetBytes("<Dial name=\"Anna Alt\"/>\r");
+						oOther.GetStream().Write(abDial, 0, abDial.Length);
+						Assert.True(oRun.WaitForPhone("CMD ATD+491701234567;"));
+						// the window closes once the dial is done
+						Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Field<bool>("m_fSendInProcess")));
+					}
+				}
+				finally { oClient.Deinit(); }
+			}
+		}
 	}
 }

@@ -162,7 +162,8 @@ namespace PhoneControl.Tests
 				oRun.Call("frmMain_DoubleClick", oRun.Form, EventArgs.Empty);
 				Assert.Equal("Designs\\Night.xml", oRun.Field<string>("m_sCurDesignFile"));
 				int iPolls = Array.FindAll(oRun.PhoneLines, s => s == "CMD AT+CSQ;+CBC").Length;
-				Assert.True(PhoneCtlRun.WaitUntil(() => Array.FindAll(oRun.PhoneLines, s => s == "CMD AT+CSQ;+CBC").Length > iPolls + 1));
+				// two checks 5 s apart, each after the one before is done
+				Assert.True(PhoneCtlRun.WaitUntil(() => Array.FindAll(oRun.PhoneLines, s => s == "CMD AT+CSQ;+CBC").Length > iPolls + 1, 20000));
 				Assert.Equal("Designs\\Night.xml", oRun.Field<string>("m_sCurDesignFile"));
 				oRun.Call("frmMain_DoubleClick", oRun.Form, EventArgs.Empty);
 				Assert.Equal("Designs\\Day.xml", oRun.Field<string>("m_sCurDesignFile"));
