@@ -129,6 +129,7 @@ namespace PhoneCtlDesigner
 
 				if(!m_fOther)
 				{
+					sVal = null;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/SMSBackgroundImage"), ref sVal);
 					try
 					{
@@ -146,6 +147,8 @@ namespace PhoneCtlDesigner
 					}
 
 					// Batery low images
+					sVal = null;
+					sVal2 = null;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/BatteryLowImage"), ref sVal);
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/BatteryVeryLowImage"), ref sVal2);
 					try

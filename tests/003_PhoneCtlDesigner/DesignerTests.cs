@@ -196,6 +196,24 @@ namespace PhoneControl.Tests
 		}
 
 		[Fact]
+		public void TheSMSBackgroundIsSavedOnlyWhereTheDesignHasOne()
+		{
+			// Day.xml has a background image and no SMS background
+			Open(m_sDir, "../001_PhoneCtlNET/Designs/Day.xml");
+			Assert.Null(Save().SelectSingleNode("//SMSBackgroundImage"));
+
+			string sFile = Path.Combine(m_sDir, "Design.xml");
+			XmlDocument oDesign = new XmlDocument();
+			oDesign.Load(sFile);
+			oDesign.SelectSingleNode("//MainWindow").AppendChild(oDesign.CreateElement("SMSBackgroundImage")).InnerText = "Designs/Night.png";
+			oDesign.Save(sFile);
+			m_oAnswers.Dispose();
+			Answer("Open");
+			Tool("Open");
+			Assert.Equal("Designs/Night.png", Save().SelectSingleNode("//SMSBackgroundImage").InnerText);
+		}
+
+		[Fact]
 		public void AGridEditReachesTheSavedFileAndUndoTakesItBack()
 		{
 			Open(m_sDir);
