@@ -921,13 +921,22 @@ namespace PhoneCtl.NET
 		private void frmMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			#region Shut down
+			// A close dispatched by the DoEvents of a command this thread is sending can't wait for it:
+			// close again once this thread is idle, i.e. that command and the ones sent with it are done
+			if (Monitor.IsEntered(m_oSendLock))
+			{
+				e.Cancel = true;
+				Application.Idle += new EventHandler(CloseOnIdle);
+				return;
+			}
+
 			if (m_oTmrCheckPhone != null) 
 			{
 				m_oTmrCheckPhone.Dispose();
 				m_oTmrCheckPhone = null;
 			}
 
-			// Wait for "inprocess"-operations and a running status check to finish - happens on slow connections  
+			// Wait for "inprocess"-operations on another thread and a running status check to finish - happens on slow connections  
 			while (m_fSendInProcess || m_fCheckPhone) 
 			{
 				System.Threading.Thread.Sleep(200);
@@ -975,6 +984,12 @@ namespace PhoneCtl.NET
 
 			// for some reason this is needed - otherwise (win98) - port could not be freed !!!
 			System.Threading.Thread.Sleep(500);
+		}
+
+		private void CloseOnIdle(object sender, EventArgs e)
+		{
+			Application.Idle -= new EventHandler(CloseOnIdle);
+			Close();
 		}
 
 		private void frmMain_Closed(object sender, System.EventArgs e)

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using PhoneCtl.NET;
 using zControls;
@@ -214,6 +216,36 @@ namespace PhoneControl.Tests
 						// the window closes once the dial is done
 						Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Field<bool>("m_fSendInProcess")));
 					}
+				}
+				finally { oClient.Deinit(); }
+			}
+		}
+
+		[Fact]
+		public void QuitWhileADialWaitsForTheHeldPhoneEndsTheProgramOnceTheDialIsDone()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				oRun.StartPhone();
+				oRun.Start();
+				PhoCoInterface oClient = new PhoCoInterface();
+				oClient.Init(oRun.RemotePort, "127.0.0.1");
+				try
+				{
+					// the phone is held, so its answer is late; Quit comes while the dial waits for it
+					Process.Start("kill", "-STOP " + oRun.Phone.Id).WaitForExit();
+					try
+					{
+						oClient.Dial("0301234");
+						Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<bool>("m_fSendInProcess")));
+						oRun.Form.BeginInvoke(new MethodInvoker(() => oRun.Call("mnuQuit_Click", null, EventArgs.Empty)));
+						Thread.Sleep(1000);
+					}
+					finally { Process.Start("kill", "-CONT " + oRun.Phone.Id).WaitForExit(); }
+					bool fEnded = PhoneCtlRun.WaitUntil(() => !oRun.Running, 15000);
+					// a close that waits for the command it interrupts loops for good: let it go, so the run ends
+					if (!fEnded) oRun.SetField("m_fSendInProcess", false);
+					Assert.True(fEnded);
 				}
 				finally { oClient.Deinit(); }
 			}

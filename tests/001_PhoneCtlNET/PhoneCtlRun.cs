@@ -142,6 +142,12 @@ namespace PhoneControl.Tests
 			if (!oShown.WaitOne(60000)) throw new TimeoutException("frmMain not shown");
 		}
 
+		/// <summary>Whether Application.Run still runs the form, i.e. the program has not ended.</summary>
+		public bool Running
+		{
+			get { return m_oUiThread.IsAlive; }
+		}
+
 		/// <summary>A file of the temp folder as the program names its files: relative to its own folder.</summary>
 		private string Relative(string sFile)
 		{
@@ -188,7 +194,11 @@ namespace PhoneControl.Tests
 				SetField("m_iReconnectTimeout", Timeout.Infinite);
 				System.Threading.Timer oReconnect = Field<System.Threading.Timer>("m_oTmrReconnect");
 				if (oReconnect != null) oReconnect.Change(Timeout.Infinite, Timeout.Infinite);
-				Ui(() => Form.Close());
+				// closed once the window's thread is idle, not inside the DoEvents of a re-init or phone book read
+				// still running there: under Mono, a DoEvents after the close takes the quit, and Run never returns
+				EventHandler oClose = null;
+				oClose = delegate { Application.Idle -= oClose; Form.Close(); };
+				Ui(() => Application.Idle += oClose);
 				m_oUiThread.Join(20000);
 				Application.ThreadException -= OnThreadException;
 			}
