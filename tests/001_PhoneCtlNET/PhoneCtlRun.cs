@@ -194,10 +194,9 @@ namespace PhoneControl.Tests
 				SetField("m_iReconnectTimeout", Timeout.Infinite);
 				System.Threading.Timer oReconnect = Field<System.Threading.Timer>("m_oTmrReconnect");
 				if (oReconnect != null) oReconnect.Change(Timeout.Infinite, Timeout.Infinite);
-				// closed once the window's thread is idle, not inside the DoEvents of a re-init or phone book read
-				// still running there: under Mono, a DoEvents after the close takes the quit, and Run never returns
-				EventHandler oClose = null;
-				oClose = delegate { Application.Idle -= oClose; Form.Close(); };
+				// closed by frmMain's own CloseOnIdle once the window's thread is idle, not inside the DoEvents of a re-init
+				// or phone book read still running there: under Mono, a DoEvents after the close takes the quit, and Run never returns
+				EventHandler oClose = (EventHandler)typeof(frmMain).GetMethod("CloseOnIdle", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(EventHandler), Form);
 				Ui(() => Application.Idle += oClose);
 				m_oUiThread.Join(20000);
 				Application.ThreadException -= OnThreadException;
