@@ -1140,13 +1140,14 @@ namespace PhoneCtl.NET
 			string sData = String.Format(m_cREMOTEHEADER, Application.ProductVersion + 
 				String.Format("<BatteryStatus value=\"{0}\" /><SignalQuality value=\"{1}\" bars=\"{2}\"/>", m_iBatteryLevel, m_iSignalStrength, m_iSignalBars));
 			e.Client.Send(sData);
-			this.Invalidate();
+			// raised on a socket thread: repaint on the window's own thread
+			if (IsHandleCreated) BeginInvoke(new MethodInvoker(Invalidate));
 		}
 
 		/// <summary>Client has disconnected</summary>
 		private void m_oRemote_ClientDisconnected(object sender, ClientConnectedArgs e)
 		{
-			this.Invalidate();
+			if (IsHandleCreated) BeginInvoke(new MethodInvoker(Invalidate));
 		}
 		#endregion
 	}
