@@ -40,6 +40,7 @@ namespace PhoneCtl.NET
 
 			this.components.Add(this.comMain);
 			this.components.Add(this.comSlave);
+			this.components.Add(this.nfyMain);
 			this.comMain.OnComm += new EventHandler(this.comMain_OnComm);
 			this.tmrScroll.Interval = 300;
 			this.tmrScroll.Tick += new EventHandler(this.tmrScroll_Tick);

@@ -230,6 +230,8 @@ namespace PhoneControl.Tests
 				oRun.Start();
 				PhoCoInterface oClient = new PhoCoInterface();
 				oClient.Init(oRun.RemotePort, "127.0.0.1");
+				bool fTrayDisposed = false;
+				oRun.Field<NotifyIcon>("nfyMain").Disposed += delegate { fTrayDisposed = true; };
 				try
 				{
 					// the phone is held, so its answer is late; Quit comes while the dial waits for it
@@ -246,6 +248,8 @@ namespace PhoneControl.Tests
 					// a close that waits for the command it interrupts loops for good: let it go, so the run ends
 					if (!fEnded) oRun.SetField("m_fSendInProcess", false);
 					Assert.True(fEnded);
+					// under Mono a tray icon left to the finalizer keeps the process alive after Run returns
+					Assert.True(fTrayDisposed);
 				}
 				finally { oClient.Deinit(); }
 			}
