@@ -18,6 +18,10 @@ namespace PhoneCtl.NET
 	public partial class frmMain : System.Windows.Forms.Form
 	{
 		private readonly object m_oSendLock = new object();
+		// set while a re-init runs, and for good once the window closes
+		private bool m_fReInit;
+		// set while the tray menu runs its message loop
+		private bool m_fTrayMenuOpen;
 
 		#region Helper Functions
 		private void SetPanelProperties(XmlDocument pi_oDoc, string pi_sPanelName, ref zControls.zPanel pi_oPanel, bool pi_fCanBeHidden)
@@ -802,29 +806,39 @@ namespace PhoneCtl.NET
 
 		private void ReInitPhone(bool pi_fInit2Direct)
 		{
-			StopCheckTimer();
+			// one at a time: a re-init queued while one runs would run inside its DoEvents
+			if (m_fReInit) return;
+			m_fReInit = true;
 			try
 			{
-				comMain.PortOpen = false;
-				Thread.Sleep(500);
-			}
-			catch(System.Runtime.InteropServices.COMException)
-			{
-				//perhaps never ... but ... hey ... its M$ ...
-			}
-			InitPhone(false, pi_fInit2Direct);
-			if(!m_fPhoneAbsent)
-			{
+				StopCheckTimer();
 				try
 				{
-					//Indicate connection established
-					nfyMain.Icon = new Icon(Application.StartupPath + @"\Icons\NotifyIcon1.ico");
+					comMain.PortOpen = false;
+					Thread.Sleep(500);
 				}
-				catch(Exception)
+				catch(System.Runtime.InteropServices.COMException)
 				{
-					//Doesnt really matter if icon is not found ...
+					//perhaps never ... but ... hey ... its M$ ...
 				}
-				SendRemoteEvent("<ConnectionRecovered/>");
+				InitPhone(false, pi_fInit2Direct);
+				if(!m_fPhoneAbsent)
+				{
+					try
+					{
+						//Indicate connection established
+						nfyMain.Icon = new Icon(Application.StartupPath + @"\Icons\NotifyIcon1.ico");
+					}
+					catch(Exception)
+					{
+						//Doesnt really matter if icon is not found ...
+					}
+					SendRemoteEvent("<ConnectionRecovered/>");
+				}
+			}
+			finally
+			{
+				m_fReInit = false;
 			}
 		}
 

@@ -921,14 +921,20 @@ namespace PhoneCtl.NET
 		private void frmMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			#region Shut down
-			// A close dispatched by the DoEvents of a command this thread is sending can't wait for it:
-			// close again once this thread is idle, i.e. that command and the ones sent with it are done
-			if (Monitor.IsEntered(m_oSendLock))
+			// A close dispatched by the DoEvents of a command this thread is sending, or of a re-init, can't wait for it:
+			// close again once this thread is idle, i.e. that command and the ones sent with it are done. Nor can one
+			// in the tray menu's own message loop: that loop would take the quit, and Application.Run never return.
+			if (Monitor.IsEntered(m_oSendLock) || m_fReInit || m_fTrayMenuOpen)
 			{
 				e.Cancel = true;
 				Application.Idle += new EventHandler(CloseOnIdle);
 				return;
 			}
+			// nothing re-inits the phone from here on
+			m_fReInit = true;
+			m_iReconnectTimeout = Timeout.Infinite;
+			System.Threading.Timer oReconnect = m_oTmrReconnect;
+			if (oReconnect != null) oReconnect.Change(Timeout.Infinite, Timeout.Infinite);
 
 			if (m_oTmrCheckPhone != null) 
 			{

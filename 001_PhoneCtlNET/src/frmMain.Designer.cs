@@ -49,6 +49,8 @@ namespace PhoneCtl.NET
 			this.mnuExtConfig.Click += new EventHandler(this.mnuExtConfig_Click);
 			this.mnuForceDisc.Click += new EventHandler(this.mnuForceDisc_Click);
 			this.mnuQuit.Click += new EventHandler(this.mnuQuit_Click);
+			this.mnuPopTray.Popup += new EventHandler(this.mnuPopTray_Popup);
+			this.mnuPopTray.Collapse += new EventHandler(this.mnuPopTray_Collapse);
 			this.nfyMain.ContextMenu = this.mnuPopTray;
 			this.nfyMain.Text = "PhoneControl.NET";
 			this.nfyMain.Visible = true;

@@ -1019,6 +1019,16 @@ namespace PhoneCtl.NET
 			Close();
 		}
 
+		private void mnuPopTray_Popup(object sender, EventArgs e)
+		{
+			m_fTrayMenuOpen = true;
+		}
+
+		private void mnuPopTray_Collapse(object sender, EventArgs e)
+		{
+			m_fTrayMenuOpen = false;
+		}
+
 		/// <summary>Start external configuration tool</summary>
 		//------------------------
 		private void mnuExtConfig_Click(object sender, EventArgs e)

@@ -188,23 +188,23 @@ namespace PhoneControl.Tests
 
 		public void Dispose()
 		{
+			bool fEnded = true;
 			if (m_oUiThread != null && !Form.IsDisposed)
 			{
-				// a reconnect still armed would fire on a closed window; one running re-arms with this timeout
-				SetField("m_iReconnectTimeout", Timeout.Infinite);
-				System.Threading.Timer oReconnect = Field<System.Threading.Timer>("m_oTmrReconnect");
-				if (oReconnect != null) oReconnect.Change(Timeout.Infinite, Timeout.Infinite);
 				// closed by frmMain's own CloseOnIdle once the window's thread is idle, not inside the DoEvents of a re-init
 				// or phone book read still running there: under Mono, a DoEvents after the close takes the quit, and Run never returns
 				EventHandler oClose = (EventHandler)typeof(frmMain).GetMethod("CloseOnIdle", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(EventHandler), Form);
 				Ui(() => Application.Idle += oClose);
-				m_oUiThread.Join(20000);
+				fEnded = m_oUiThread.Join(20000);
 				Application.ThreadException -= OnThreadException;
+				// a window thread left in its loop would take the X events of the next test's window
+				if (!fEnded) m_oUiThread.Abort();
 			}
 			if (Phone != null) StopPhone();
 			Environment.SetEnvironmentVariable("COM1", null);
 			Environment.CurrentDirectory = m_sCurrentDir;
 			Directory.Delete(Folder, true);
+			if (!fEnded) throw new TimeoutException("the window's thread has not ended 20 s after its close");
 		}
 	}
 }

@@ -151,6 +151,39 @@ namespace PhoneControl.Tests
 		}
 
 		[Fact]
+		public void QuitDuringTheReconnectsReInitEndsTheProgramOnceItIsDone()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				oRun.Config.SelectSingleNode("descendant::ReconnectTimeout").InnerText = "1";
+				oRun.StartPhone();
+				oRun.Start();
+				PhoCoInterface oIfc = Client(oRun, new List<string>());
+				try
+				{
+					// the Quit comes as the tray's does: dispatched by the DoEvents that follows the re-init's first splash status
+					bool fQuitSent = false;
+					Control oStatus = oRun.Ui(() => oRun.Field<Form>("m_oSplash").Controls["lblStatus"]);
+					oRun.Ui(() => oStatus.Text = "");
+					oStatus.TextChanged += delegate
+					{
+						if (fQuitSent) return;
+						fQuitSent = true;
+						oRun.Form.BeginInvoke(new MethodInvoker(() => oRun.Call("mnuQuit_Click", null, EventArgs.Empty)));
+					};
+					oIfc.ForceDisconnect();
+					Assert.True(PhoneCtlRun.WaitUntil(() => !oRun.Running, 30000));
+					Assert.True(fQuitSent);
+					// the re-init is done, then the deinit is the last command
+					Assert.Equal("CMD AT+CPBR=1,250", Array.FindLast(oRun.PhoneLines, s => s.StartsWith("CMD AT+CPBR=1")));
+					Assert.Equal("CMD AT+CMER=0,0,0,0", Array.FindLast(oRun.PhoneLines, s => s.StartsWith("CMD")));
+					Assert.Empty(oRun.Exceptions);
+				}
+				finally { oIfc.Deinit(); }
+			}
+		}
+
+		[Fact]
 		public void DoubleClickSwitchesBetweenDayAndNight()
 		{
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
