@@ -77,8 +77,6 @@ namespace PhoneControl.Tests
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
 			{
 				oRun.Start();
-				// no phone: no status check timer; the reconnect timer would outlive the window
-				oRun.Field<System.Threading.Timer>("m_oTmrReconnect").Change(-1, -1);
 				Connect(oRun).Deinit();
 				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<PhoneCtl.NET.TCPSvr>("m_oRemote").ActiveClients == 0));
 				lock (m_oSeen) m_oSeen.Clear();
