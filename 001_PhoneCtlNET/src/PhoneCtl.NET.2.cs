@@ -782,7 +782,12 @@ namespace PhoneCtl.NET
 			//Indicate connection problems by red icon
 			try
 			{
-				nfyMain.Icon = new Icon(Application.StartupPath + @"\Icons\NotifyIcon2.ico");
+				Icon oIcon = new Icon(Application.StartupPath + @"\Icons\NotifyIcon2.ico");
+				// on the window's thread, which paints the tray icon
+				if (InvokeRequired)
+					BeginInvoke(new MethodInvoker(delegate { nfyMain.Icon = oIcon; }));
+				else
+					nfyMain.Icon = oIcon;
 			}
 			catch(Exception)
 			{
