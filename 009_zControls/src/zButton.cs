@@ -711,6 +711,7 @@ namespace zControls
 			}
 		}
 
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		private void KillRepeatTimer()
 		{
 			m_oMouseEventArgs = null;
@@ -725,8 +726,10 @@ namespace zControls
 		/// <summary>
 		/// The timer is one-shot and is re-armed here for 300 ms. OnClick gets null so that it does
 		/// not kill this timer; it runs on the UI thread, as Click handlers expect. Stopping the
-		/// sound first makes it restart on each repeat.
+		/// sound first makes it restart on each repeat. It runs locked like KillRepeatTimer, so a
+		/// release on the UI thread cannot dispose and clear the timer between check and re-arm.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		private void RepeatClick(Object pi_oState)
 		{
 			if (m_oMouseEventArgs == null)
@@ -814,8 +817,12 @@ namespace zControls
 			m_fClicked = true;
 
 			m_iAnimCount = m_cAnimCount;
+			// A click during a running fade restarts it on the same timer.
 			if (m_fAnimateOnClick)
-				m_oTmrAnimate = new System.Threading.Timer(new System.Threading.TimerCallback(Animate), null, 30 ,30);
+			{
+				if (m_oTmrAnimate == null)
+					m_oTmrAnimate = new System.Threading.Timer(new System.Threading.TimerCallback(Animate), null, 30 ,30);
+			}
 			else
 				Invalidate();
 

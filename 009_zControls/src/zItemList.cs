@@ -5,8 +5,8 @@ namespace zControls
 		public void Add(zListboxItem Item)
 		{	List.Add(Item);	}
 
-		public int Contains(zListboxItem Item)
-		{	return(List.Add(Item));	}
+		public bool Contains(zListboxItem Item)
+		{	return(List.Contains(Item));	}
 
 		/// <summary>
 		/// Throws ArgumentException when the item is not in the list.

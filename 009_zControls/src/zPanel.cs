@@ -21,8 +21,8 @@ namespace zControls
 
 		private int m_iTransparency = 200;
 		/// <summary>
-		/// Target alpha a fade-in climbs back to; it follows every Transparency set, including
-		/// those made by the fade timer itself.
+		/// Target alpha a fade-in climbs back to; it follows every Transparency set, except
+		/// the fade timer's own steps.
 		/// </summary>
 		private int m_iOrgTransparency = 200;
 		private int m_iFontTransparency = 250;
@@ -461,22 +461,26 @@ namespace zControls
 		{
 			if (Fade)
 			{
+				// The setters below take each step as the new original; the fade keeps the
+				// originals it climbs back to.
+				int iOrgTransparency = m_iOrgTransparency;
+				int iOrgFontTransparency = m_iOrgFontTransparency;
 				if (m_fFadeIn)
 				{
 					//fade in
-					if ((Transparency + m_iFadeStep) < 255)
+					if ((Transparency + m_iFadeStep) < iOrgTransparency)
 						Transparency += m_iFadeStep;
 					else
-						Transparency = m_iOrgTransparency;
+						Transparency = iOrgTransparency;
 
-					if ((FontTransparency + m_iFadeStep) < 255)
+					if ((FontTransparency + m_iFadeStep) < iOrgFontTransparency)
 						FontTransparency += m_iFadeStep;
 					else
-						FontTransparency = m_iOrgFontTransparency;
+						FontTransparency = iOrgFontTransparency;
 
 					// Restarting a timer that is already running has no effect; the timer keeps
 					// firing until Stop is called, which this handler never does.
-					if (m_iTransparency != m_iOrgTransparency)
+					if (m_iTransparency != iOrgTransparency)
 						m_oTmrFade.Start();
 				}
 				else
@@ -501,6 +505,8 @@ namespace zControls
 					if (m_iTransparency != 0)
 						m_oTmrFade.Start();
 				}
+				m_iOrgTransparency = iOrgTransparency;
+				m_iOrgFontTransparency = iOrgFontTransparency;
 				base.Invalidate();
 
 			}

@@ -109,6 +109,9 @@ namespace PhoneControl.Tests
 				Assert.Null(oList.SelectedItem);
 
 				zListboxItem oItem = oList.Items[3];
+				Assert.True(oList.Items.Contains(oItem));
+				Assert.False(oList.Items.Contains(new zListboxItem("Entry 01")));
+				Assert.Equal(12, oList.Items.Count);
 				oList.SelectedIndex = oList.Items.IndexOf(oItem);
 				Assert.Same(oItem, oList.SelectedItem);
 				// setting the same index again raises the event again
@@ -213,6 +216,47 @@ namespace PhoneControl.Tests
 				int iLine = oList.Font.Height;
 				Assert.Equal(Color.Lime.ToArgb(), oBmp.GetPixel(104, iLine + 1).ToArgb());
 				Assert.NotEqual(Color.Lime.ToArgb(), oBmp.GetPixel(104, 1).ToArgb());
+			}
+		}
+
+		// Pumps the form's messages, the fade timer's ticks among them, until the condition holds or 5 s have passed.
+		static void PumpUntil(Func<bool> pi_oDone)
+		{
+			DateTime dtEnd = DateTime.Now.AddSeconds(5);
+			while (!pi_oDone() && DateTime.Now < dtEnd)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		[Fact]
+		public void PanelFadesOutAndBackInToItsOwnTransparency()
+		{
+			using (Form oForm = new Form())
+			{
+				zPanel oPanel = new zPanel(0, 0, 80, 30, "Panel");
+				oPanel.Transparency = 200;
+				oPanel.Fade = true;
+				oForm.Controls.Add(oPanel);
+				oForm.Show();
+
+				oPanel.Visible = false;
+				PumpUntil(() => !oPanel.Visible && oPanel.FontTransparency == 0);
+				Assert.False(oPanel.Visible);
+				Assert.Equal(0, oPanel.Transparency);
+
+				oPanel.Visible = true;
+				Assert.True(oPanel.Visible);
+				PumpUntil(() => oPanel.Transparency == 200 && oPanel.FontTransparency == 250);
+				// some more ticks: the fade stays at the panel's own values
+				for (int i = 0; i < 20; i++)
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep(20);
+				}
+				Assert.Equal(200, oPanel.Transparency);
+				Assert.Equal(250, oPanel.FontTransparency);
 			}
 		}
 
