@@ -76,6 +76,12 @@ namespace SymbianConnector
 		/// </summary>
 		private const int m_cLastMessage = -1;
 
+		/// <summary>
+		/// Steps of 100 ms that OpenContacts and GetContacts wait for the device: 30 s, the
+		/// default time of a phone book read over AT commands.
+		/// </summary>
+		private const int m_cWaitSteps = 300;
+
 		// Storage types
 		private const int KStorageTypeText               = 0;
 		private const int KStorageTypeStore              = 1;
@@ -133,7 +139,8 @@ namespace SymbianConnector
 		/// <summary>
 		/// Picks the connected device with the given id (the first one when the id is empty),
 		/// starts the contacts service on its stream and waits, pumping DoEvents, until the
-		/// contact database is open. Call it before GetContacts.
+		/// contact database is open; a device that gives no answer in 30 s gives NoService. Call
+		/// it before GetContacts.
 		/// </summary>
 		public OpenContactsResult OpenContacts(string pi_sDeviceId)
 		{
@@ -156,19 +163,21 @@ namespace SymbianConnector
 			m_iLastError = 0;
 			OpenDatabase(m_oStream, ref m_iMsgRef);
 			EventArgs oArgs = new EventArgs();
-			while (!m_fDBIsOpen)
+			int iWait = m_cWaitSteps;
+			while (!m_fDBIsOpen && iWait-- > 0)
 			{
 				if (DoEvents != null)
 					DoEvents(this, oArgs);
 				Thread.Sleep(100);
 			}
-			return (m_iLastError == 0) ? OpenContactsResult.DBOpened : OpenContactsResult.NoService;
+			return (m_fDBIsOpen && m_iLastError == 0) ? OpenContactsResult.DBOpened : OpenContactsResult.NoService;
 		}
 
 		/// <summary>
 		/// Blocks the caller until the device reports no more contacts or an error, pumping
-		/// DoEvents every 100 ms, then returns the whole DataSet as XML. The table must belong to a
-		/// DataSet and have the configured name, number and type columns.
+		/// DoEvents every 100 ms, then returns the whole DataSet as XML. A read that has not ended
+		/// after 30 s throws a TimeoutException. The table must belong to a DataSet and have the
+		/// configured name, number and type columns.
 		/// </summary>
 		public string GetContacts(ref DataTable pio_oDTDest)
 		{
@@ -186,9 +195,12 @@ namespace SymbianConnector
 
 			EventArgs oArgs = new EventArgs();
 
-			// Without a reply ending the read this loop never exits.
+			// A device that stops answering, or a reply that fails to parse, never ends the read.
+			int iWait = m_cWaitSteps;
 			while (!m_fReadComplete)
 			{
+				if (iWait-- == 0)
+					throw new TimeoutException("The device did not end the contacts read");
 				if (DoEvents != null)
 					DoEvents(this, oArgs);
 				Thread.Sleep(100);
