@@ -965,7 +965,7 @@ namespace PhoneTest
 					BTService svc = m_oBTDev.FindService(BTHelper.GuidSPP);
 					// SPP is preferred, but in Symbian mode DUN is always used when offered. If
 					// DUN is also absent, svc becomes null.
-					if (m_fSymbianOS || svc == null)
+					if ((m_fSymbianOS && m_oBTDev.FindService(BTHelper.GuidDUN) != null) || svc == null)
 					{
 						svc = m_oBTDev.FindService(BTHelper.GuidDUN);
 					}
