@@ -190,7 +190,8 @@ namespace PhoneCtlDesigner
 			ArrayList    l_aSelectedControls = null;
 			string       l_sSelectedControls = null;
 			
-			l_sSelectedControls = null;
+			// An empty entry stands for no selection.
+			l_sSelectedControls = "";
 			
 			l_aSelectedControls= GetSelectedControls();
 			foreach (zCtlContainer l_oCtrl in l_aSelectedControls)
@@ -742,7 +743,7 @@ namespace PhoneCtlDesigner
 						break;
 					case ContentAlignment.MiddleCenter:
 					case ContentAlignment.BottomCenter:
-						if ((due > c_top) || (c_top == -1))
+						if ((due < c_top) || (c_top == -1))
 							c_top = due;
 						if ((cue > c_height) || (c_height == -1))
 							c_height = cue;

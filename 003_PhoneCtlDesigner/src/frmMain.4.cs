@@ -512,8 +512,8 @@ namespace PhoneCtlDesigner
 				string sFilename = Path.GetFileNameWithoutExtension(pi_oFile.Name);
 			
 				// Members are called late-bound by name in the order Initialize, then
-				// SetControlProperties for each exported control, then Terminate. Any exception
-				// during this sequence is swallowed, so Terminate may never be called.
+				// SetControlProperties for each exported control, then Terminate. An exception
+				// during this sequence ends it with a message, without Terminate.
 				oObj.GetType().InvokeMember("IExportProvider_Initialize", oFlags, null, oObj, 
 					new object[] { 
 						pi_oFile.DirectoryName, 
@@ -590,8 +590,9 @@ namespace PhoneCtlDesigner
 
 				oObj.GetType().InvokeMember("IExportProvider_Terminate", oFlags, null, oObj, null);
 			} 
-			catch(Exception) 
+			catch(Exception e) 
 			{
+				MessageBox.Show(this, GetResString("msgExportError") + e.ToString(), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 		#endregion Exporting
@@ -707,8 +708,8 @@ namespace PhoneCtlDesigner
 		//-----------------------------------------------------------------
 		private bool CheckForSave()
 		{				
-			// Yes saves (to a file chosen first if the design has none) and continues, No continues
-			// without saving, and Cancel returns false to stop the calling action.
+			// Yes saves (to a file chosen first if the design has none) and continues once it is
+			// saved, No continues without saving, and Cancel returns false to stop the calling action.
 			if (!m_fIsDirty) return true;
 
 			DialogResult yn = MessageBox.Show(this, GetResString("msgPromptSave"), m_sAppName, 
@@ -720,7 +721,8 @@ namespace PhoneCtlDesigner
 					this.SaveFileAs();
 				else
 					this.SaveFile();
-				return true;
+				// A cancelled file dialog or a failed save leaves the design dirty.
+				return !m_fIsDirty;
 			}
 			else if (yn == DialogResult.No)
 			{

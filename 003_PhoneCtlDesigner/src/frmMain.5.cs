@@ -101,8 +101,11 @@ namespace PhoneCtlDesigner
 				}
 				else
 				{
-					// A skin without a MainWindow element returns early, skipping ResumeLayout,
-					// the cursor reset and clearing m_fLoadInProcess.
+					// A skin without a MainWindow element returns early, after ResumeLayout, the
+					// cursor reset and clearing m_fLoadInProcess.
+					m_oCurrentPanel.ResumeLayout();
+					this.Cursor = System.Windows.Forms.Cursors.Default;
+					m_fLoadInProcess = false;
 					return;
 				}
 
@@ -198,9 +201,13 @@ namespace PhoneCtlDesigner
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Padding[@id='Bottom']"), ref iVal);
 					((WindowProps)m_oWindowProps).PaddingBottom = iVal;
 
-					// Font
+					// Font; a missing part keeps the new window's default (Tahoma, 20, Regular, White)
+					sVal = ((WindowProps)m_oWindowProps).FontColor.Name;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Font[@id='MainWindow']/Color"), ref sVal);
 					((WindowProps)m_oWindowProps).FontColor = Color.FromName(sVal);
+					sVal = ((WindowProps)m_oWindowProps).Font.OriginalFontName ?? ((WindowProps)m_oWindowProps).Font.Name;
+					sVal2 = null;
+					fLoadedFontSize = ((WindowProps)m_oWindowProps).Font.Size;
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Font[@id='MainWindow']/Name"), ref sVal);
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Font[@id='MainWindow']/Style"), ref sVal2);
 					oTools.ApplySetting(oDoc.SelectSingleNode(@"descendant::MainWindow/Font[@id='MainWindow']/Size"), ref fLoadedFontSize);

@@ -57,8 +57,8 @@ namespace PhoneCtlDesigner
 		public override void PaintValue(PaintValueEventArgs e) 
 		{
 			base.PaintValue (e);
-			// A bitmap without an Image is drawn as a white box.
-			if (((zBitmap)(e.Value)).Image != null)
+			// No bitmap, or a bitmap without an Image, is drawn as a white box.
+			if (e.Value != null && ((zBitmap)(e.Value)).Image != null)
 			{
 				e.Graphics.DrawImage(((zBitmap)(e.Value)).Image, e.Bounds);
 			}

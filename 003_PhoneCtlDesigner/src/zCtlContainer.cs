@@ -232,6 +232,7 @@ namespace PhoneCtlDesigner
 					m_oControl.GetType().GetProperty("DesignMode").SetValue(m_oControl, true, null); // This puts it into designmode. 
 					break;
 				case "Label":
+				case "System.Windows.Forms.Label":
 					m_oControl = new System.Windows.Forms.Label();
 					((Label)m_oControl).Size = new Size(Width, Height);
 					((Label)m_oControl).Text = pi_sCaption;
@@ -239,6 +240,7 @@ namespace PhoneCtlDesigner
 					m_oPropObject = new LabelProps();
 					break;
 				case "Image":
+				case "System.Drawing.Bitmap":
 					// Here the hosted object is a Bitmap, not a Control.
 					m_oControl = new Bitmap(Width, Height);
 					m_oPropObject = new ImageProps();
@@ -652,8 +654,9 @@ namespace PhoneCtlDesigner
 			if (m_oUpdateProperties!= null)
 				m_oUpdateProperties(this, new EventArgs());
 
-			// Reset the visible flag on the underlying control
-			m_oControl.GetType().GetProperty("Visible").SetValue(m_oControl, true, null);
+			// Reset the visible flag on the underlying control (a hosted Bitmap has none)
+			if (m_oControl is Control)
+				m_oControl.GetType().GetProperty("Visible").SetValue(m_oControl, true, null);
 
 			// Clears the moving flag that OnPaintBackground uses for the drag border.
 			m_fIsMoving = false;
@@ -744,7 +747,8 @@ namespace PhoneCtlDesigner
 				{
 					// *** Move whole control
 					// Hide the control from view while it's moving.
-					m_oControl.GetType().GetProperty("Visible").SetValue(m_oControl, false, null);
+					if (m_oControl is Control)
+						m_oControl.GetType().GetProperty("Visible").SetValue(m_oControl, false, null);
 					m_fIsMoving = true;
 
 					if (i_fDown_X == true && iMoveX != 0)
@@ -864,10 +868,10 @@ namespace PhoneCtlDesigner
 		/// <param name="e"></param>
 		protected override void OnResize(EventArgs e)
 		{
-			// Keeps the hosted object the same size as the container. It needs settable Width and
-			// Height properties.
+			// Keeps the hosted control the same size as the container. A hosted Bitmap (Image) has
+			// no settable Width and Height and keeps its size.
 			base.OnResize(e);
-			if (m_oControl != null)
+			if (m_oControl is Control)
 			{
 				m_oControl.GetType().GetProperty("Width").SetValue(m_oControl, Width, null);
 				m_oControl.GetType().GetProperty("Height").SetValue(m_oControl, Height, null);

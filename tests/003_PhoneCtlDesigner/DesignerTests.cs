@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -218,6 +220,14 @@ namespace PhoneControl.Tests
 		{
 			Open(m_sDir);
 			Select("DialMobile");
+			// The grid paints its picture, which is not set, as its editor paints it
+			PropertyDescriptor oImage = TypeDescriptor.GetProperties(Control("DialMobile").PropertyObject)["Image"];
+			using (Bitmap oPaint = new Bitmap(20, 20))
+			{
+				using (Graphics oGraphics = Graphics.FromImage(oPaint))
+					((UITypeEditor)oImage.GetEditor(typeof(UITypeEditor))).PaintValue(oImage.GetValue(Control("DialMobile").PropertyObject), oGraphics, new Rectangle(0, 0, 20, 20));
+				Assert.Equal(Color.White.ToArgb(), oPaint.GetPixel(10, 10).ToArgb());
+			}
 			Edit("Caption", "Handy");
 			Edit("FillColor", Color.Gold);
 			Assert.Equal("Handy", ((zControls.zButton)Control("DialMobile").ContainedControl).Text);
@@ -233,9 +243,52 @@ namespace PhoneControl.Tests
 		}
 
 		[Fact]
-		public void DragKeysAndNudgeMoveTheSelectedControlAndUndoMovesItBack()
+		public void OpenKeepsAnUnsavedDesignAndLoadsDesignsWithoutMainWindowOrItsFont()
+		{
+			Start();
+			Edit("PaddingTop", 7);
+			string sFile = Path.Combine(m_sDir, "Design.xml");
+			File.Copy(Path.Combine(Application.StartupPath, "../tests/003_PhoneCtlDesigner/Design.xml"), sFile);
+			((OpenFileDialog)Field("dlgOpen")).FileName = sFile;
+			// Yes to the save prompt, then Cancel in the save dialog: the new design stays, unsaved
+			Answer("Yes", "Cancel", "Open");
+			Tool("Open");
+			Assert.Null(Field("m_sCurFile"));
+			Assert.Equal(7, ((WindowProps)Field("m_oWindowProps")).PaddingTop);
+			Assert.True((bool)Field("m_fIsDirty"));
+
+			// Without the window's font PhoneCtl.NET takes Tahoma 20, white; the controls load
+			XmlDocument oDesign = new XmlDocument();
+			oDesign.Load(sFile);
+			XmlNode oMain = oDesign.SelectSingleNode("//MainWindow");
+			oMain.RemoveChild(oMain.SelectSingleNode("Font"));
+			oDesign.Save(sFile);
+			m_oAnswers.Dispose();
+			Answer("No", "Open", "OK");
+			Tool("Open");
+			Assert.Equal(new Point(10, 5), Control("DialMobile").Location);
+			WindowProps oWindow = (WindowProps)Field("m_oWindowProps");
+			Assert.Equal("Tahoma 20 Regular White", oWindow.Font.OriginalFontName + " " + oWindow.Font.Size + " " + oWindow.Font.Style + " " + oWindow.FontColor.Name);
+
+			// A file without MainWindow loads nothing, and the designer goes on as before
+			oDesign.DocumentElement.RemoveChild(oMain);
+			oDesign.Save(sFile);
+			m_oAnswers.Dispose();
+			Answer("Open");
+			Tool("Open");
+			Assert.Equal(Cursors.Default, m_oMain.Cursor);
+			PictureBox oPreview = (PictureBox)Field("picPreview");
+			oPreview.Image = null;
+			Tool("Grid");
+			Assert.NotNull(oPreview.Image);
+		}
+
+		[Fact]
+		public void DragKeysNudgeAndAlignMoveTheSelectedControlsAndUndoMovesThemBack()
 		{
 			Open(m_sDir);
+			// a window edit first, while no control is selected
+			Edit("PaddingTop", 7);
 			zCtlContainer oCtl = Select("DialMobile");
 			Drag(oCtl, 17, 9);
 			// On the 8 pixel grid: from (10,5) by (16,8)
@@ -244,12 +297,22 @@ namespace PhoneControl.Tests
 			Tool("Undo");
 			Assert.Equal(new Point(10, 5), oCtl.Location);
 
+			Select("DialMobile");
 			foreach (Keys iKey in new Keys[] { Keys.Right, Keys.Down, Keys.Down, Keys.Up })
 				Call(m_oMain, "frmMain_KeyUp", m_oMain, new KeyEventArgs(iKey));
 			Tool("Nudge left");
 			Assert.Equal(new Point(10, 13), oCtl.Location);
 			XmlNode oButton = Save().SelectSingleNode("//Button[@id='DialMobile']");
 			Assert.Equal("13", oButton.SelectSingleNode("Position[@id='Top']").InnerText);
+
+			// DialMobile (top 13, 30 high) and Dial (top 40, 150 high) line up within the span from
+			// the topmost top, as high as the highest of them
+			Call(m_oMain, "frmMain_KeyDown", m_oMain, new KeyEventArgs(Keys.Control | Keys.ControlKey));
+			Select("Dial");
+			Tool("Align bottom");
+			Assert.Equal(new int[] { 133, 13 }, new int[] { oCtl.Top, Control("Dial").Top });
+			Tool("Align middle");
+			Assert.Equal(new int[] { 73, 13 }, new int[] { oCtl.Top, Control("Dial").Top });
 		}
 	
 		[Fact]
@@ -344,6 +407,40 @@ namespace PhoneControl.Tests
 			Assert.Equal(new Point(0, 0), oCopy.Location);
 			Assert.Equal(new Point(40, 40), Control("zButton1").Location);
 			Assert.True(oCopy.Selected && !Control("zButton1").Selected);
+		}
+
+		[Fact]
+		public void TheLabelAndImageOfAnotherDesignResizeAndCopy()
+		{
+			Start();
+			string sFile = Path.Combine(m_sDir, "Other.xml");
+			File.WriteAllText(sFile, "<Other><MainWindow size=\"320,240\"/><Controls>"
+				+ "<Control type=\"Label\" show=\"True\" id=\"Note\" vtype=\"Label\"><Caption>Note</Caption><Position id=\"Left\">8</Position><Position id=\"Top\">8</Position></Control>"
+				+ "<Control type=\"Image\" show=\"True\" id=\"Logo\" vtype=\"Image\"><Position id=\"Left\">8</Position><Position id=\"Top\">80</Position><Size id=\"Width\">64</Size><Size id=\"Height\">32</Size></Control>"
+				+ "</Controls></Other>");
+			((OpenFileDialog)Field("dlgOpen")).FileName = sFile;
+			Answer("Open");
+			Tool("Open");
+
+			// The image's bottom right handle, dragged by (16,8), then the image itself
+			zCtlContainer oLogo = Select("Logo");
+			Call(oLogo, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 62, 30, 0));
+			Call(oLogo, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 78, 38, 0));
+			Call(oLogo, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 78, 38, 0));
+			Assert.Equal(new Size(80, 40), oLogo.Size);
+			Assert.Equal(80, oLogo.GetProperty("Width"));
+			Drag(oLogo, 16, 8);
+			Assert.Equal(new Rectangle(24, 88, 80, 40), oLogo.Bounds);
+
+			Select("Note");
+			Call(m_oMain, "frmMain_KeyDown", m_oMain, new KeyEventArgs(Keys.Control | Keys.ControlKey));
+			Select("Logo");
+			Tool("Copy");
+			Tool("Paste");
+			zCtlContainer oNote = Control("Note3") ?? Control("Note4"), oImage = Control("Logo3") ?? Control("Logo4");
+			Assert.Equal("Note", ((Label)oNote.ContainedControl).Text);
+			Assert.Equal(new Size(80, 40), oImage.Size);
+			Assert.True(oNote.Selected && oImage.Selected && !Control("Note").Selected);
 		}
 
 		[Fact]
