@@ -640,8 +640,7 @@ namespace PhoneCtlDesigner
 							{
 								// For export, label captions and slider images are blanked and
 								// list boxes leave design mode before painting, then restored
-								// afterwards. If DoPaint throws, the catch skips the restore and
-								// the control keeps the blanked value.
+								// afterwards, also when DoPaint throws.
 								if (export ) 
 								{
 									switch(obj.GetProperty("Type").ToString())
@@ -660,29 +659,35 @@ namespace PhoneCtlDesigner
 											break;
 									}
 								}
-								// Erase the background of the control
-								if ((bool)obj.GetProperty("Visible") == true && ((Control)obj).Visible) 
+								try
 								{
-									ctlType.InvokeMember("DoPaintBackground", flags, 
-										null, obj.ContainedControl, argsBack);
-									// Paint control
-									ctlType.InvokeMember("DoPaint", flags, 
-										null, obj.ContainedControl, args);
-								}
-								if (export)
-								{
-									switch(obj.GetProperty("Type").ToString())
+									// Erase the background of the control
+									if ((bool)obj.GetProperty("Visible") == true && ((Control)obj).Visible) 
 									{
-										case "Label":
-											obj.SetProperty("Caption", sLabel);
-											break;
-										case "Listbox":
-											obj.ContainedControl.GetType().GetProperty("DesignMode").SetValue(obj.ContainedControl, 
-												true, null);
-											break;
-										case "Slider":
-											obj.SetProperty("Image", oImage);
-											break;
+										ctlType.InvokeMember("DoPaintBackground", flags, 
+											null, obj.ContainedControl, argsBack);
+										// Paint control
+										ctlType.InvokeMember("DoPaint", flags, 
+											null, obj.ContainedControl, args);
+									}
+								}
+								finally
+								{
+									if (export)
+									{
+										switch(obj.GetProperty("Type").ToString())
+										{
+											case "Label":
+												obj.SetProperty("Caption", sLabel);
+												break;
+											case "Listbox":
+												obj.ContainedControl.GetType().GetProperty("DesignMode").SetValue(obj.ContainedControl, 
+													true, null);
+												break;
+											case "Slider":
+												obj.SetProperty("Image", oImage);
+												break;
+										}
 									}
 								}
 							}

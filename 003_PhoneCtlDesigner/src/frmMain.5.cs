@@ -47,7 +47,7 @@ namespace PhoneCtlDesigner
 			try
 			{
 				// The layout configuration must load before anything else; without it the method
-				// returns while the cursor stays as a wait cursor and m_fLoadInProcess stays true.
+				// returns with the cursor and m_fLoadInProcess reset.
 				oDocMain.Load(Application.StartupPath + "\\VDesigner.CtlConfig.xml");
 			}
 			catch(Exception oEx)
@@ -58,6 +58,8 @@ namespace PhoneCtlDesigner
 				{
 					MessageBox.Show(this, GetResString("msgNoConfig"), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
 				}
+				this.Cursor = System.Windows.Forms.Cursors.Default;
+				m_fLoadInProcess = false;
 				return;
 			}
 

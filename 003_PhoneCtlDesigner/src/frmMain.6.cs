@@ -408,7 +408,9 @@ namespace PhoneCtlDesigner {
                             ((WindowProps)m_oWindowProps).Height - ((WindowProps)m_oWindowProps).PaddingBottom - ((WindowProps)m_oWindowProps).PaddingTop);
                         // The rectangle is the window size less the padding on each side, e.g.
                         // 240x320 with 10 on every side gives (10,10,220,300).
-                        e.Graphics.DrawRectangle(new Pen(brush, 1), rect);
+                        using (Pen pen = new Pen(brush, 1))
+                            e.Graphics.DrawRectangle(pen, rect);
+                        brush.Dispose();
 
                 }
                 //Titel zeichnen
@@ -450,7 +452,8 @@ namespace PhoneCtlDesigner {
                 this.m_oSelectRect = outer;
 				// Drawing goes straight onto the panel after a Refresh, so the frame lasts only
 				// until the next repaint.
-				ControlPaint.DrawSelectionFrame(this.m_oCurrentPanel.CreateGraphics(), false, outer, inner, Color.White);
+				using (Graphics l_oGraphics = this.m_oCurrentPanel.CreateGraphics())
+					ControlPaint.DrawSelectionFrame(l_oGraphics, false, outer, inner, Color.White);
 			}
 		}
 

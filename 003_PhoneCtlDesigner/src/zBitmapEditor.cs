@@ -42,6 +42,7 @@ namespace PhoneCtlDesigner
 					m_sBitmap=dlgOpen.FileName;
 					value = new zBitmap(m_sBitmap);
 				}
+				dlgOpen.Dispose();
 			}
 			return value;
 			
@@ -64,14 +65,15 @@ namespace PhoneCtlDesigner
 			}
 			else
 			{
-				e.Graphics.FillRectangle(new SolidBrush(System.Drawing.Color.White), e.Bounds);
+				e.Graphics.FillRectangle(Brushes.White, e.Bounds);
 			}
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) 
 		{
+			// The editor opens a modal file dialog.
 			if (context != null && context.Instance != null) 
-				return UITypeEditorEditStyle.DropDown;
+				return UITypeEditorEditStyle.Modal;
 			else
 			{
 				return base.GetEditStyle (context);

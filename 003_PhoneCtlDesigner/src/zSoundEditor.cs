@@ -30,6 +30,7 @@ namespace PhoneCtlDesigner
 				m_fCanceled = (dlgOpen.ShowDialog() != DialogResult.OK) || m_fCanceled;
 
 				if (!m_fCanceled)  value = dlgOpen.FileName;
+				dlgOpen.Dispose();
 			}
 			
 			return value;
@@ -37,9 +38,9 @@ namespace PhoneCtlDesigner
 		//................................................................................
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
 		{
-			// The editor asks for DropDown only when it is editing a real instance. EditValue
-			// still opens a modal file dialog rather than a drop-down.
-			if (context != null && (context.Instance != null))  return UITypeEditorEditStyle.DropDown;
+			// The editor asks for Modal only when it is editing a real instance: EditValue opens a
+			// modal file dialog.
+			if (context != null && (context.Instance != null))  return UITypeEditorEditStyle.Modal;
 
 			return base.GetEditStyle(context);
 		}
