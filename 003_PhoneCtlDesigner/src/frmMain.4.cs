@@ -512,8 +512,8 @@ namespace PhoneCtlDesigner
 				string sFilename = Path.GetFileNameWithoutExtension(pi_oFile.Name);
 			
 				// Members are called late-bound by name in the order Initialize, then
-				// SetControlProperties for each exported control, then Terminate. Any exception
-				// during this sequence is swallowed, so Terminate may never be called.
+				// SetControlProperties for each exported control, then Terminate. An exception
+				// during this sequence ends it with a message, without Terminate.
 				oObj.GetType().InvokeMember("IExportProvider_Initialize", oFlags, null, oObj, 
 					new object[] { 
 						pi_oFile.DirectoryName, 
@@ -590,8 +590,9 @@ namespace PhoneCtlDesigner
 
 				oObj.GetType().InvokeMember("IExportProvider_Terminate", oFlags, null, oObj, null);
 			} 
-			catch(Exception) 
+			catch(Exception e) 
 			{
+				MessageBox.Show(this, GetResString("msgExportError") + e.ToString(), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 		#endregion Exporting
@@ -639,8 +640,7 @@ namespace PhoneCtlDesigner
 							{
 								// For export, label captions and slider images are blanked and
 								// list boxes leave design mode before painting, then restored
-								// afterwards. If DoPaint throws, the catch skips the restore and
-								// the control keeps the blanked value.
+								// afterwards, also when DoPaint throws.
 								if (export ) 
 								{
 									switch(obj.GetProperty("Type").ToString())
@@ -659,29 +659,35 @@ namespace PhoneCtlDesigner
 											break;
 									}
 								}
-								// Erase the background of the control
-								if ((bool)obj.GetProperty("Visible") == true && ((Control)obj).Visible) 
+								try
 								{
-									ctlType.InvokeMember("DoPaintBackground", flags, 
-										null, obj.ContainedControl, argsBack);
-									// Paint control
-									ctlType.InvokeMember("DoPaint", flags, 
-										null, obj.ContainedControl, args);
-								}
-								if (export)
-								{
-									switch(obj.GetProperty("Type").ToString())
+									// Erase the background of the control
+									if ((bool)obj.GetProperty("Visible") == true && ((Control)obj).Visible) 
 									{
-										case "Label":
-											obj.SetProperty("Caption", sLabel);
-											break;
-										case "Listbox":
-											obj.ContainedControl.GetType().GetProperty("DesignMode").SetValue(obj.ContainedControl, 
-												true, null);
-											break;
-										case "Slider":
-											obj.SetProperty("Image", oImage);
-											break;
+										ctlType.InvokeMember("DoPaintBackground", flags, 
+											null, obj.ContainedControl, argsBack);
+										// Paint control
+										ctlType.InvokeMember("DoPaint", flags, 
+											null, obj.ContainedControl, args);
+									}
+								}
+								finally
+								{
+									if (export)
+									{
+										switch(obj.GetProperty("Type").ToString())
+										{
+											case "Label":
+												obj.SetProperty("Caption", sLabel);
+												break;
+											case "Listbox":
+												obj.ContainedControl.GetType().GetProperty("DesignMode").SetValue(obj.ContainedControl, 
+													true, null);
+												break;
+											case "Slider":
+												obj.SetProperty("Image", oImage);
+												break;
+										}
 									}
 								}
 							}
@@ -707,8 +713,8 @@ namespace PhoneCtlDesigner
 		//-----------------------------------------------------------------
 		private bool CheckForSave()
 		{				
-			// Yes saves (to a file chosen first if the design has none) and continues, No continues
-			// without saving, and Cancel returns false to stop the calling action.
+			// Yes saves (to a file chosen first if the design has none) and continues once it is
+			// saved, No continues without saving, and Cancel returns false to stop the calling action.
 			if (!m_fIsDirty) return true;
 
 			DialogResult yn = MessageBox.Show(this, GetResString("msgPromptSave"), m_sAppName, 
@@ -720,7 +726,8 @@ namespace PhoneCtlDesigner
 					this.SaveFileAs();
 				else
 					this.SaveFile();
-				return true;
+				// A cancelled file dialog or a failed save leaves the design dirty.
+				return !m_fIsDirty;
 			}
 			else if (yn == DialogResult.No)
 			{

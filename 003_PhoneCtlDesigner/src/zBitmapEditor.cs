@@ -42,6 +42,7 @@ namespace PhoneCtlDesigner
 					m_sBitmap=dlgOpen.FileName;
 					value = new zBitmap(m_sBitmap);
 				}
+				dlgOpen.Dispose();
 			}
 			return value;
 			
@@ -57,21 +58,22 @@ namespace PhoneCtlDesigner
 		public override void PaintValue(PaintValueEventArgs e) 
 		{
 			base.PaintValue (e);
-			// A bitmap without an Image is drawn as a white box.
-			if (((zBitmap)(e.Value)).Image != null)
+			// No bitmap, or a bitmap without an Image, is drawn as a white box.
+			if (e.Value != null && ((zBitmap)(e.Value)).Image != null)
 			{
 				e.Graphics.DrawImage(((zBitmap)(e.Value)).Image, e.Bounds);
 			}
 			else
 			{
-				e.Graphics.FillRectangle(new SolidBrush(System.Drawing.Color.White), e.Bounds);
+				e.Graphics.FillRectangle(Brushes.White, e.Bounds);
 			}
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context) 
 		{
+			// The editor opens a modal file dialog.
 			if (context != null && context.Instance != null) 
-				return UITypeEditorEditStyle.DropDown;
+				return UITypeEditorEditStyle.Modal;
 			else
 			{
 				return base.GetEditStyle (context);
