@@ -204,8 +204,9 @@ namespace PhoneCtlDesigner
 
 		/// <summary>
 		/// Builds the hosted control from a type name. The prefixed names are what
-		/// GetType().ToString() returns, which is how CopyControl recreates a control. The new
-		/// control starts at the container's current Width and Height.
+		/// GetType().ToString() returns, which is how CopyControl recreates a control; a saved
+		/// design names a Label or Image by that name less its first part. The new control starts
+		/// at the container's current Width and Height.
 		/// </summary>
 		public void CreateControl(string pi_sCtlType, string pi_sCaption, string pi_sType)
 		{
@@ -233,6 +234,7 @@ namespace PhoneCtlDesigner
 					break;
 				case "Label":
 				case "System.Windows.Forms.Label":
+				case "Windows.Forms.Label":
 					m_oControl = new System.Windows.Forms.Label();
 					((Label)m_oControl).Size = new Size(Width, Height);
 					((Label)m_oControl).Text = pi_sCaption;
@@ -241,6 +243,7 @@ namespace PhoneCtlDesigner
 					break;
 				case "Image":
 				case "System.Drawing.Bitmap":
+				case "Drawing.Bitmap":
 					// Here the hosted object is a Bitmap, not a Control.
 					m_oControl = new Bitmap(Width, Height);
 					m_oPropObject = new ImageProps();

@@ -441,6 +441,15 @@ namespace PhoneControl.Tests
 			Assert.Equal("Note", ((Label)oNote.ContainedControl).Text);
 			Assert.Equal(new Size(80, 40), oImage.Size);
 			Assert.True(oNote.Selected && oImage.Selected && !Control("Note").Selected);
+
+			// saved and opened again, the label and the image come back
+			Save();
+			((OpenFileDialog)Field("dlgOpen")).FileName = Path.Combine(m_sDir, "Saved.xml");
+			m_oAnswers.Dispose();
+			Answer("Open", "OK");
+			Tool("Open");
+			Assert.Equal("Note", ((Label)Control("Note").ContainedControl).Text);
+			Assert.Equal(new Size(80, 40), Control("Logo").Size);
 		}
 
 		[Fact]
