@@ -1727,8 +1727,16 @@ namespace PhoneCtlConfig
 			this.dlgOpen.Filter = "XML files|*.xml|All files|*.*";
 			if (dlgOpen.ShowDialog(this) == DialogResult.OK)
 			{
+				// A file that does not load leaves the one loaded before, and its name, in place.
+				string sCfgName = this.m_sCfgName;
+				XmlDocument oXMLCfg = this.m_oXMLCfg;
 				this.m_sCfgName = this.dlgOpen.FileName;
-				this.LoadXmlFile();
+				if (!this.LoadXmlFile())
+				{
+					this.m_sCfgName = sCfgName;
+					this.m_oXMLCfg = oXMLCfg;
+					return;
+				}
 				this.lblText1.Text = m_sCfgName;
 				this.SetupTreeView(); // reload
 			}

@@ -18,6 +18,8 @@ namespace PhoneControl.Tests
 
 		public ConfigEditor(bool pi_fTestConfig = true)
 		{
+			m_oTimer.Interval = 50;
+			m_oTimer.Tick += AnswerBox;
 			Form.Show();
 			if (!pi_fTestConfig) return;
 			Directory.CreateDirectory(Dir);
@@ -76,22 +78,32 @@ namespace PhoneControl.Tests
 			return -1;
 		}
 
-		/// <summary>Answers the next modal box or dialog with pi_eResult, after pi_oFill has filled it in.</summary>
+		/// <summary>Answers the next modal box or dialog with pi_eResult, after pi_oFill has filled it in. Several calls
+		/// answer that many boxes, in turn.</summary>
 		public void Answer(DialogResult pi_eResult, Action<Form> pi_oFill = null)
 		{
-			m_oTimer.Interval = 50;
-			m_oTimer.Tick += delegate
+			m_oAnswers.Enqueue(oBox =>
 			{
-				Form oBox = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible);
-				if (oBox == null) return;
-				m_oTimer.Stop();
 				if (pi_oFill != null) pi_oFill(oBox);
 				oBox.DialogResult = pi_eResult;
-			};
+			});
 			m_oTimer.Start();
 		}
+		void AnswerBox(object sender, EventArgs e)
+		{
+			// a box answered a tick ago may not have closed yet
+			m_lAnswered.RemoveAll(f => !f.Visible);
+			Form oBox = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != Form && f.Visible && !m_lAnswered.Contains(f));
+			if (oBox == null) return;
+			m_lAnswered.Add(oBox);
+			Action<Form> oAnswer = m_oAnswers.Dequeue();
+			if (m_oAnswers.Count == 0) m_oTimer.Stop();
+			oAnswer(oBox);
+		}
 		Timer m_oTimer = new Timer();
-		public bool Answered { get { return !m_oTimer.Enabled; } }
+		System.Collections.Generic.Queue<Action<Form>> m_oAnswers = new System.Collections.Generic.Queue<Action<Form>>();
+		System.Collections.Generic.List<Form> m_lAnswered = new System.Collections.Generic.List<Form>();
+		public bool Answered { get { return m_oAnswers.Count == 0; } }
 
 		public XmlDocument Saved()
 		{
@@ -130,6 +142,7 @@ namespace PhoneControl.Tests
 					if (string.IsNullOrEmpty(e.Get<Label>("lblDesc").Text)) lMissing.Add(oNode.FullPath);
 				}
 				Assert.Empty(lMissing);
+
 			}
 		}
 
@@ -230,6 +243,33 @@ namespace PhoneControl.Tests
 				Assert.True(e.Get<bool>("m_fIsDirty"));
 				e.Get<Button>("btnSave").PerformClick();
 				Assert.NotNull(e.Saved().SelectSingleNode("descendant::Texts[@id='en']/Myitem1"));
+			}
+		}
+
+		[Fact]
+		public void OpeningAFileThatDoesNotLoadKeepsTheLoadedOne()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				e.Select(COMM + "/Port");
+				e.Get<NumericUpDown>("spnValue").Value = 4;
+				string sNotes = Path.Combine(e.Dir, "Notes.xml");
+				System.IO.File.WriteAllText(sNotes, "not a configuration");
+				e.Get<OpenFileDialog>("dlgOpen").FileName = sNotes;
+				// the file dialog, as the user clicks Open on the file named, then the box that says it did not load
+				e.Answer(DialogResult.OK, f => f.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick());
+				e.Answer(DialogResult.OK);
+				e.Get<Button>("btnSelInput").PerformClick();
+				Assert.True(e.Answered);
+
+				// the Xml tab shows the document still loaded, edit included; Save writes it to its own file
+				TabControl tab = e.Get<TabControl>("tabMain");
+				tab.SelectedIndex = 1;
+				Assert.Contains("<Port>4</Port>", e.Get<TextBox>("txtXML").Text);
+				tab.SelectedIndex = 0;
+				e.Get<Button>("btnSave").PerformClick();
+				Assert.Equal("4", e.Saved().SelectSingleNode("descendant::Port").InnerText);
+				Assert.Equal("not a configuration", System.IO.File.ReadAllText(sNotes));
 			}
 		}
 
