@@ -1488,9 +1488,16 @@ namespace PhoneCtlConfig
 							// maybe changed..
 							if (oRow.ItemArray[0] != null)
 							{
-								XmlAttribute oNewAttr = m_oXMLCfg.CreateAttribute(oRow.ItemArray[0].ToString());
-								oNewAttr.InnerText = oRow.ItemArray[1].ToString();
-								oNode.Attributes.Append(oNewAttr);
+								try
+								{
+									XmlAttribute oNewAttr = m_oXMLCfg.CreateAttribute(XmlConvert.VerifyName(oRow.ItemArray[0].ToString()));
+									oNewAttr.InnerText = oRow.ItemArray[1].ToString();
+									oNode.Attributes.Append(oNewAttr);
+								}
+								catch (Exception)
+								{
+									MessageBox.Show(this,GetResString("strErrName") + oRow.ItemArray[0].ToString(),m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+								}
 							}
 							this.Dirty = true;
 						}
@@ -1526,7 +1533,17 @@ namespace PhoneCtlConfig
 				string sAttribName = pi_sName.Replace(" ","");
 				sAttribName = sAttribName.Replace(":","");
 				sAttribName = sAttribName.Replace(".","");
-				XmlNode oTmpNode = m_oXMLCfg.CreateElement(sAttribName);
+				XmlNode oTmpNode;
+				try
+				{
+					// VerifyName refuses what XML cannot take as a name, such as a leading digit.
+					oTmpNode = m_oXMLCfg.CreateElement(XmlConvert.VerifyName(sAttribName));
+				}
+				catch (Exception)
+				{
+					MessageBox.Show(this,GetResString("strErrName") + sAttribName,m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
 				((XmlNode)m_oCurTreeNode.Tag).AppendChild(oTmpNode);
 				this.Dirty = true;
 				// The path is taken before the rebuild because SetupTreeView replaces every tree

@@ -247,6 +247,35 @@ namespace PhoneControl.Tests
 		}
 
 		[Fact]
+		public void NamesXmlCannotTakeAreRefusedWithABox()
+		{
+			using (ConfigEditor e = new ConfigEditor())
+			{
+				// a free text element name that starts with a digit
+				e.Select("PhoneControl/Texts  [en]");
+				e.Answer(DialogResult.OK, f => ((PhoneCtlConfig.frmInput)f).Input = "1st item");
+				e.Answer(DialogResult.OK);
+				e.Click("mnuPopupAppend", "Free text");
+				Assert.True(e.Answered);
+				Assert.Null(e.Node("PhoneControl/Texts  [en]/1stitem"));
+
+				// a new attribute row whose name starts with a digit, beside an edited value
+				e.Select(COMM + "/Port");
+				e.Get<NumericUpDown>("spnValue").Value = 5;
+				DataGrid oGrid = e.Get<DataGrid>("grdAttribs");
+				((System.Data.DataSet)oGrid.DataSource).Tables[oGrid.DataMember].Rows.Add("1st", "x");
+				e.Answer(DialogResult.OK);
+				e.Get<Button>("btnSave").PerformClick();
+				Assert.True(e.Answered);
+
+				XmlDocument oSaved = e.Saved();
+				Assert.Null(oSaved.SelectSingleNode("descendant::Texts[@id='en']/*[name()='1stitem']"));
+				Assert.Equal("5", oSaved.SelectSingleNode("descendant::Port").InnerText);
+				Assert.Equal(0, oSaved.SelectSingleNode("descendant::Port").Attributes.Count);
+			}
+		}
+
+		[Fact]
 		public void OpeningAFileThatDoesNotLoadKeepsTheLoadedOne()
 		{
 			using (ConfigEditor e = new ConfigEditor())
