@@ -861,6 +861,12 @@ namespace PhoneCtlConfig
 		private bool FindNode(TreeNode pi_oTreeNode,string pi_sPath)
 		{
 			TreeNode oNode;
+			// The root itself is compared too: the loop below compares its children only.
+			if (pi_oTreeNode.Parent == null && pi_sPath == pi_oTreeNode.FullPath)
+			{
+				tvwMain.SelectedNode = pi_oTreeNode;
+				return true;
+			}
 			for (int i = 0;i <= pi_oTreeNode.Nodes.Count - 1;i++)
 			{
 				oNode = pi_oTreeNode.Nodes[i];

@@ -166,6 +166,14 @@ namespace PhoneControl.Tests
 				Assert.NotNull(e.Node(COMM + "/PhoneBookLocation  [2]"));
 				e.Click("mnuPopupAppend", "UseCBC");
 				Assert.Equal(COMM, e.Get<TreeView>("tvwMain").SelectedNode.FullPath);
+				// the root too is selected again after an append to it, and after its first child (the tree is sorted) is deleted
+				e.Select("PhoneControl");
+				e.Click("mnuPopupAppend", "Communication");
+				Assert.Equal("PhoneControl", e.Get<TreeView>("tvwMain").SelectedNode?.FullPath);
+				e.Select("PhoneControl/Communication");
+				Assert.Equal(0, e.Get<TreeView>("tvwMain").SelectedNode.Index);
+				e.Get<Button>("btnDeleteItem").PerformClick();
+				Assert.Equal("PhoneControl", e.Get<TreeView>("tvwMain").SelectedNode?.FullPath);
 				e.Select(COMM + "/Vendor");
 				e.Get<Button>("btnDeleteItem").PerformClick();
 				e.Get<Button>("btnSave").PerformClick();
