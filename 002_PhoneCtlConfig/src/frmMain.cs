@@ -1021,8 +1021,12 @@ namespace PhoneCtlConfig
 					sDesc = oNode.InnerText;
 					if (sDesc != "")
 					{
-						// Keeps only the text before the first line break.
-						sDesc = sDesc.Substring(0,sDesc.IndexOf("\r\n"));
+						// Keeps only the text before the first line break (CRLF or LF), if there is one.
+						int iPos = sDesc.IndexOfAny("\r\n".ToCharArray());
+						if (iPos > -1)
+						{
+							sDesc = sDesc.Substring(0,iPos);
+						}
 					}
 					// save child nodes for context menu
 					oNodeList = oNode.ChildNodes;

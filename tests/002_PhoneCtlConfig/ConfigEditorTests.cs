@@ -143,6 +143,13 @@ namespace PhoneControl.Tests
 				}
 				Assert.Empty(lMissing);
 
+				// a Tags file with LF line ends: a description is still its first line, and the children are offered
+				XmlDocument oTags = new XmlDocument();
+				oTags.LoadXml(System.IO.File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PhoneCtl.Tags.xml")).Replace("\r\n", "\n"));
+				e.Set("m_oXMLTags", oTags);
+				tvw.SelectedNode = e.Node("PhoneControl/Communication  [Standard]");
+				Assert.Equal("Settings of one phone and its serial line, named by its id.", e.Get<Label>("lblDesc").Text);
+				Assert.Contains("Port", e.Items("mnuPopupAppend"));
 			}
 		}
 
