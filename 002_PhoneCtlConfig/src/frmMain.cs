@@ -861,6 +861,12 @@ namespace PhoneCtlConfig
 		private bool FindNode(TreeNode pi_oTreeNode,string pi_sPath)
 		{
 			TreeNode oNode;
+			// The root itself is compared too: the loop below compares its children only.
+			if (pi_oTreeNode.Parent == null && pi_sPath == pi_oTreeNode.FullPath)
+			{
+				tvwMain.SelectedNode = pi_oTreeNode;
+				return true;
+			}
 			for (int i = 0;i <= pi_oTreeNode.Nodes.Count - 1;i++)
 			{
 				oNode = pi_oTreeNode.Nodes[i];
@@ -1015,8 +1021,12 @@ namespace PhoneCtlConfig
 					sDesc = oNode.InnerText;
 					if (sDesc != "")
 					{
-						// Keeps only the text before the first line break.
-						sDesc = sDesc.Substring(0,sDesc.IndexOf("\r\n"));
+						// Keeps only the text before the first line break (CRLF or LF), if there is one.
+						int iPos = sDesc.IndexOfAny("\r\n".ToCharArray());
+						if (iPos > -1)
+						{
+							sDesc = sDesc.Substring(0,iPos);
+						}
 					}
 					// save child nodes for context menu
 					oNodeList = oNode.ChildNodes;
@@ -1488,9 +1498,16 @@ namespace PhoneCtlConfig
 							// maybe changed..
 							if (oRow.ItemArray[0] != null)
 							{
-								XmlAttribute oNewAttr = m_oXMLCfg.CreateAttribute(oRow.ItemArray[0].ToString());
-								oNewAttr.InnerText = oRow.ItemArray[1].ToString();
-								oNode.Attributes.Append(oNewAttr);
+								try
+								{
+									XmlAttribute oNewAttr = m_oXMLCfg.CreateAttribute(XmlConvert.VerifyName(oRow.ItemArray[0].ToString()));
+									oNewAttr.InnerText = oRow.ItemArray[1].ToString();
+									oNode.Attributes.Append(oNewAttr);
+								}
+								catch (Exception)
+								{
+									MessageBox.Show(this,GetResString("strErrName") + oRow.ItemArray[0].ToString(),m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+								}
 							}
 							this.Dirty = true;
 						}
@@ -1526,7 +1543,17 @@ namespace PhoneCtlConfig
 				string sAttribName = pi_sName.Replace(" ","");
 				sAttribName = sAttribName.Replace(":","");
 				sAttribName = sAttribName.Replace(".","");
-				XmlNode oTmpNode = m_oXMLCfg.CreateElement(sAttribName);
+				XmlNode oTmpNode;
+				try
+				{
+					// VerifyName refuses what XML cannot take as a name, such as a leading digit.
+					oTmpNode = m_oXMLCfg.CreateElement(XmlConvert.VerifyName(sAttribName));
+				}
+				catch (Exception)
+				{
+					MessageBox.Show(this,GetResString("strErrName") + sAttribName,m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+					return;
+				}
 				((XmlNode)m_oCurTreeNode.Tag).AppendChild(oTmpNode);
 				this.Dirty = true;
 				// The path is taken before the rebuild because SetupTreeView replaces every tree
@@ -1727,8 +1754,16 @@ namespace PhoneCtlConfig
 			this.dlgOpen.Filter = "XML files|*.xml|All files|*.*";
 			if (dlgOpen.ShowDialog(this) == DialogResult.OK)
 			{
+				// A file that does not load leaves the one loaded before, and its name, in place.
+				string sCfgName = this.m_sCfgName;
+				XmlDocument oXMLCfg = this.m_oXMLCfg;
 				this.m_sCfgName = this.dlgOpen.FileName;
-				this.LoadXmlFile();
+				if (!this.LoadXmlFile())
+				{
+					this.m_sCfgName = sCfgName;
+					this.m_oXMLCfg = oXMLCfg;
+					return;
+				}
 				this.lblText1.Text = m_sCfgName;
 				this.SetupTreeView(); // reload
 			}
