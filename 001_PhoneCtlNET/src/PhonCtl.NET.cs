@@ -66,8 +66,8 @@ namespace PhoneCtl.NET {
 				SendRemoteEvent(String.Format("<IncomingSMS name=\"{0}\" number=\"{1}\" date=\"{2}\" time=\"{3}\">{4}</IncomingSMS>",
 					SecurityElement.Escape(((SMS)(m_oAllSMS[m_iLastSMSIndex])).Name),
 					SecurityElement.Escape(((SMS)(m_oAllSMS[m_iLastSMSIndex])).Number),
-					((SMS)(m_oAllSMS[m_iLastSMSIndex])).Date,
-					((SMS)(m_oAllSMS[m_iLastSMSIndex])).Time,
+					SecurityElement.Escape(((SMS)(m_oAllSMS[m_iLastSMSIndex])).Date),
+					SecurityElement.Escape(((SMS)(m_oAllSMS[m_iLastSMSIndex])).Time),
 					SecurityElement.Escape(((SMS)(m_oAllSMS[m_iLastSMSIndex])).Message)
 				));
 			}

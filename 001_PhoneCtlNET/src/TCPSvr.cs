@@ -28,7 +28,11 @@ namespace PhoneCtl.NET
 			}
 			catch(Exception)
 			{			
+				// the port is taken or cannot be bound: the socket is closed and the caller told
+				if(m_oSvr != null)
+					m_oSvr.Close();
 				m_oSvr = null;
+				throw;
 			}
 		}
 		#endregion
@@ -124,10 +128,14 @@ namespace PhoneCtl.NET
 				m_oClients.Clear();
 				
 				m_oSvr.Shutdown(SocketShutdown.Both);
-				m_oSvr.Close();
 			}
 			catch(Exception)
 			{
+			}
+			finally
+			{
+				// a listening socket is not connected, so Shutdown throws: it is closed all the same
+				m_oSvr.Close();
 			}
 			
 			try
@@ -171,6 +179,11 @@ namespace PhoneCtl.NET
 			}
 			catch(SocketException)
 			{
+				m_fStopped = true;
+			}
+			catch(ObjectDisposedException)
+			{
+				//Stop() closed the listening socket while an accept was pending
 				m_fStopped = true;
 			}
 		}
@@ -302,6 +315,9 @@ namespace PhoneCtl.NET
     {
 			try
 			{
+				// a message longer than the buffer, before its CR: the buffer grows
+				if(m_iOfs == m_bBuffer.Length)
+					Array.Resize(ref m_bBuffer, m_bBuffer.Length * 2);
 				if(m_fStopped == false)
 					m_oClient.BeginReceive(m_bBuffer,m_iOfs,m_bBuffer.Length-m_iOfs,SocketFlags.Partial,m_oCallBackRecv,null);
 			}

@@ -488,7 +488,15 @@ namespace PhoneCtl.NET
 			switch(this.m_sRemoteMode)
 			{
 				case "SERVER":
-					this.m_oRemote = new TCPSvr(iRemoteIPPort);
+					try
+					{
+						this.m_oRemote = new TCPSvr(iRemoteIPPort);
+					}
+					catch(Exception oEx)
+					{
+						// the port is taken: the phone runs without remote control
+						this.WriteLog("Remote Server not established: " + oEx.Message);
+					}
 					if(this.m_oRemote != null)
 					{
 						this.m_oRemote.Start();

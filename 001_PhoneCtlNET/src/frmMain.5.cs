@@ -251,8 +251,8 @@ namespace PhoneCtl.NET
 					sRespond = String.Format(sRespond, String.Format("<SMS name=\"{0}\" number=\"{1}\" date=\"{2}\" time=\"{3}\">{4}</SMS>",
 						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Name),
 						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Number),
-						((SMS)m_oAllSMS[m_iLastSMSIndex]).Date,
-						((SMS)m_oAllSMS[m_iLastSMSIndex]).Time,
+						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Date),
+						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Time),
 						System.Security.SecurityElement.Escape(((SMS)m_oAllSMS[m_iLastSMSIndex]).Message)));
 					pi_oArgs.Client.Send(sRespond);
 				}
@@ -493,6 +493,12 @@ namespace PhoneCtl.NET
 
 		private void SetPhoCoFocus(Object pi_oState)
 		{
+			// the timer calls on a thread of its own; the window is the UI thread's
+			if (InvokeRequired)
+			{
+				BeginInvoke(new TimerCallback(SetPhoCoFocus), pi_oState);
+				return;
+			}
 			m_oTmrSetFocus.Dispose();
 			m_oTmrSetFocus = null;
 			User.SetFocus(this.Handle);

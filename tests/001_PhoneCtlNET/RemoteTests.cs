@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Xml;
 using PhoneControl;
 using Xunit;
 
@@ -51,6 +52,12 @@ namespace PhoneControl.Tests
 				Assert.True(WaitSeen("battery " + oRun.Field<int>("m_iBatteryLevel")));
 				oIfc.GetPhonebooks();
 				Assert.True(WaitSeen("books Phone,SIM"));
+				// a command longer than the server's 32 KB receive buffer: a long text read out
+				lock (m_oSeen) m_oSeen.Clear();
+				oIfc.ReadText(string.Join(" ", System.Linq.Enumerable.Repeat("The quick brown fox jumps over the lazy dog.", 1000)));
+				oIfc.GetPhonebooks();
+				Assert.True(WaitSeen("books Phone,SIM"));
+				lock (m_oSeen) Assert.DoesNotContain(m_oSeen, s => s.StartsWith("error"));
 				oIfc.Deinit();
 				Assert.Empty(oRun.Exceptions);
 			}
@@ -87,6 +94,25 @@ namespace PhoneControl.Tests
 				Assert.True(WaitSeen("error ConnectionReset"));
 				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Form.IsDisposed));
 				oIfc.Deinit();
+				// the server has stopped listening
+				Assert.Throws<SocketException>(() => new PhoCoInterface().Init(oRun.RemotePort, "127.0.0.1"));
+			}
+		}
+
+		[Fact]
+		public void APortTakenByAnotherProgramLeavesThePhoneWithoutServer()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				TcpListener oOther = new TcpListener(IPAddress.Loopback, oRun.RemotePort);
+				oOther.Start();
+				try
+				{
+					oRun.Start();
+					Assert.Null(oRun.Field<PhoneCtl.NET.TCPSvr>("m_oRemote"));
+					Assert.Empty(oRun.Exceptions);
+				}
+				finally { oOther.Stop(); }
 			}
 		}
 
@@ -128,6 +154,37 @@ namespace PhoneControl.Tests
 				Assert.True(WaitSeen("at OK"));
 				Assert.True(WaitSeen("at +CPBR: 11,\"+4969123987\",145,\"Jürgen Jäger/H\"\r\n\r\nOK"));
 				oIfc.Deinit();
+			}
+		}
+
+		[Fact]
+		public void GetSMSAnswersATextWithMarkupCharacters()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				oRun.StartPhone();
+				oRun.Start();
+				oRun.Tell("sms +491701234567 Tom & Jerry <3 you");
+				Assert.True(oRun.WaitForPhone("IND +CMTI"));
+				string sIndex = Array.Find(oRun.PhoneLines, s => s.StartsWith("IND +CMTI")).Split(',')[1];
+				using (Socket oClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+				{
+					oClient.Connect(new IPEndPoint(IPAddress.Loopback, oRun.RemotePort));
+					oClient.ReceiveTimeout = 10000;
+					oClient.Send(Encoding.UTF8.GetBytes("<PhoneControl.NET><GetSMS id=\"" + sIndex + "\" storage=\"SM\"/></PhoneControl.NET>\r"));
+					string sIn = "";
+					byte[] abBuf = new byte[4096];
+					while (!sIn.Contains("<SMS ") || !sIn.EndsWith("\r"))
+					{
+						int iRead = oClient.Receive(abBuf);
+						Assert.NotEqual(0, iRead);
+						sIn += Encoding.GetEncoding("iso-8859-1").GetString(abBuf, 0, iRead);
+					}
+					XmlDocument oReply = new XmlDocument();
+					oReply.LoadXml(Array.Find(sIn.Split('\r'), s => s.Contains("<SMS ")));
+					Assert.Equal("Tom & Jerry <3 you", oReply.SelectSingleNode("//SMS").InnerText);
+					Assert.Equal("+491701234567", oReply.SelectSingleNode("//SMS/@number").Value);
+				}
 			}
 		}
 
