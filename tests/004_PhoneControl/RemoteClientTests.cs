@@ -190,18 +190,50 @@ namespace PhoneControl.Tests
 		[Fact]
 		public void ServerGoneIsReportedAsError()
 		{
-			PhoCoInterface oIfc = new PhoCoInterface();
-			List<SocketException> oErrors = new List<SocketException>();
-			oIfc.Error += (s, e) => oErrors.Add(e);
+			// the server closes the connection, or resets it
+			foreach (bool fReset in new bool[] { false, true })
+			{
+				PhoCoInterface oIfc = new PhoCoInterface();
+				List<SocketException> oErrors = new List<SocketException>();
+				oIfc.Error += (s, e) => { lock (oErrors) oErrors.Add(e); };
+				using (LoopbackListener oSrv = new LoopbackListener())
+				{
+					oIfc.Init(oSrv.Port, "127.0.0.1");
+					oIfc.GetPhonebooks();
+					oSrv.Read();
+					if (fReset) oSrv.Peer.LingerState = new LingerOption(true, 0);
+				}
+				Thread.Sleep(1000);
+				lock (oErrors) Assert.Equal(SocketError.ConnectionReset, Assert.Single(oErrors).SocketErrorCode);
+				oIfc.Deinit();
+			}
+		}
+
+		[Fact]
+		public void AReplyLongerThanTheReceiveBufferArrivesWhole()
+		{
 			using (LoopbackListener oSrv = new LoopbackListener())
 			{
+				PhoCoInterface oIfc = new PhoCoInterface();
+				int iEntries = 0;
+				AutoResetEvent oDone = new AutoResetEvent(false);
+				oIfc.PhonebookEntry += (s, e) => iEntries++;
+				oIfc.Operator += (s, o) => oDone.Set();
 				oIfc.Init(oSrv.Port, "127.0.0.1");
-				oIfc.GetPhonebooks();
-				oSrv.Read();
+				try
+				{
+					// a phone book of 2000 entries: some 200 KB in one message
+					StringBuilder oBook = new StringBuilder("<PhoneControl.NET><PhoneBook id=\"ME\">");
+					for (int i = 0; i < 2000; i++)
+						oBook.AppendFormat("<PhoneBookEntry><Name>Contact {0:0000}</Name><Number>+49171{0:0000000}</Number><Type>M</Type></PhoneBookEntry>", i);
+					oSrv.Peer.SendTimeout = 5000;
+					oSrv.Send(oBook.Append("</PhoneBook></PhoneControl.NET>").ToString());
+					oSrv.Send("<PhoneControl.NET><Operator>T-Mobile D</Operator></PhoneControl.NET>");
+					Assert.True(oDone.WaitOne(5000));
+					Assert.Equal(2000, iEntries);
+				}
+				finally { oIfc.Deinit(); }
 			}
-			Thread.Sleep(1000);
-			Assert.Equal(SocketError.ConnectionReset, Assert.Single(oErrors).SocketErrorCode);
-			oIfc.Deinit();
 		}
 
 		[Fact]

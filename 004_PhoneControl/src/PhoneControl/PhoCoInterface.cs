@@ -112,7 +112,14 @@ namespace PhoneControl
 			// reference.
 			m_oCliThread.Abort();
 			m_oCliThread = null;
-			m_oClient.Shutdown(SocketShutdown.Both);
+			try
+			{
+				m_oClient.Shutdown(SocketShutdown.Both);
+			}
+			catch(SocketException)
+			{
+				// a connection the server has reset is no longer connected; it is closed all the same
+			}
 			m_oClient.Close();
 			m_oClient = null;
 		}
@@ -393,8 +400,9 @@ namespace PhoneControl
 			{
 				try
 				{
-					// Receives into the free tail of a fixed 128 KiB buffer. A message longer than
-					// that leaves a count of zero free bytes, and ends the loop as below.
+					// Receives into the free tail of a 128 KiB buffer, which doubles when a message
+					// fills it before its CR.
+					if (iRecCnt == RecBuf.Length) Array.Resize(ref RecBuf, RecBuf.Length * 2);
 					iLength = m_oClient.Receive(RecBuf, iRecCnt, RecBuf.Length - iRecCnt, SocketFlags.None);
 					// Zero bytes: the server has closed the connection; reported below as a reset.
 					if (iLength == 0) throw new SocketException((int)SocketError.ConnectionReset);
@@ -592,10 +600,10 @@ namespace PhoneControl
 					string sSenderName   = ((XmlAttribute)oNode.Attributes.GetNamedItem("name")).Value.ToString();
 					string sSenderNumber = ((XmlAttribute)oNode.Attributes.GetNamedItem("number")).Value.ToString();
 
-					string sReceiverName   = ((XmlAttribute)oNode.Attributes.GetNamedItem("date")).Value.ToString();
-					string sReceiverNumber = ((XmlAttribute)oNode.Attributes.GetNamedItem("time")).Value.ToString();
+					string sRecvDate = ((XmlAttribute)oNode.Attributes.GetNamedItem("date")).Value.ToString();
+					string sRecvTime = ((XmlAttribute)oNode.Attributes.GetNamedItem("time")).Value.ToString();
 
-					if (null != IncomingSMS) IncomingSMS(this, new IncomingSMSArgs(sSenderName, sSenderNumber, sMessage, sReceiverName, sReceiverNumber));
+					if (null != IncomingSMS) IncomingSMS(this, new IncomingSMSArgs(sSenderName, sSenderNumber, sMessage, sRecvDate, sRecvTime));
 				}
 
 				// PhonebookEntry following GetPhonebook

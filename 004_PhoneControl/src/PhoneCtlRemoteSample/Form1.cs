@@ -926,7 +926,7 @@ namespace PhoneCtlRemoteSample
 
 		private void m_oPhoCoIfc_RemoteKey( object sender, PhoneControl.RemoteKeyArgs e )
 		{
-			LogEvents( "Remote key=" + e.Key + "  pressed=" + e.Pressed );
+			LogEvents( "Remote key=" + e.Key + "  pressed=" + e.Pressed + "\r\n" );
 		}
 
 		private void m_oPhoCoIfc_SignalQuality( object sender, PhoneControl.SignalQualityArgs e )
