@@ -200,12 +200,11 @@ namespace PhoneCtl.NET {
 									m_oTmrHideTooltip.Change(m_iKeystrokeTimeout, -1);
 								}
 								// A different key pressed while a multi-press sequence is pending
-								// fires the pending keystroke timer at once; the short sleep gives
-								// that callback time to send its key before the new key is
-								// handled.
+								// sends the pending keystroke at once, here, before the new key is
+								// handled; its timer is stopped.
 								if (m_sLastKeystroke != null  &&  m_sLastKeystroke != result[0]  &&  m_oTmrKeystroke != null) {
-									m_oTmrKeystroke.Change(0, -1);
-									Thread.Sleep(50);
+									m_oTmrKeystroke.Dispose();
+									KeyStroke(m_oKeyState);
 								}
 								// Repeated presses of the same key advance the index into the
 								// multi-press character list; any other key restarts at 0.
@@ -467,8 +466,9 @@ namespace PhoneCtl.NET {
 						ShowTooltip(pi_sCmd.Replace("|", ""));
 					}
 					// Pressing the same key again cancels the pending timer so only the newly
-					// selected character is sent after the timeout.
-					if (m_oTmrKeystroke != null  &&  m_sLastKeystroke != null  &&  m_sLastKeystroke == pi_sKey) {
+					// selected character is sent after the timeout. The last key is kept as the
+					// phone reported it, pi_sKey without its quotes.
+					if (m_oTmrKeystroke != null  &&  m_sLastKeystroke != null  &&  m_sLastKeystroke.Replace("\"", "").Replace("'", "") == pi_sKey) {
 						m_oTmrKeystroke.Dispose();
 						m_oTmrKeystroke = null;
 					}
@@ -599,8 +599,8 @@ namespace PhoneCtl.NET {
 					User32.SendInput(1, ref ki, Marshal.SizeOf(ki));
 				}
 
-				// Now the real key
-				ki.mi.wVk = pi_iVK;
+				// Now the real key: the virtual key in the low byte, without the shift state
+				ki.mi.wVk = (short)(pi_iVK & 0xFF);
 				User32.SendInput(1, ref ki, Marshal.SizeOf(ki));
 
 				// Modifiers are released after the key only when requested, so a multi-press
@@ -669,7 +669,11 @@ namespace PhoneCtl.NET {
 		}
 
 		private void HideToolTip(object pi_oState) {
-			BeginInvoke(new MethodInvoker(m_oTooltip.Hide));
+			// the tooltip is gone once the window has closed
+			frmTooltip oTooltip = m_oTooltip;
+			if (oTooltip != null) {
+				BeginInvoke(new MethodInvoker(oTooltip.Hide));
+			}
 			if (m_oTmrHideTooltip != null) {
 				m_oTmrHideTooltip.Dispose();
 				m_oTmrHideTooltip = null;

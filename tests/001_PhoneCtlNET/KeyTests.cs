@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using PhoneCtl.NET;
 using zControls;
 using Xunit;
 
@@ -97,6 +98,36 @@ namespace PhoneControl.Tests
 				File.WriteAllText(sFirst, File.ReadAllText(sFirst).Replace("\"One\"", "\"Uno\""));
 				oRun.Call("frmMain_KeyDown", oRun.Form, new KeyEventArgs(Keys.F4 | Keys.Control));
 				Assert.Equal("Uno", oRun.Ui(() => oKeymap.Text));
+				Assert.Empty(oRun.Exceptions);
+			}
+		}
+
+		[Fact]
+		public void RepeatedPressesOfAQuotedKeyStepThroughItsCharacters()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				string sMap = Path.Combine(oRun.Folder, "typing.xml");
+				File.WriteAllText(sMap, "<KeyMapping id=\"Typing\" description=\"Typing\">" +
+					"<Key id=\"Key1\" state=\"onpress\" action=\"keypad\" command=\"a|b|c\"/></KeyMapping>");
+				oRun.Config.SelectNodes("descendant::UseKeyMap")[0].InnerText = sMap;
+				// the character chosen is typed 6 s after the last press of its key
+				((XmlElement)oRun.Config.SelectSingleNode("descendant::Tooltip")).SetAttribute("timeout", "6000");
+				oRun.StartPhone();
+				oRun.Start();
+				// the phone reports the key in quotes; three presses 3 s and 4.5 s apart choose c
+				oRun.Tell("key \"1\"");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<string>("m_sLastKeystroke") != null));
+				System.Diagnostics.Stopwatch oWatch = System.Diagnostics.Stopwatch.StartNew();
+				Thread.Sleep(3000);
+				oRun.Tell("key \"1\"");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<int>("m_iKeystrokeCnt") == 1));
+				Thread.Sleep((int)Math.Max(0, 7500 - oWatch.ElapsedMilliseconds));
+				oRun.Tell("key \"1\"");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<int>("m_iKeystrokeCnt") == 2));
+				Assert.Equal(2, oRun.Ui(() => oRun.Field<frmTooltip>("m_oTooltip").SelectedIndex));
+				// typed once the time is up; the window then closes with the tooltip still shown
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Field<int>("m_iKeystrokeCnt") == -1));
 				Assert.Empty(oRun.Exceptions);
 			}
 		}
