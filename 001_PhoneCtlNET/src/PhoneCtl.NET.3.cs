@@ -301,10 +301,10 @@ namespace PhoneCtl.NET
 					
 					if (iEnd > 0) 
 					{
-						// Removes from the leading EOL up to one character short of the end of the
-						// next EOL. Example: with EOL "\r\n", the buffer "\r\nOK\r\nX" and "OK",
-						// iStart 0 and iEnd 4 remove 5 characters, leaving "\nX".
-						m_sRecvBuffer = m_sRecvBuffer.Remove(iStart, iEnd + m_sEOL.Length - iStart - 1);
+						// Removes from the leading EOL up to the end of the next EOL. Example: with
+						// EOL "\r\n", the buffer "\r\nOK\r\nX" and "OK", iStart 0 and iEnd 4 remove
+						// 6 characters, leaving "X".
+						m_sRecvBuffer = m_sRecvBuffer.Remove(iStart, iEnd + m_sEOL.Length - iStart);
 					}
 				}
 			} 
@@ -493,11 +493,15 @@ namespace PhoneCtl.NET
 				if (txtSMS.Text != null && txtSMS.Text != "")
 				{
 					// A leading "#" gives the recipient inline: "#0123 hello" sends "hello" to
-					// "0123". Without a space, IndexOf returns -1 and Substring(1, -2) throws.
+					// "0123". Without a space the text is empty: "#0123" sends as "#0123 " does.
 					if (txtSMS.Text.Substring(0,1) == "#")
 					{
 						int iParamEnd = txtSMS.Text.IndexOf(" ", 0);
-						sMessageText = txtSMS.Text.Substring(iParamEnd + 1);
+						if (iParamEnd < 0)
+						{
+							iParamEnd = txtSMS.Text.Length;
+						}
+						sMessageText = txtSMS.Text.Substring(Math.Min(iParamEnd + 1, txtSMS.Text.Length));
 						sCallee = txtSMS.Text.Substring(1, iParamEnd - 1);
 					}
 					else
@@ -856,15 +860,12 @@ namespace PhoneCtl.NET
                             // returning false with the arrays partly filled.
                             iActDay = Int32.Parse(sSplitLine[0]);
 
-                            //line has no valid day -> skip
-                            if (sSplitLine.Length != m_cMAXTIMEOUT)
+                            //line has no valid day or not all times -> skip
+                            if (sSplitLine.Length != m_cMAXTIMEOUT || iActDay > 31 || iActDay < 1)
                             {
-                                if (iActDay > 31 || iActDay < 1)
-                                {
-                                    WriteLog("Sun data has as illegal format. Line: " + iLineNo);
-                                    iLineNo++;
-                                    continue;			
-                                }
+                                WriteLog("Sun data has as illegal format. Line: " + iLineNo);
+                                iLineNo++;
+                                continue;			
                             }
 
                             //danach folgen die Sonnenzeiten 

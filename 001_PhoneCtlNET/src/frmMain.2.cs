@@ -441,16 +441,15 @@ namespace PhoneCtl.NET
 				// The category format depends on SMSTextmode, so that tag must be read before this
 				// one. In PDU mode the category is a number from 0 to 4, and other values fall
 				// back to 1. In text mode it is one of the five status names, compared in upper
-				// case, and other names fall back to "REC READ".
+				// case, and other names fall back to "REC READ". Without a category all are read.
 				if (!m_fSMSTextMode)
 				{
-					m_iSMSCategory = Convert.ToInt32(m_sSMSCategory);
-					if (m_iSMSCategory < 0 || m_iSMSCategory > 4)
+					if (!int.TryParse(m_sSMSCategory, out m_iSMSCategory) || m_iSMSCategory < 0 || m_iSMSCategory > 4)
 					{
 						m_iSMSCategory = 1; // REC READ
 					}
 				}
-				else
+				else if (m_sSMSCategory != null)
 				{
 					m_sSMSCategory = m_sSMSCategory.ToUpper();
 					if (m_sSMSCategory != "REC READ" &&

@@ -88,6 +88,21 @@ namespace PhoneControl.Tests
 		}
 
 		[Fact]
+		public void ReadAllSmsWithoutCategoryReadsAllInTextModeAtStart()
+		{
+			using (PhoneCtlRun oRun = new PhoneCtlRun())
+			{
+				Setting(oRun, "SMSTextmode", "true", "number", "1", "name", "2", "date", "3", "time", "4");
+				Setting(oRun, "ReadAllSMS", "true");
+				oRun.StartPhone();
+				oRun.Start();
+				Assert.Contains("CMD AT+CMGL=\"ALL\"", oRun.PhoneLines);
+				Assert.Equal(3, oRun.Field<ArrayList>("m_oAllSMS").Count);
+				Assert.Empty(oRun.Exceptions);
+			}
+		}
+
+		[Fact]
 		public void IncomingSmsReachesThePanelAndARemoteClient()
 		{
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
@@ -187,6 +202,12 @@ namespace PhoneControl.Tests
 				oRun.Ui(() => oRun.Field<TextBox>("txtSMS").Text = "#0301234567 On my way.");
 				oRun.Call("btnOK_Click", null, EventArgs.Empty);
 				Assert.True(oRun.WaitForPhone("SMS 0301234567 On my way."));
+				// the number alone sends an empty text, as with the space after it
+				oRun.Call("btnSMS_Click", null, EventArgs.Empty);
+				oRun.Ui(() => oRun.Field<TextBox>("txtSMS").Text = "#0309876543");
+				oRun.Call("btnOK_Click", null, EventArgs.Empty);
+				Assert.True(oRun.WaitForPhone("SMS 0309876543 "));
+				Assert.Equal(Cursors.Default, oRun.Ui(() => oRun.Form.Cursor));
 				Assert.Empty(oRun.Exceptions);
 			}
 		}
