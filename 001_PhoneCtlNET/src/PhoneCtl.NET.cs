@@ -33,8 +33,8 @@ namespace PhoneCtl.NET {
       /* force no published design */
       if (m_fHideOnRemote && m_fNoDesign) return;
 
-      // A skin that fails to load is fatal. Application.Exit does not stop this method, so the
-      // code below still runs against an empty document, and every lookup then keeps its default.
+      // A skin that fails to load is fatal. Application.Exit does not stop this method, so it
+      // returns: the code below cannot run against an empty document.
       try {
         oDesignDoc.Load(Application.StartupPath + @"\" + pi_sDesignFile);
         m_sCurDesignFile = pi_sDesignFile;
@@ -43,6 +43,7 @@ namespace PhoneCtl.NET {
         WriteLog(pi_sDesignFile + " not found!!" + System.Environment.NewLine + ex.ToString());
         MessageBox.Show(this, pi_sDesignFile + GetResString("msgNotFound"), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
         Application.Exit();
+        return;
       }
 
       SetSplashStatus("strInitDesign");
@@ -108,9 +109,8 @@ namespace PhoneCtl.NET {
       if (m_sBGImage != null) {
         try {
           // The path is made absolute on each call only while m_fBuildAbsolutePath is set.
-          // m_sBGImage is a field, so the prefixed path is stored back into it.
-          if (m_fBuildAbsolutePath) m_sBGImage = Application.StartupPath + @"\" + m_sBGImage;
-          Bitmap oBitmap = new Bitmap(m_sBGImage);
+          // m_sBGImage is a field and keeps the name as the skin gives it.
+          Bitmap oBitmap = new Bitmap(m_fBuildAbsolutePath ? Application.StartupPath + @"\" + m_sBGImage : m_sBGImage);
           // The image is copied at the window size, e.g. an 800x600 file on a 320x480 window
           // becomes 320x480.
           this.BackgroundImage = new Bitmap(oBitmap, this.Size);
@@ -137,18 +137,23 @@ namespace PhoneCtl.NET {
 
       try {
         // The old battery images are released before they are replaced, because this method can
-        // run again when the skin is switched.
-        if (m_oImgBattery[0] != null)
+        // run again when the skin is switched. A skin that names none keeps them; a released one
+        // leaves the array, so one that then fails to load leaves no image.
+        if (m_oImgBattery[0] != null && sBatteryImg != null) {
           m_oImgBattery[0].Dispose();
-        if (m_oImgBattery[1] != null)
+          m_oImgBattery[0] = null;
+        }
+        if (m_oImgBattery[1] != null && sLeak != null) {
           m_oImgBattery[1].Dispose();
+          m_oImgBattery[1] = null;
+        }
         if (m_fBuildAbsolutePath) {
           if (sBatteryImg != null) sBatteryImg = Application.StartupPath + @"\" + sBatteryImg;
           if (sLeak != null) sLeak = Application.StartupPath + @"\" + sLeak;
           if (sLock != null) sLock = Application.StartupPath + @"\" + sLock;
         }
         // Each image is loaded only when named. All three share one try, so a failure stops the
-        // images after it from loading, and a disposed image may stay in the array.
+        // images after it from loading.
         if (sBatteryImg != null)
           m_oImgBattery[0] = new Bitmap(sBatteryImg);
         if (sLeak != null)

@@ -403,6 +403,7 @@ namespace PhoneCtl.NET
 			}
 
 			// set SMS tone
+			sAudioFile = null;
 			oXMLNode = objSetting.ApplySetting(oXMLDoc.SelectSingleNode(sNodePath + "/" + "SMStone"), ref sAudioFile);
 			if(sAudioFile != null)
 			{

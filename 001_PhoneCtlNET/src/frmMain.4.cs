@@ -592,7 +592,12 @@ namespace PhoneCtl.NET
 				// Paste those into Form
 				e.Graphics.DrawString(sMainText,oTmpFont,oOutlineBrush,m_iTitleLeft+1,m_iTitleTop+2,oStringFormat);
 				e.Graphics.DrawString(sMainText,oTmpFont,oFontBrush,m_iTitleLeft,m_iTitleTop,oStringFormat);
+				oFontBrush.Dispose();
+				oOutlineBrush.Dispose();
+				oStringFormat.Dispose();
 			}
+			// the form keeps the font it was given
+			if (this.Font != oTmpFont) oTmpFont.Dispose();
 		}
 		#endregion
 
@@ -795,7 +800,7 @@ namespace PhoneCtl.NET
 
 					pnlReadSMS.Show();
 				} 
-				else 
+				else if (lstNames.SelectedIndex > -1)
 				{
 					StopMusic();
 					m_sCurCallerName = lstNames.Items[lstNames.SelectedIndex].Text;

@@ -602,10 +602,10 @@ namespace PhoneCtl.NET
 					// before it is brought to the foreground.
 					zControls.User32.ShowWindow			(hProgram, (IntPtr)10);
 					zControls.User32.SetForegroundWindow(hProgram);
-					// Win32 flag 1 is SWP_NOSIZE and the zero insert-after handle is HWND_TOP, so
-					// the window is raised to the top of the Z-order without changing its size.
-					// The position arguments are still applied.
-					zControls.User32.SetWindowPos		(hProgram, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, (IntPtr)1);
+					// Win32 flags 1 and 2 are SWP_NOSIZE and SWP_NOMOVE and the zero insert-after
+					// handle is HWND_TOP, so the window is raised to the top of the Z-order without
+					// changing its size or position.
+					zControls.User32.SetWindowPos		(hProgram, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, (IntPtr)3);
 				}
 				
 				Application.Exit();

@@ -863,7 +863,13 @@ namespace PhoneCtl.NET
 					//Load current caller photo, if exists
 					try
 					{
+						// the photo of the call before is released
+						Image oPhoto = ((Label)sender).Image;
 						((Label)sender).Image = null;
+						if (oPhoto != null)
+						{
+							oPhoto.Dispose();
+						}
 						// The caller's photo is a JPEG in the Photos folder, named after the
 						// caller's name. A missing or unreadable file just leaves the label
 						// without an image.
@@ -923,8 +929,8 @@ namespace PhoneCtl.NET
 				Image oImageTest = null;
 				try
 				{
-					// The image is loaded again on every paint. A file that cannot be read is
-					// skipped, and no background is drawn.
+					// The image is loaded again on every paint and released once drawn. A file
+					// that cannot be read is skipped, and no background is drawn.
 					oImageTest = Image.FromFile(m_sSMSBackImg);
 				}
 				catch (Exception) 
@@ -934,7 +940,9 @@ namespace PhoneCtl.NET
 				if (oImageTest != null)
 				{
 					e.Graphics.DrawImage(oImageTest, pnlReadSMS.ClientRectangle, 0, 0, oImageTest.Width, oImageTest.Height, GraphicsUnit.Pixel, imgAttributes);
+					oImageTest.Dispose();
 				}
+				imgAttributes.Dispose();
 			}
 		}
 

@@ -103,8 +103,23 @@ namespace PhoneControl.Tests
 		{
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
 			{
+				// a ringtone and no SMS tone: an SMS plays none
+				System.Xml.XmlElement oTone = oRun.Config.CreateElement("Ringtone");
+				oTone.InnerText = "ring.wav";
+				oRun.Config.SelectSingleNode("descendant::MainWindow").AppendChild(oTone);
 				oRun.StartPhone();
 				oRun.Start();
+				Assert.NotNull(oRun.Field<object>("m_oSndBufferCall"));
+				Assert.Null(oRun.Field<object>("m_oSndBufferSMS"));
+
+				// F3 shows the selected entry as a call; an empty book has none selected, and it shows nothing
+				oRun.Ui(() =>
+				{
+					oRun.Field<PhoneCtlPB[]>("m_oPhoneBooks")[0].PBEntries.Rows.Clear();
+					oRun.Call("FillNamesList", 0);
+				});
+				Key(oRun, Keys.F3);
+				Assert.Null(CallInfo(oRun));
 				FillBook(oRun);
 
 				oRun.Tell("ring 04930123456");

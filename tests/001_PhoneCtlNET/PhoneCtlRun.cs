@@ -149,7 +149,7 @@ namespace PhoneControl.Tests
 		}
 
 		/// <summary>A file of the temp folder as the program names its files: relative to its own folder.</summary>
-		private string Relative(string sFile)
+		public string Relative(string sFile)
 		{
 			return Uri.UnescapeDataString(new Uri(Application.StartupPath + "/").MakeRelativeUri(new Uri(Path.Combine(Folder, sFile))).ToString());
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 using zControls;
 using Xunit;
@@ -188,16 +189,26 @@ namespace PhoneControl.Tests
 		{
 			using (PhoneCtlRun oRun = new PhoneCtlRun())
 			{
+				// a night design that names no battery images
+				string sNight = oRun.Relative("Night.xml");
+				File.WriteAllText(Path.Combine(oRun.Folder, "Night.xml"), File.ReadAllText(Path.Combine(Application.StartupPath, "Designs", "Night.xml"))
+					.Replace("<BatteryLowImage>Icons/BatteryLow1.png</BatteryLowImage><BatteryVeryLowImage>Icons/BatteryLow2.png</BatteryVeryLowImage>", ""));
+				oRun.Config.SelectSingleNode("descendant::UseDesign[@id='night']").InnerText = sNight;
 				oRun.StartPhone();
 				oRun.Start();
 				// no times configured: the day design, and no status check switches it back
 				Assert.Equal("Designs\\Day.xml", oRun.Field<string>("m_sCurDesignFile"));
 				oRun.Call("frmMain_DoubleClick", oRun.Form, EventArgs.Empty);
-				Assert.Equal("Designs\\Night.xml", oRun.Field<string>("m_sCurDesignFile"));
+				Assert.Equal(sNight, oRun.Field<string>("m_sCurDesignFile"));
 				int iPolls = Array.FindAll(oRun.PhoneLines, s => s == "CMD AT+CSQ;+CBC").Length;
 				// two checks 5 s apart, each after the one before is done
 				Assert.True(PhoneCtlRun.WaitUntil(() => Array.FindAll(oRun.PhoneLines, s => s == "CMD AT+CSQ;+CBC").Length > iPolls + 1, 20000));
-				Assert.Equal("Designs\\Night.xml", oRun.Field<string>("m_sCurDesignFile"));
+				Assert.Equal(sNight, oRun.Field<string>("m_sCurDesignFile"));
+				// the day's battery images stay and show
+				oRun.Tell("battery 3");
+				zPanel oBattery = oRun.Field<zPanel>("pnlBatteryLevel");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Ui(() => oBattery.BackgndImage) != null));
+				Assert.True(oRun.Ui(() => oBattery.BackgndImage.Width) > 0);
 				oRun.Call("frmMain_DoubleClick", oRun.Form, EventArgs.Empty);
 				Assert.Equal("Designs\\Day.xml", oRun.Field<string>("m_sCurDesignFile"));
 				Assert.Empty(oRun.Exceptions);
