@@ -341,7 +341,14 @@ namespace PhoneCtl.NET
 			try
 			{
 				m_fStopped=true;
-				m_oClient.Shutdown(SocketShutdown.Both);
+				try
+				{
+					m_oClient.Shutdown(SocketShutdown.Both);
+				}
+				catch(SocketException)
+				{
+					// a connection the client has reset is no longer connected; it is closed all the same
+				}
 				m_oClient.Close();
 				m_oClient = null;
 			}
