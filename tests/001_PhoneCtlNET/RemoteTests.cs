@@ -167,6 +167,9 @@ namespace PhoneControl.Tests
 				oRun.Tell("sms +491701234567 Tom & Jerry <3 you");
 				Assert.True(oRun.WaitForPhone("IND +CMTI"));
 				string sIndex = Array.Find(oRun.PhoneLines, s => s.StartsWith("IND +CMTI")).Split(',')[1];
+				// the program's own read of the new SMS is done first: a request during it goes unanswered
+				zControls.zPanel oPanel = oRun.Field<zControls.zPanel>("pnlReadSMS");
+				Assert.True(PhoneCtlRun.WaitUntil(() => oRun.Ui(() => oPanel.Text).EndsWith("Tom & Jerry <3 you")));
 				using (Socket oClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
 				{
 					oClient.Connect(new IPEndPoint(IPAddress.Loopback, oRun.RemotePort));
@@ -201,13 +204,14 @@ namespace PhoneControl.Tests
 					oClient.Send(Encoding.UTF8.GetBytes("<Dial number=\"1\">\r"));
 					string sIn = "";
 					byte[] abBuf = new byte[4096];
-					while (!sIn.Contains("<Error"))
+					while (!sIn.Contains("<Error") || !sIn.EndsWith("\r"))
 					{
 						int iRead = oClient.Receive(abBuf);
 						Assert.NotEqual(0, iRead);
 						sIn += Encoding.GetEncoding("iso-8859-1").GetString(abBuf, 0, iRead);
 					}
-					Assert.EndsWith("\r<Error reason=\"No XML format\" />\r", sIn);
+					// a reply of its own; a status event may come in the same read
+					Assert.Contains("<Error reason=\"No XML format\" />", sIn.Split('\r'));
 				}
 			}
 		}
