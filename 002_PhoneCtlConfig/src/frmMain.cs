@@ -132,7 +132,7 @@ namespace PhoneCtlConfig
 				m_oXMLTags = new XmlDataDocument();
 				m_oXMLTags.Load(sTags[0]);
 				// load image definitions
-				XmlNode oAttr1 = ((XmlNamedNodeMap)m_oXMLTags.DocumentElement.Attributes).GetNamedItem("image");
+				XmlNode oAttr1 = m_oXMLTags.DocumentElement.Attributes.GetNamedItem("image");
 				if (oAttr1 != null)
 				{
 					try
@@ -143,7 +143,7 @@ namespace PhoneCtlConfig
 					{
 					}
 				}
-				oAttr1 = ((XmlNamedNodeMap)m_oXMLTags.DocumentElement.Attributes).GetNamedItem("caption");
+				oAttr1 = m_oXMLTags.DocumentElement.Attributes.GetNamedItem("caption");
 				if (oAttr1 != null)
 				{
 					if (oAttr1.Value.ToString() != "")
@@ -151,7 +151,7 @@ namespace PhoneCtlConfig
 						this.Text = oAttr1.Value.ToString();
 					}
 				}
-				oAttr1 = ((XmlNamedNodeMap)m_oXMLTags.DocumentElement.Attributes).GetNamedItem("appName");
+				oAttr1 = m_oXMLTags.DocumentElement.Attributes.GetNamedItem("appName");
 				if (oAttr1 != null)
 				{
 					if (oAttr1.Value.ToString() != "")
@@ -159,7 +159,7 @@ namespace PhoneCtlConfig
 						m_sAppName = oAttr1.Value.ToString();
 					}
 				}
-				oAttr1 = ((XmlNamedNodeMap)m_oXMLTags.DocumentElement.Attributes).GetNamedItem("defaultFile");
+				oAttr1 = m_oXMLTags.DocumentElement.Attributes.GetNamedItem("defaultFile");
 				if (oAttr1 != null)
 				{
 					if (oAttr1.Value.ToString() != "")
@@ -167,7 +167,7 @@ namespace PhoneCtlConfig
 						m_sCfgName = oAttr1.Value.ToString();
 					}
 				}
-				oAttr1 = ((XmlNamedNodeMap)m_oXMLTags.DocumentElement.Attributes).GetNamedItem("icon");
+				oAttr1 = m_oXMLTags.DocumentElement.Attributes.GetNamedItem("icon");
 				if (oAttr1 != null)
 				{
 					try
@@ -188,7 +188,7 @@ namespace PhoneCtlConfig
 				{
 					if (oNode.Attributes != null)
 					{
-						XmlNode oAttr = ((XmlNamedNodeMap)oNode.Attributes).GetNamedItem("__icon");
+						XmlNode oAttr = oNode.Attributes.GetNamedItem("__icon");
 						if ((oAttr != null) && (oAttr.InnerText != ""))
 						{
 							try
@@ -796,13 +796,13 @@ namespace PhoneCtlConfig
 			m_oCurTreeNode = null;
 			try
 			{
-				XmlNode oAttr = ((XmlNamedNodeMap)m_oXMLCfg.DocumentElement.Attributes).GetNamedItem("id");
+				XmlNode oAttr = m_oXMLCfg.DocumentElement.Attributes.GetNamedItem("id");
 				string sName = GetNameWithId(m_oXMLCfg.DocumentElement.Name,(oAttr == null ? null : oAttr.InnerText));
 				tvwMain.Nodes.Clear(); // start with empty tree..
 				tvwMain.Nodes.Add(new TreeNode(sName));
 				TreeNode oNode = new TreeNode();
-				oNode = tvwMain.Nodes[0] as TreeNode;
-				AddNode(m_oXMLCfg.DocumentElement as XmlNode,oNode);
+				oNode = tvwMain.Nodes[0];
+				AddNode(m_oXMLCfg.DocumentElement,oNode);
 				// tag current node
 				oNode.Tag = m_oXMLCfg.DocumentElement;
 				if (tvwMain.Nodes.Count > 0)
@@ -835,7 +835,7 @@ namespace PhoneCtlConfig
 					{
 						// -1 means the tag has no icon, so it uses the blank image 0.
 						int iIndex = m_sIconNames.IndexOf(oXmlNode.Name);
-						XmlNode oAttr = ((XmlNamedNodeMap)oXmlNode.Attributes).GetNamedItem("id");
+						XmlNode oAttr = oXmlNode.Attributes.GetNamedItem("id");
 						string sName = GetNameWithId(oXmlNode.Name,(oAttr == null ? null : oAttr.InnerText));
 						if (iIndex == -1)
 						{
@@ -939,7 +939,7 @@ namespace PhoneCtlConfig
 					// update attributes grid
 					string sAttr;
 					string sValue;
-					foreach (XmlAttribute oAttribute in (XmlNamedNodeMap)oNode.Attributes)
+					foreach (XmlAttribute oAttribute in oNode.Attributes)
 					{
 						sAttr = oAttribute.Name;
 						sValue = oAttribute.InnerText;
@@ -1132,7 +1132,7 @@ namespace PhoneCtlConfig
 					else
 					{
 						// Process all attributes
-						foreach (XmlAttribute oAttribute in (XmlNamedNodeMap)oAttr)
+						foreach (XmlAttribute oAttribute in oAttr)
 						{
 							if (oAttribute.Name.StartsWith("__") == false)
 							{
@@ -1428,7 +1428,7 @@ namespace PhoneCtlConfig
 				m_oXMLCfg = new XmlDataDocument();
 				m_oXMLCfg.Load(m_sCfgName);
 				m_oXMLCfg.CreateNavigator();
-				XmlNode oAttr = ((XmlNamedNodeMap)m_oXMLCfg.DocumentElement.Attributes).GetNamedItem("allowFreeText");
+				XmlNode oAttr = m_oXMLCfg.DocumentElement.Attributes.GetNamedItem("allowFreeText");
 				if (oAttr != null) 
 				{
 					// Only the exact, case-sensitive text "True" enables free text.
@@ -1484,7 +1484,7 @@ namespace PhoneCtlConfig
 								this.Dirty = true;
 							}
 						}
-						XmlNode oAttr = ((XmlNamedNodeMap)oNode.Attributes).GetNamedItem(oRow.ItemArray[0].ToString());
+						XmlNode oAttr = oNode.Attributes.GetNamedItem(oRow.ItemArray[0].ToString());
 						if (oAttr != null)
 						{
 							if (oAttr.InnerText != oRow.ItemArray[1].ToString())
