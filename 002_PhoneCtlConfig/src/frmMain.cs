@@ -193,8 +193,7 @@ namespace PhoneCtlConfig
 						{
 							try
 							{
-								System.Drawing.Image oTmpImage = System.Drawing.Image.FromFile(Application.StartupPath + "\\" + oAttr.InnerText);
-								imlIcons.Images.Add(oTmpImage);
+								imlIcons.Images.Add(System.Drawing.Image.FromFile(Application.StartupPath + "\\" + oAttr.InnerText));
 								// The name is added only after its image loads, which keeps the
 								// two lists aligned.
 								m_sIconNames.Add(oNode.Name);
@@ -800,8 +799,7 @@ namespace PhoneCtlConfig
 				string sName = GetNameWithId(m_oXMLCfg.DocumentElement.Name,(oAttr == null ? null : oAttr.InnerText));
 				tvwMain.Nodes.Clear(); // start with empty tree..
 				tvwMain.Nodes.Add(new TreeNode(sName));
-				TreeNode oNode = new TreeNode();
-				oNode = tvwMain.Nodes[0];
+				TreeNode oNode = tvwMain.Nodes[0];
 				AddNode(m_oXMLCfg.DocumentElement,oNode);
 				// tag current node
 				oNode.Tag = m_oXMLCfg.DocumentElement;
