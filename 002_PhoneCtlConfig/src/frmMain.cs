@@ -1538,18 +1538,18 @@ namespace PhoneCtlConfig
 			{
 				// Spaces, colons and periods are removed before the text is used as an element
 				// name, so "Key map 1.0" becomes "Keymap10".
-				string sAttribName = pi_sName.Replace(" ","");
-				sAttribName = sAttribName.Replace(":","");
-				sAttribName = sAttribName.Replace(".","");
+				string sElementName = pi_sName.Replace(" ","");
+				sElementName = sElementName.Replace(":","");
+				sElementName = sElementName.Replace(".","");
 				XmlNode oTmpNode;
 				try
 				{
 					// VerifyName refuses what XML cannot take as a name, such as a leading digit.
-					oTmpNode = m_oXMLCfg.CreateElement(XmlConvert.VerifyName(sAttribName));
+					oTmpNode = m_oXMLCfg.CreateElement(XmlConvert.VerifyName(sElementName));
 				}
 				catch (Exception)
 				{
-					MessageBox.Show(this,GetResString("strErrName") + sAttribName,m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
+					MessageBox.Show(this,GetResString("strErrName") + sElementName,m_sAppName,MessageBoxButtons.OK,MessageBoxIcon.Error);
 					return;
 				}
 				((XmlNode)m_oCurTreeNode.Tag).AppendChild(oTmpNode);
