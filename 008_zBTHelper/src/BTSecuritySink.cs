@@ -16,9 +16,6 @@ namespace zBTHelper
 		private BTAuthenticationCompleteHandler _myEvtHandler_BTA;
 		public event BTAuthenticationCompleteHandler AuthenticationComplete
 		{
-			// Delegate.Combine and Delegate.Remove build a new delegate each time, so handlers see
-			// either the old or the new list. The read-then-write is not locked, so concurrent add
-			// and remove calls can lose a subscription.
 			add{_myEvtHandler_BTA=(BTAuthenticationCompleteHandler)Delegate.Combine(_myEvtHandler_BTA,value);}
 			remove{_myEvtHandler_BTA=(BTAuthenticationCompleteHandler)Delegate.Remove(_myEvtHandler_BTA,value);}
 		}
@@ -101,8 +98,6 @@ namespace zBTHelper
 			// other type instead of throwing, so BTDevice receives null for a field the stack did
 			// not send as a byte array.
 			BTDevice btd=new BTDevice(bd_addr as byte[],bd_name as byte[],dev_class as byte[]);
-			// A constructor call never returns null, so only the handler check decides whether the
-			// event is raised; with no subscribers the callback is dropped.
 			if (btd!=null && _myEvtHandler_BTA!=null) {
 				_myEvtHandler_BTA(btd,result);
 			}
