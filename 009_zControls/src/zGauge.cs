@@ -204,8 +204,6 @@ namespace zControls
 			// 40.
 			NeedleOrigin = new Point(Width / 2, Height / 2);
 			NeedleColor = Color.White;
-			// The radius follows only the width, so in a non-square gauge the needle can reach
-			// past the top or bottom edge.
 			GaugeRadius = Width / 2;
 		}
 		

@@ -198,10 +198,6 @@ namespace zControls
 				base.Invalidate();
 			}
 		}
-		/// <summary>
-		/// No range check; a step of zero or less keeps the fade timer running without ever
-		/// reaching its end value.
-		/// </summary>
 		public int FadeStep
 		{
 			get
@@ -344,7 +340,6 @@ namespace zControls
 					oGreyPen = new Pen(Color.FromArgb(30, Color.DimGray), 2);
 					g.DrawLine(oGreyPen, new Point(iOffset + loc.X, loc.Y + oRect.Height - 4), new Point(loc.X + oRect.Width - iOffset, loc.Y + oRect.Height - 4));
 				}
-				// Only the last pen assigned is disposed; earlier pens are left to the finalizer.
 				oGreyPen.Dispose();
 				oBrush.Dispose();
 				// no need to restore smoothing mode, as this doesn't have been set up before
@@ -478,8 +473,6 @@ namespace zControls
 					else
 						FontTransparency = iOrgFontTransparency;
 
-					// Restarting a timer that is already running has no effect; the timer keeps
-					// firing until Stop is called, which this handler never does.
 					if (m_iTransparency != iOrgTransparency)
 						m_oTmrFade.Start();
 				}
