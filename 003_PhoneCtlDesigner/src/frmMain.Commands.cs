@@ -673,30 +673,30 @@ namespace PhoneCtlDesigner
 
 		private void AlignControlsX(ContentAlignment pi_iAlignment)
 		{
-			int	due		= 0;
-			int cue		= 0;
+			int	l_iLeft		= 0;
+			int	l_iWidth	= 0;
 			// -1 marks that no value has been seen yet. The first selected control always sets the
 			// reference.
-			int	c_left = -1;
-			int	c_width= -1;
+			int	l_iMinLeft	= -1;
+			int	l_iMaxWidth	= -1;
 
 			ArrayList l_aSelectedControls = GetSelectedControls();
 			foreach (zCtlContainer l_oControl in l_aSelectedControls)
 			{
-				due		= (int)l_oControl.GetProperty(m_cXML_LEFT);
-				cue		= (int)l_oControl.GetProperty(m_cXML_WIDTH);
+				l_iLeft		= (int)l_oControl.GetProperty(m_cXML_LEFT);
+				l_iWidth	= (int)l_oControl.GetProperty(m_cXML_WIDTH);
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.MiddleLeft:
-						if ((due < c_left) || (c_left == -1))
-							c_left = due;
+						if ((l_iLeft < l_iMinLeft) || (l_iMinLeft == -1))
+							l_iMinLeft = l_iLeft;
 						break;
 					case ContentAlignment.MiddleCenter:
 					case ContentAlignment.MiddleRight:
-						if ((due < c_left) || (c_left == -1))
-							c_left = due;
-						if ((cue > c_width) || (c_width == -1))
-							c_width = cue;
+						if ((l_iLeft < l_iMinLeft) || (l_iMinLeft == -1))
+							l_iMinLeft = l_iLeft;
+						if ((l_iWidth > l_iMaxWidth) || (l_iMaxWidth == -1))
+							l_iMaxWidth = l_iWidth;
 						break;
 				}
 			}
@@ -705,17 +705,17 @@ namespace PhoneCtlDesigner
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.MiddleLeft:
-						l_oControl.SetProperty(m_cXML_LEFT, c_left);
+						l_oControl.SetProperty(m_cXML_LEFT, l_iMinLeft);
 						break;
 					case ContentAlignment.MiddleCenter:
 						// Each control is centred within the span from the leftmost Left to that
-						// Left plus the widest width. For example, c_left 10, c_width 100 and
+						// Left plus the widest width. For example, l_iMinLeft 10, l_iMaxWidth 100 and
 						// width 40 give Left 40.
-						l_oControl.SetProperty(m_cXML_LEFT, c_left + (c_width - (int)l_oControl.GetProperty(m_cXML_WIDTH)) / 2);
+						l_oControl.SetProperty(m_cXML_LEFT, l_iMinLeft + (l_iMaxWidth - (int)l_oControl.GetProperty(m_cXML_WIDTH)) / 2);
 						break;
 					case ContentAlignment.MiddleRight:
-						// The right edges are lined up at c_left + c_width.
-						l_oControl.SetProperty(m_cXML_LEFT, (c_left + c_width) - (int)l_oControl.GetProperty(m_cXML_WIDTH));
+						// The right edges are lined up at l_iMinLeft + l_iMaxWidth.
+						l_oControl.SetProperty(m_cXML_LEFT, (l_iMinLeft + l_iMaxWidth) - (int)l_oControl.GetProperty(m_cXML_WIDTH));
 						break;
 				}
 			}
@@ -725,28 +725,28 @@ namespace PhoneCtlDesigner
 		
 		private void AlignControlsY(ContentAlignment pi_iAlignment)
 		{
-			int due       = 0;
-			int cue				= 0;
-			int c_height	= -1;
-			int c_top	    = -1;
+			int l_iTop			= 0;
+			int l_iHeight		= 0;
+			int l_iMaxHeight	= -1;
+			int l_iMinTop		= -1;
 
 			ArrayList l_aSelectedControls = GetSelectedControls();
 			foreach (zCtlContainer l_oControl in l_aSelectedControls)
 			{
-				due	   = (int)l_oControl.GetProperty(m_cXML_TOP);
-				cue    = (int)l_oControl.GetProperty(m_cXML_HEIGHT);
+				l_iTop		= (int)l_oControl.GetProperty(m_cXML_TOP);
+				l_iHeight	= (int)l_oControl.GetProperty(m_cXML_HEIGHT);
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.TopCenter:
-						if ((due < c_top) || (c_top == -1))
-							c_top = due;
+						if ((l_iTop < l_iMinTop) || (l_iMinTop == -1))
+							l_iMinTop = l_iTop;
 						break;
 					case ContentAlignment.MiddleCenter:
 					case ContentAlignment.BottomCenter:
-						if ((due < c_top) || (c_top == -1))
-							c_top = due;
-						if ((cue > c_height) || (c_height == -1))
-							c_height = cue;
+						if ((l_iTop < l_iMinTop) || (l_iMinTop == -1))
+							l_iMinTop = l_iTop;
+						if ((l_iHeight > l_iMaxHeight) || (l_iMaxHeight == -1))
+							l_iMaxHeight = l_iHeight;
 						break;
 				}
 			}
@@ -755,14 +755,14 @@ namespace PhoneCtlDesigner
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.TopCenter:
-						l_oControl.SetProperty(m_cXML_TOP, c_top);
+						l_oControl.SetProperty(m_cXML_TOP, l_iMinTop);
 						break;
 					case ContentAlignment.MiddleCenter:
-						l_oControl.SetProperty(m_cXML_TOP, c_top + (c_height - (int)l_oControl.GetProperty(m_cXML_HEIGHT)) / 2); 
+						l_oControl.SetProperty(m_cXML_TOP, l_iMinTop + (l_iMaxHeight - (int)l_oControl.GetProperty(m_cXML_HEIGHT)) / 2); 
 						break;
 					case ContentAlignment.BottomCenter:
-						// The bottom edges are lined up at c_top + c_height.
-						l_oControl.SetProperty(m_cXML_TOP, (c_top + c_height) - (int)l_oControl.GetProperty(m_cXML_HEIGHT));  
+						// The bottom edges are lined up at l_iMinTop + l_iMaxHeight.
+						l_oControl.SetProperty(m_cXML_TOP, (l_iMinTop + l_iMaxHeight) - (int)l_oControl.GetProperty(m_cXML_HEIGHT));  
 						break;
 				}
 			}
