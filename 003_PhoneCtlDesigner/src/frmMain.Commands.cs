@@ -304,7 +304,7 @@ namespace PhoneCtlDesigner
 			zControls.zTools    l_oTools        = new zControls.zTools();
 			string              l_sName         = null;
 			string              l_sType         = null;
-			string              l_sProcId       = null;
+			string              l_sProgId       = null;
 			ExportProvider			l_oProvider;
 			
 			try
@@ -318,12 +318,12 @@ namespace PhoneCtlDesigner
 				{
 					l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem(m_cXML_TYPE), ref l_sType);
 					l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("name"), ref l_sName);
-					l_oTools.ApplySetting(l_oNode, ref l_sProcId);
+					l_oTools.ApplySetting(l_oNode, ref l_sProgId);
 					// A provider needs both a name and a ProgId. The type may stay null.
-					if ((l_sName != null) && (l_sProcId != null))
+					if ((l_sName != null) && (l_sProgId != null))
 					{
 						l_oProvider = new ExportProvider();
-						l_oProvider.ProgId = l_sProcId;
+						l_oProvider.ProgId = l_sProgId;
 						l_oProvider.Name   = l_sName;
 						l_oProvider.Type   = l_sType;
 						m_oExpProvs.Add(l_oProvider);
@@ -398,7 +398,7 @@ namespace PhoneCtlDesigner
 		}
 
 
-		private void Screenshot(bool pi_fSave, bool pi_sShowDialog)
+		private void Screenshot(bool pi_fSave, bool pi_fShowDialog)
 		{
 			string l_sScreenshot = null;
 
@@ -418,7 +418,7 @@ namespace PhoneCtlDesigner
 					l_sScreenshot = Path.ChangeExtension(m_sCurFile, ".jpg");
 					Image l_oImgNew = new Bitmap(l_ImgOrg, m_oAppProps.ScreenshotSize);
 					l_oImgNew.Save(l_sScreenshot, System.Drawing.Imaging.ImageFormat.Jpeg);	                  
-					if (pi_sShowDialog) 
+					if (pi_fShowDialog) 
 						MessageBox.Show(this, string.Format(GetResString("msgScreenshot"), l_sScreenshot), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
 			}
@@ -537,12 +537,12 @@ namespace PhoneCtlDesigner
 		}
 
 
-		private void AddToList(ArrayList pi_oList, string l_sItem)
+		private void AddToList(ArrayList pi_oList, string pi_sItem)
 		{
 			// The list keeps each path once. The comparison is on the exact string, so the same
 			// file written with different case or a different relative form is added twice.
-			if (!pi_oList.Contains(l_sItem))
-				pi_oList.Add(l_sItem);
+			if (!pi_oList.Contains(pi_sItem))
+				pi_oList.Add(pi_sItem);
 		}
 
 

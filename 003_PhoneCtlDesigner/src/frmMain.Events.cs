@@ -312,8 +312,8 @@ namespace PhoneCtlDesigner {
                     }
                 case "Lock position":
                     {
-                        foreach (zCtlContainer l in l_oSelectedControls) {
-                            l.Locked = !l.Locked;
+                        foreach (zCtlContainer l_oSelCtl in l_oSelectedControls) {
+                            l_oSelCtl.Locked = !l_oSelCtl.Locked;
                         }
                         break;
                     }
@@ -490,10 +490,10 @@ namespace PhoneCtlDesigner {
 			}
 		}
 
-		private void ShowTabIndex(bool pi_sState) {
+		private void ShowTabIndex(bool pi_fState) {
 			this.m_oCurrentPanel.SuspendLayout();
 			foreach (zCtlContainer zctl in this.m_oCurrentPanel.Controls) {
-				zctl.ShowTabIndex = pi_sState;
+				zctl.ShowTabIndex = pi_fState;
 			}
 			this.m_oCurrentPanel.ResumeLayout();
 		}

@@ -246,12 +246,12 @@ namespace PhoneCtlDesigner
 					if(oAdditionalValues.Count > 0)
 					{
 						int iIndex = 0;
-						string[] sAdditionalId = new string[oAdditionalValues.Count];
+						string[] sAdditionalInfo = new string[oAdditionalValues.Count];
 						foreach(XmlNode oThisNode in oAdditionalValues)
 						{
-							sAdditionalId[iIndex++] = oThisNode.InnerText;
+							sAdditionalInfo[iIndex++] = oThisNode.InnerText;
 						}
-						m_oWindowProps.AdditionalInfo = sAdditionalId;
+						m_oWindowProps.AdditionalInfo = sAdditionalInfo;
 					}
 				}
 
