@@ -85,7 +85,7 @@ namespace PhoneCtlDesigner
 				l_oControl.SetProperty(pi_sPropName, pi_oValue);
 				// A TabIndex change also forces a repaint of the control.
 				if (pi_sPropName.Equals("TabIndex"))
-					((Control)l_oControl).Invalidate();
+					l_oControl.Invalidate();
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace PhoneCtlDesigner
 
 			for (int l_iIndex=0; l_iIndex<lstControls.Items.Count; l_iIndex++)
 			{
-				l_sControlId = ((object)lstControls.Items[l_iIndex]).ToString();
+				l_sControlId = lstControls.Items[l_iIndex].ToString();
 				if (l_sControlId != null)
 					if (l_sControlId.Equals(pi_sId))
 						return l_iIndex;

@@ -365,8 +365,8 @@ namespace PhoneCtlDesigner {
                 case "TabIndex": {
                         // The new state is taken as the inverse of the first control's flag and
                         // then applied to all controls, so a mixed state becomes uniform.
-                        if (((Panel)this.m_oCurrentPanel).Controls.Count > 0) {
-                            this.ShowTabIndex(!((zCtlContainer)((Panel)this.m_oCurrentPanel).Controls[0]).ShowTabIndex);
+                        if (this.m_oCurrentPanel.Controls.Count > 0) {
+                            this.ShowTabIndex(!((zCtlContainer)this.m_oCurrentPanel.Controls[0]).ShowTabIndex);
                         }
                         break;
                     }

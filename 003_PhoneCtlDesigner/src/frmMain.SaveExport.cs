@@ -142,7 +142,7 @@ namespace PhoneCtlDesigner
 						sCtlType = sCtlType.Substring(iPos + 1);
 					}
 					AddAttribute(m_cXML_TYPE, sCtlType, oNode, doc);
-					AddAttribute(m_cXML_SHOW, ((Control)ctl).Visible.ToString(), oNode, doc);
+					AddAttribute(m_cXML_SHOW, ctl.Visible.ToString(), oNode, doc);
 				}
 				CreateControlXML(ctl, doc, oNode);
 			}
@@ -162,14 +162,14 @@ namespace PhoneCtlDesigner
 			// not found in the list is only removed from the panel.
 			foreach(zCtlContainer ctl in oSelected)
 			{
-				((Control)m_oCurrentPanel).Controls.Remove((Control)ctl);
+				m_oCurrentPanel.Controls.Remove(ctl);
 				i = FindControlLst((string)ctl.GetProperty("Id"));
 				if(i > -1)
 				{
 					lstControls.Items.RemoveAt(i);
 				}
 			}
-			((Control)m_oCurrentPanel).Focus();
+			m_oCurrentPanel.Focus();
 			this.Screenshot(false);
 		}
 
@@ -662,7 +662,7 @@ namespace PhoneCtlDesigner
 								try
 								{
 									// Erase the background of the control
-									if ((bool)obj.GetProperty("Visible") == true && ((Control)obj).Visible) 
+									if ((bool)obj.GetProperty("Visible") == true && obj.Visible) 
 									{
 										ctlType.InvokeMember("DoPaintBackground", flags, 
 											null, obj.ContainedControl, argsBack);
@@ -763,7 +763,7 @@ namespace PhoneCtlDesigner
 					this.ultbMain.Toolbars["Standard"].Tools["Screenshot"].SharedProps.Enabled = true;
 					this.ultbMain.Toolbars["Standard"].Tools["Switch mode"].SharedProps.Enabled = false;
 					Screenshot(false);
-					((Control)m_oCurrentPanel).Focus();
+					m_oCurrentPanel.Focus();
 					if (m_fOther)
 					{
 						m_oFrmExport.InitProviders(null, m_sCurrentMode);
