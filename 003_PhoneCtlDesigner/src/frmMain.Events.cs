@@ -679,8 +679,7 @@ namespace PhoneCtlDesigner {
 		}
 
 		private void ZIP_OnFileAdded(object sender, Chilkat.FileAddedEventArgs args) {
-			StatusBarPanel l_oPanel = stbMain.Panels[1];
-			l_oPanel.Text = GetResString("strPacked")+args.FileName+"  "+args.FileSize;
+			stbMain.Panels[1].Text = GetResString("strPacked")+args.FileName+"  "+args.FileSize;
 		}
 
 		private void l_oZIP_OnToBeAdded(object sender, Chilkat.ToBeAddedEventArgs args) {

@@ -181,8 +181,7 @@ namespace PhoneCtlDesigner
 			m_oCopyNPasteBuffer.Clear();
 			foreach(zCtlContainer ctl in oSelected)
 			{
-				zCtlContainer ctlCopy = ctl.CopyControl();
-				m_oCopyNPasteBuffer.Add(ctlCopy);
+				m_oCopyNPasteBuffer.Add(ctl.CopyControl());
 			}
 		}
 
