@@ -14,7 +14,6 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 
 using Chilkat;
-using tagPoint = System.Drawing.Point;
 
 namespace PhoneCtlDesigner {
 	public partial class frmMain : System.Windows.Forms.Form {
@@ -502,7 +501,6 @@ namespace PhoneCtlDesigner {
 			this.SetDirty(true);
 			// The fields and the window properties are both checked by reference, so changes to
 			// the window and changes to a control are handled separately.
-			PropertyInfo[] l = e.ChangedItem.GetType().GetProperties();
 			this.AddToStack();
 			if (this.grdProps.SelectedObject.Equals(this.m_oWindowProps)) {
 				this.SetWindowProperty(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
