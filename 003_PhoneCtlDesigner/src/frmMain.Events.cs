@@ -544,9 +544,9 @@ namespace PhoneCtlDesigner {
 			} else {
 				this.m_fCtrlKeyPressed = false;
 			}
-			// Key codes 65 to 89 are A to Y (Z is 90 and is left out). Typing a letter while not
+			// The keys A to Y (Z is left out): typing a letter while not
 			// in the property grid moves focus to the grid.
-			if (!this.m_fNavigInProperties && (int)e.KeyCode >= 65 && (int)e.KeyCode < 90) {
+			if (!this.m_fNavigInProperties && e.KeyCode >= Keys.A && e.KeyCode < Keys.Z) {
 				this.grdProps.Select();
 				e.Handled = false;
 			}
@@ -558,22 +558,22 @@ namespace PhoneCtlDesigner {
 					case Keys.Up: {
 							// The direction codes run 1=up, 2=left, 3=right, 4=down. Holding Ctrl
 							// is passed along as the second argument.
-							MoveControls(1, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_UP, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Left: {
-							MoveControls(2, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_LEFT, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Right: {
-							MoveControls(3, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_RIGHT, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Down: {
-							MoveControls(4, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_DOWN, e.Control);
 							e.Handled = true;
 							break;
 						}
