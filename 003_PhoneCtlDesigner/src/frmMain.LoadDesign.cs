@@ -441,8 +441,8 @@ namespace PhoneCtlDesigner
 				{
 				}
 
-				// The trailing false arguments appear to keep these loads out of the control's
-				// change handling; the undo buffer is reset at the end anyway.
+				// The trailing false arguments keep these loads out of the undo buffer, which is
+				// also reset at the end.
 				oCtrl.SetProperty("Id", pi_sId, false);
 				if(pi_oParent != null && ((zCtlContainer)pi_oParent).SubControls != null)
 				{

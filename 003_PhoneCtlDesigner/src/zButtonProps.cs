@@ -7,8 +7,8 @@ using System.Xml.Serialization;
 namespace PhoneCtlDesigner
 {
     /// <summary>
-    /// Editable settings of one button shown in the property grid. Renames for export come from
-    /// TranslatePropName.
+    /// Editable settings of one button shown in the property grid. The names of the zButton
+    /// properties they set come from TranslatePropName.
     /// </summary>
     public class zButtonProps : zProps
     {
@@ -387,7 +387,7 @@ namespace PhoneCtlDesigner
 
         #region Methods
         /// <summary>
-        /// Maps a grid property name to its export name. There are three outcomes: a new name, an
+        /// Maps a grid property name to its zButton name. There are three outcomes: a new name, an
         /// empty string for the settings listed here, or null for any name not listed. Names that
         /// are not listed, such as Size or Font, go to the default, so every name added to the
         /// class needs a look here.
