@@ -21,13 +21,13 @@ namespace PhoneCtlDesigner
 		private void InitializeComponent()
 		{
             this.components = new System.ComponentModel.Container();
-            Infragistics.Win.UltraWinToolbars.UltraToolbar _ctl0 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Menu");
+            Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar1 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Menu");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool1 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool2 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool3 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Tools");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool4 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("View");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool5 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
-            Infragistics.Win.UltraWinToolbars.UltraToolbar _ctl1 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Tools");
+            Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar2 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Tools");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool6 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool7 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool8 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
@@ -46,13 +46,13 @@ namespace PhoneCtlDesigner
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool21 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool22 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool23 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
-            Infragistics.Win.UltraWinToolbars.UltraToolbar _ctl2 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("View");
+            Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar3 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("View");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool24 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool25 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool26 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool27 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool28 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
-            Infragistics.Win.UltraWinToolbars.UltraToolbar _ctl3 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Standard");
+            Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar4 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Standard");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool29 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool30 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool31 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
@@ -67,48 +67,48 @@ namespace PhoneCtlDesigner
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool40 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool41 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool42 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
-            Infragistics.Win.Appearance _ctl4 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool43 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
-            Infragistics.Win.Appearance _ctl5 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance2 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool44 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
-            Infragistics.Win.Appearance _ctl6 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance3 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool45 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Exit");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool46 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool47 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool48 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool49 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool50 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
-            Infragistics.Win.Appearance _ctl7 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance4 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool51 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
-            Infragistics.Win.Appearance _ctl8 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance5 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool52 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
-            Infragistics.Win.Appearance _ctl9 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance6 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool53 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
-            Infragistics.Win.Appearance _ctl10 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance7 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool54 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
-            Infragistics.Win.Appearance _ctl11 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance8 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool55 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align center");
-            Infragistics.Win.Appearance _ctl12 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance9 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool56 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
-            Infragistics.Win.Appearance _ctl13 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance10 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool57 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
-            Infragistics.Win.Appearance _ctl14 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance11 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool58 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
-            Infragistics.Win.Appearance _ctl15 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance12 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool59 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
-            Infragistics.Win.Appearance _ctl16 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance13 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool60 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Bring2front");
-            Infragistics.Win.Appearance _ctl17 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance14 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool61 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Send2back");
-            Infragistics.Win.Appearance _ctl18 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance15 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool62 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
-            Infragistics.Win.Appearance _ctl19 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance16 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool63 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
-            Infragistics.Win.Appearance _ctl20 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance17 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool64 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
-            Infragistics.Win.Appearance _ctl21 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance18 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool65 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
-            Infragistics.Win.Appearance _ctl22 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance19 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool66 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool67 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool68 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
@@ -142,9 +142,9 @@ namespace PhoneCtlDesigner
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool96 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool97 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool98 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
-            Infragistics.Win.Appearance _ctl23 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance20 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool99 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
-            Infragistics.Win.Appearance _ctl24 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance21 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool100 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Button");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool101 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Panel");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool102 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Listbox");
@@ -157,41 +157,41 @@ namespace PhoneCtlDesigner
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool109 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Label");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool110 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Image");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool111 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
-            Infragistics.Win.Appearance _ctl25 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance22 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool112 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
-            Infragistics.Win.Appearance _ctl26 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance23 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool113 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool114 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool115 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool116 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool117 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool118 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
-            Infragistics.Win.Appearance _ctl27 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance24 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool119 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
-            Infragistics.Win.Appearance _ctl28 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance25 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool120 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
-            Infragistics.Win.Appearance _ctl29 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance26 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool121 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
-            Infragistics.Win.Appearance _ctl30 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance27 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool122 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Screenshot");
-            Infragistics.Win.Appearance _ctl31 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance28 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool123 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
-            Infragistics.Win.Appearance _ctl32 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance29 = new Infragistics.Win.Appearance();
             Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool124 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool125 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool126 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
-            Infragistics.Win.Appearance _ctl33 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance30 = new Infragistics.Win.Appearance();
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(frmMain));
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool127 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Slider");
             Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool128 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
-            Infragistics.Win.UltraWinDock.DockAreaPane _ctl34 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.DockedRight, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"));
-            Infragistics.Win.UltraWinDock.DockableGroupPane _ctl35 = new Infragistics.Win.UltraWinDock.DockableGroupPane(new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), new System.Guid("00000000-0000-0000-0000-000000000000"), -1, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"), -1);
-            Infragistics.Win.UltraWinDock.DockableControlPane _ctl36 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("cfff9db5-a0c9-495e-b854-9ee4f375a5a9"), new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1"), -1, new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), 1);
-            Infragistics.Win.UltraWinDock.DockableControlPane _ctl37 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("173161f2-ff82-4fb8-93ad-2790c31ee0ec"), new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919"), -1, new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), 1);
-            Infragistics.Win.UltraWinDock.DockableControlPane _ctl38 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("bd29b29a-d621-432b-b95f-27ffba385b49"), new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0"), -1, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"), 0);
-            Infragistics.Win.UltraWinDock.DockAreaPane _ctl39 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0"));
-            Infragistics.Win.UltraWinDock.DockAreaPane _ctl40 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1"));
-            Infragistics.Win.UltraWinDock.DockAreaPane _ctl41 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919"));
+            Infragistics.Win.UltraWinDock.DockAreaPane dockAreaPane1 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.DockedRight, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"));
+            Infragistics.Win.UltraWinDock.DockableGroupPane dockableGroupPane1 = new Infragistics.Win.UltraWinDock.DockableGroupPane(new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), new System.Guid("00000000-0000-0000-0000-000000000000"), -1, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"), -1);
+            Infragistics.Win.UltraWinDock.DockableControlPane dockableControlPane1 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("cfff9db5-a0c9-495e-b854-9ee4f375a5a9"), new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1"), -1, new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), 1);
+            Infragistics.Win.UltraWinDock.DockableControlPane dockableControlPane2 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("173161f2-ff82-4fb8-93ad-2790c31ee0ec"), new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919"), -1, new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), 1);
+            Infragistics.Win.UltraWinDock.DockableControlPane dockableControlPane3 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("bd29b29a-d621-432b-b95f-27ffba385b49"), new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0"), -1, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"), 0);
+            Infragistics.Win.UltraWinDock.DockAreaPane dockAreaPane2 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0"));
+            Infragistics.Win.UltraWinDock.DockAreaPane dockAreaPane3 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1"));
+            Infragistics.Win.UltraWinDock.DockAreaPane dockAreaPane4 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.Floating, new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919"));
             this.lstControls = new System.Windows.Forms.CheckedListBox();
             this.grdProps = new System.Windows.Forms.PropertyGrid();
             this.pnlPreview = new System.Windows.Forms.Panel();
@@ -369,19 +369,19 @@ namespace PhoneCtlDesigner
             this.ultbMain.MenuAnimationStyle = Infragistics.Win.UltraWinToolbars.MenuAnimationStyle.Slide;
             this.ultbMain.ShowFullMenusDelay = 500;
             this.ultbMain.Style = Infragistics.Win.UltraWinToolbars.ToolbarStyle.OfficeXP;
-            _ctl0.DockedColumn = 0;
-            _ctl0.DockedRow = 0;
-            _ctl0.IsMainMenuBar = true;
-            _ctl0.Text = "Menu";
-            _ctl0.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            ultraToolbar1.DockedColumn = 0;
+            ultraToolbar1.DockedRow = 0;
+            ultraToolbar1.IsMainMenuBar = true;
+            ultraToolbar1.Text = "Menu";
+            ultraToolbar1.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             _ProButtonTool1,
             _ProButtonTool2,
             _ProButtonTool3,
             _ProButtonTool4,
             _ProButtonTool5});
-            _ctl1.DockedColumn = 1;
-            _ctl1.DockedRow = 1;
-            _ctl1.Text = "Tools";
+            ultraToolbar2.DockedColumn = 1;
+            ultraToolbar2.DockedRow = 1;
+            ultraToolbar2.Text = "Tools";
             _ProButtonTool7.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool9.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool11.InstanceProps.IsFirstInGroup = true;
@@ -389,7 +389,7 @@ namespace PhoneCtlDesigner
             _ProButtonTool18.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool21.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool22.InstanceProps.IsFirstInGroup = true;
-            _ctl1.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            ultraToolbar2.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             _ProButtonTool6,
             _ProButtonTool7,
             _ProButtonTool8,
@@ -408,10 +408,10 @@ namespace PhoneCtlDesigner
             _ProButtonTool21,
             _ProButtonTool22,
             _ProButtonTool23});
-            _ctl2.DockedColumn = 0;
-            _ctl2.DockedRow = 2;
-            _ctl2.FloatingSize = new System.Drawing.Size(296, 22);
-            _ctl2.Text = "View";
+            ultraToolbar3.DockedColumn = 0;
+            ultraToolbar3.DockedRow = 2;
+            ultraToolbar3.FloatingSize = new System.Drawing.Size(296, 22);
+            ultraToolbar3.Text = "View";
             _ProButtonTool24.InstanceProps.RecentlyUsed = false;
             _ProButtonTool24.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
             _ProButtonTool25.InstanceProps.IsFirstInGroup = true;
@@ -425,16 +425,16 @@ namespace PhoneCtlDesigner
             _ProButtonTool28.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool28.InstanceProps.RecentlyUsed = false;
             _ProButtonTool28.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ctl2.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            ultraToolbar3.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             _ProButtonTool24,
             _ProButtonTool25,
             _ProButtonTool26,
             _ProButtonTool27,
             _ProButtonTool28});
-            _ctl3.DockedColumn = 0;
-            _ctl3.DockedRow = 1;
-            _ctl3.Settings.CaptionPlacement = Infragistics.Win.TextPlacement.RightOfImage;
-            _ctl3.Text = "Standard";
+            ultraToolbar4.DockedColumn = 0;
+            ultraToolbar4.DockedRow = 1;
+            ultraToolbar4.Settings.CaptionPlacement = Infragistics.Win.TextPlacement.RightOfImage;
+            ultraToolbar4.Text = "Standard";
             _ProButtonTool29.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool33.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool35.InstanceProps.IsFirstInGroup = true;
@@ -442,7 +442,7 @@ namespace PhoneCtlDesigner
             _ProButtonTool37.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool40.InstanceProps.IsFirstInGroup = true;
             _ProButtonTool41.InstanceProps.Visible = Infragistics.Win.DefaultableBoolean.False;
-            _ctl3.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            ultraToolbar4.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
             _ProButtonTool29,
             _ProButtonTool30,
             _ProButtonTool31,
@@ -457,19 +457,19 @@ namespace PhoneCtlDesigner
             _ProButtonTool40,
             _ProButtonTool41});
             this.ultbMain.Toolbars.AddRange(new Infragistics.Win.UltraWinToolbars.UltraToolbar[] {
-            _ctl0,
-            _ctl1,
-            _ctl2,
-            _ctl3});
-            _ctl4.Image = 2;
-            _ProButtonTool42.SharedProps.AppearancesSmall.Appearance = _ctl4;
+            ultraToolbar1,
+            ultraToolbar2,
+            ultraToolbar3,
+            ultraToolbar4});
+            appearance1.Image = 2;
+            _ProButtonTool42.SharedProps.AppearancesSmall.Appearance = appearance1;
             _ProButtonTool42.SharedProps.Caption = "&Open";
-            _ctl5.Image = 12;
-            _ProButtonTool43.SharedProps.AppearancesSmall.Appearance = _ctl5;
+            appearance2.Image = 12;
+            _ProButtonTool43.SharedProps.AppearancesSmall.Appearance = appearance2;
             _ProButtonTool43.SharedProps.Caption = "&Save";
             _ProButtonTool43.SharedProps.Enabled = false;
-            _ctl6.Image = 13;
-            _ProButtonTool44.SharedProps.AppearancesSmall.Appearance = _ctl6;
+            appearance3.Image = 13;
+            _ProButtonTool44.SharedProps.AppearancesSmall.Appearance = appearance3;
             _ProButtonTool44.SharedProps.Caption = "Save &as...";
             _ProButtonTool44.SharedProps.Enabled = false;
             _ProButtonTool45.SharedProps.Caption = "E&xit";
@@ -489,54 +489,54 @@ namespace PhoneCtlDesigner
             _ProButtonTool49.SharedProps.Caption = "&Info panel";
             _ProButtonTool49.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
             _ProButtonTool49.SharedProps.ToolTipText = "Show/hide info panel";
-            _ctl7.Image = 25;
-            _ProButtonTool50.SharedProps.AppearancesSmall.Appearance = _ctl7;
+            appearance4.Image = 25;
+            _ProButtonTool50.SharedProps.AppearancesSmall.Appearance = appearance4;
             _ProButtonTool50.SharedProps.Caption = "Nudge &up";
-            _ctl8.Image = 22;
-            _ProButtonTool51.SharedProps.AppearancesSmall.Appearance = _ctl8;
+            appearance5.Image = 22;
+            _ProButtonTool51.SharedProps.AppearancesSmall.Appearance = appearance5;
             _ProButtonTool51.SharedProps.Caption = "Nudge &down";
-            _ctl9.Image = 23;
-            _ProButtonTool52.SharedProps.AppearancesSmall.Appearance = _ctl9;
+            appearance6.Image = 23;
+            _ProButtonTool52.SharedProps.AppearancesSmall.Appearance = appearance6;
             _ProButtonTool52.SharedProps.Caption = "Nudge &left";
-            _ctl10.Image = 24;
-            _ProButtonTool53.SharedProps.AppearancesSmall.Appearance = _ctl10;
+            appearance7.Image = 24;
+            _ProButtonTool53.SharedProps.AppearancesSmall.Appearance = appearance7;
             _ProButtonTool53.SharedProps.Caption = "Nudge &right";
-            _ctl11.Image = 18;
-            _ProButtonTool54.SharedProps.AppearancesSmall.Appearance = _ctl11;
+            appearance8.Image = 18;
+            _ProButtonTool54.SharedProps.AppearancesSmall.Appearance = appearance8;
             _ProButtonTool54.SharedProps.Caption = "&Align left";
-            _ctl12.Image = 17;
-            _ProButtonTool55.SharedProps.AppearancesSmall.Appearance = _ctl12;
+            appearance9.Image = 17;
+            _ProButtonTool55.SharedProps.AppearancesSmall.Appearance = appearance9;
             _ProButtonTool55.SharedProps.Caption = "Align &center";
-            _ctl13.Image = 20;
-            _ProButtonTool56.SharedProps.AppearancesSmall.Appearance = _ctl13;
+            appearance10.Image = 20;
+            _ProButtonTool56.SharedProps.AppearancesSmall.Appearance = appearance10;
             _ProButtonTool56.SharedProps.Caption = "Al&ign right";
-            _ctl14.Image = 21;
-            _ProButtonTool57.SharedProps.AppearancesSmall.Appearance = _ctl14;
+            appearance11.Image = 21;
+            _ProButtonTool57.SharedProps.AppearancesSmall.Appearance = appearance11;
             _ProButtonTool57.SharedProps.Caption = "Align &top";
-            _ctl15.Image = 19;
-            _ProButtonTool58.SharedProps.AppearancesSmall.Appearance = _ctl15;
+            appearance12.Image = 19;
+            _ProButtonTool58.SharedProps.AppearancesSmall.Appearance = appearance12;
             _ProButtonTool58.SharedProps.Caption = "Align &middle";
-            _ctl16.Image = 16;
-            _ProButtonTool59.SharedProps.AppearancesSmall.Appearance = _ctl16;
+            appearance13.Image = 16;
+            _ProButtonTool59.SharedProps.AppearancesSmall.Appearance = appearance13;
             _ProButtonTool59.SharedProps.Caption = "Align &bottom";
-            _ctl17.Image = 3;
-            _ProButtonTool60.SharedProps.AppearancesSmall.Appearance = _ctl17;
+            appearance14.Image = 3;
+            _ProButtonTool60.SharedProps.AppearancesSmall.Appearance = appearance14;
             _ProButtonTool60.SharedProps.Caption = "Bring to front";
-            _ctl18.Image = 0;
-            _ProButtonTool61.SharedProps.AppearancesSmall.Appearance = _ctl18;
+            appearance15.Image = 0;
+            _ProButtonTool61.SharedProps.AppearancesSmall.Appearance = appearance15;
             _ProButtonTool61.SharedProps.Caption = "Send to back";
-            _ctl19.Image = 9;
-            _ProButtonTool62.SharedProps.AppearancesSmall.Appearance = _ctl19;
+            appearance16.Image = 9;
+            _ProButtonTool62.SharedProps.AppearancesSmall.Appearance = appearance16;
             _ProButtonTool62.SharedProps.Caption = "&Grid";
-            _ctl20.Image = 10;
-            _ProButtonTool63.SharedProps.AppearancesSmall.Appearance = _ctl20;
+            appearance17.Image = 10;
+            _ProButtonTool63.SharedProps.AppearancesSmall.Appearance = appearance17;
             _ProButtonTool63.SharedProps.Caption = "Undo";
             _ProButtonTool63.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlZ;
-            _ctl21.Image = 11;
-            _ProButtonTool64.SharedProps.AppearancesSmall.Appearance = _ctl21;
+            appearance18.Image = 11;
+            _ProButtonTool64.SharedProps.AppearancesSmall.Appearance = appearance18;
             _ProButtonTool64.SharedProps.Caption = "Lock &position";
-            _ctl22.Image = 1;
-            _ProButtonTool65.SharedProps.AppearancesSmall.Appearance = _ctl22;
+            appearance19.Image = 1;
+            _ProButtonTool65.SharedProps.AppearancesSmall.Appearance = appearance19;
             _ProButtonTool65.SharedProps.Caption = "&Options";
             _ProButtonTool66.SharedProps.Caption = "&Help";
             _ProButtonTool66.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
@@ -591,12 +591,12 @@ namespace PhoneCtlDesigner
             _ProButtonTool95,
             _ProButtonTool96,
             _ProButtonTool97});
-            _ctl23.Image = 8;
-            _ProButtonTool98.SharedProps.AppearancesSmall.Appearance = _ctl23;
+            appearance20.Image = 8;
+            _ProButtonTool98.SharedProps.AppearancesSmall.Appearance = appearance20;
             _ProButtonTool98.SharedProps.Caption = "&About";
             _ProButtonTool99.DropDownArrowStyle = Infragistics.Win.UltraWinToolbars.DropDownArrowStyle.Segmented;
-            _ctl24.Image = 6;
-            _ProButtonTool99.SharedProps.AppearancesSmall.Appearance = _ctl24;
+            appearance21.Image = 6;
+            _ProButtonTool99.SharedProps.AppearancesSmall.Appearance = appearance21;
             _ProButtonTool99.SharedProps.Caption = "&New";
             _ProButtonTool99.SharedProps.ShowInCustomizer = false;
             _ProButtonTool99.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
@@ -611,12 +611,12 @@ namespace PhoneCtlDesigner
             _ProButtonTool108.SharedProps.Caption = "&Listbox";
             _ProButtonTool109.SharedProps.Caption = "&Label";
             _ProButtonTool110.SharedProps.Caption = "&Image";
-            _ctl25.Image = 26;
-            _ProButtonTool111.SharedProps.AppearancesSmall.Appearance = _ctl25;
+            appearance22.Image = 26;
+            _ProButtonTool111.SharedProps.AppearancesSmall.Appearance = appearance22;
             _ProButtonTool111.SharedProps.Caption = "&Snap on Grid";
             _ProButtonTool111.SharedProps.Enabled = false;
-            _ctl26.Image = 27;
-            _ProButtonTool112.SharedProps.AppearancesSmall.Appearance = _ctl26;
+            appearance23.Image = 27;
+            _ProButtonTool112.SharedProps.AppearancesSmall.Appearance = appearance23;
             _ProButtonTool112.SharedProps.Caption = "Align t&o Grid";
             _ProButtonTool112.SharedProps.Enabled = false;
             _ProButtonTool113.SharedProps.Caption = "&Edit";
@@ -626,30 +626,30 @@ namespace PhoneCtlDesigner
             _ProButtonTool115,
             _ProButtonTool116,
             _ProButtonTool117});
-            _ctl27.Image = 28;
-            _ProButtonTool118.SharedProps.AppearancesSmall.Appearance = _ctl27;
+            appearance24.Image = 28;
+            _ProButtonTool118.SharedProps.AppearancesSmall.Appearance = appearance24;
             _ProButtonTool118.SharedProps.Caption = "&Cut";
             _ProButtonTool118.SharedProps.Enabled = false;
             _ProButtonTool118.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
-            _ctl28.Image = 29;
-            _ProButtonTool119.SharedProps.AppearancesSmall.Appearance = _ctl28;
+            appearance25.Image = 29;
+            _ProButtonTool119.SharedProps.AppearancesSmall.Appearance = appearance25;
             _ProButtonTool119.SharedProps.Caption = "Cop&y";
             _ProButtonTool119.SharedProps.Enabled = false;
             _ProButtonTool119.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
-            _ctl29.Image = 15;
-            _ProButtonTool120.SharedProps.AppearancesSmall.Appearance = _ctl29;
+            appearance26.Image = 15;
+            _ProButtonTool120.SharedProps.AppearancesSmall.Appearance = appearance26;
             _ProButtonTool120.SharedProps.Caption = "&Paste";
             _ProButtonTool120.SharedProps.Enabled = false;
             _ProButtonTool120.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
-            _ctl30.Image = 30;
-            _ProButtonTool121.SharedProps.AppearancesSmall.Appearance = _ctl30;
+            appearance27.Image = 30;
+            _ProButtonTool121.SharedProps.AppearancesSmall.Appearance = appearance27;
             _ProButtonTool121.SharedProps.Caption = "S&cale window";
-            _ctl31.Image = 31;
-            _ProButtonTool122.SharedProps.AppearancesSmall.Appearance = _ctl31;
+            appearance28.Image = 31;
+            _ProButtonTool122.SharedProps.AppearancesSmall.Appearance = appearance28;
             _ProButtonTool122.SharedProps.Caption = "Make screenshot";
             _ProButtonTool122.SharedProps.Enabled = false;
-            _ctl32.Image = 32;
-            _ProButtonTool123.SharedProps.AppearancesSmall.Appearance = _ctl32;
+            appearance29.Image = 32;
+            _ProButtonTool123.SharedProps.AppearancesSmall.Appearance = appearance29;
             _ProButtonTool123.SharedProps.Caption = "Build &ZIP";
             _ProButtonTool123.SharedProps.Enabled = false;
             _ProButtonTool124.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
@@ -658,8 +658,8 @@ namespace PhoneCtlDesigner
             _ProButtonTool125.SharedProps.Caption = "&Tab Index";
             _ProButtonTool125.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
             _ProButtonTool125.SharedProps.Shortcut = System.Windows.Forms.Shortcut.F12;
-            _ctl33.Image = ((object)(resources.GetObject("appearance30.Image")));
-            _ProButtonTool126.SharedProps.AppearancesSmall.Appearance = _ctl33;
+            appearance30.Image = ((object)(resources.GetObject("appearance30.Image")));
+            _ProButtonTool126.SharedProps.AppearancesSmall.Appearance = appearance30;
             _ProButtonTool126.SharedProps.Caption = "&Export skin";
             _ProButtonTool127.SharedProps.Caption = "Slider";
             _ProButtonTool128.SharedProps.Caption = "Switch mode";
@@ -769,42 +769,42 @@ namespace PhoneCtlDesigner
             //
             this.dockMain.CaptionButtonStyle = Infragistics.Win.UIElementButtonStyle.Flat;
             this.dockMain.CaptionStyle = Infragistics.Win.UltraWinDock.CaptionStyle.VSNet;
-            _ctl34.DockedBefore = new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0");
-            _ctl35.ChildPaneStyle = Infragistics.Win.UltraWinDock.ChildPaneStyle.TabGroup;
-            _ctl36.Control = this.lstControls;
-            _ctl36.OriginalControlBounds = new System.Drawing.Rectangle(568, 200, 192, 180);
-            _ctl36.Size = new System.Drawing.Size(231, 441);
-            _ctl36.Text = "Controls";
-            _ctl37.Control = this.grdProps;
-            _ctl37.OriginalControlBounds = new System.Drawing.Rectangle(72, 48, 192, 408);
-            _ctl37.Size = new System.Drawing.Size(231, 441);
-            _ctl37.Text = "Properties";
-            _ctl35.Panes.AddRange(new Infragistics.Win.UltraWinDock.DockablePaneBase[] {
-            _ctl36,
-            _ctl37});
-            _ctl35.Size = new System.Drawing.Size(231, 460);
-            _ctl38.Control = this.pnlPreview;
-            _ctl38.OriginalControlBounds = new System.Drawing.Rectangle(24, 472, 240, 104);
-            _ctl38.Size = new System.Drawing.Size(231, 158);
-            _ctl38.Text = "Preview";
-            _ctl34.Panes.AddRange(new Infragistics.Win.UltraWinDock.DockablePaneBase[] {
-            _ctl35,
-            _ctl38});
-            _ctl34.SelectedTabIndex = 1;
-            _ctl34.Size = new System.Drawing.Size(231, 625);
-            _ctl39.DockedBefore = new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1");
-            _ctl39.FloatingLocation = new System.Drawing.Point(799, 604);
-            _ctl39.Size = new System.Drawing.Size(189, 206);
-            _ctl40.DockedBefore = new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919");
-            _ctl40.FloatingLocation = new System.Drawing.Point(645, 238);
-            _ctl40.Size = new System.Drawing.Size(231, 441);
-            _ctl41.FloatingLocation = new System.Drawing.Point(592, 297);
-            _ctl41.Size = new System.Drawing.Size(231, 441);
+            dockAreaPane1.DockedBefore = new System.Guid("0bff0d68-0f2d-47f6-918e-67c592bffab0");
+            dockableGroupPane1.ChildPaneStyle = Infragistics.Win.UltraWinDock.ChildPaneStyle.TabGroup;
+            dockableControlPane1.Control = this.lstControls;
+            dockableControlPane1.OriginalControlBounds = new System.Drawing.Rectangle(568, 200, 192, 180);
+            dockableControlPane1.Size = new System.Drawing.Size(231, 441);
+            dockableControlPane1.Text = "Controls";
+            dockableControlPane2.Control = this.grdProps;
+            dockableControlPane2.OriginalControlBounds = new System.Drawing.Rectangle(72, 48, 192, 408);
+            dockableControlPane2.Size = new System.Drawing.Size(231, 441);
+            dockableControlPane2.Text = "Properties";
+            dockableGroupPane1.Panes.AddRange(new Infragistics.Win.UltraWinDock.DockablePaneBase[] {
+            dockableControlPane1,
+            dockableControlPane2});
+            dockableGroupPane1.Size = new System.Drawing.Size(231, 460);
+            dockableControlPane3.Control = this.pnlPreview;
+            dockableControlPane3.OriginalControlBounds = new System.Drawing.Rectangle(24, 472, 240, 104);
+            dockableControlPane3.Size = new System.Drawing.Size(231, 158);
+            dockableControlPane3.Text = "Preview";
+            dockAreaPane1.Panes.AddRange(new Infragistics.Win.UltraWinDock.DockablePaneBase[] {
+            dockableGroupPane1,
+            dockableControlPane3});
+            dockAreaPane1.SelectedTabIndex = 1;
+            dockAreaPane1.Size = new System.Drawing.Size(231, 625);
+            dockAreaPane2.DockedBefore = new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1");
+            dockAreaPane2.FloatingLocation = new System.Drawing.Point(799, 604);
+            dockAreaPane2.Size = new System.Drawing.Size(189, 206);
+            dockAreaPane3.DockedBefore = new System.Guid("6eed78ce-49fa-45a3-b6d5-1ac46310a919");
+            dockAreaPane3.FloatingLocation = new System.Drawing.Point(645, 238);
+            dockAreaPane3.Size = new System.Drawing.Size(231, 441);
+            dockAreaPane4.FloatingLocation = new System.Drawing.Point(592, 297);
+            dockAreaPane4.Size = new System.Drawing.Size(231, 441);
             this.dockMain.DockAreas.AddRange(new Infragistics.Win.UltraWinDock.DockAreaPane[] {
-            _ctl34,
-            _ctl39,
-            _ctl40,
-            _ctl41});
+            dockAreaPane1,
+            dockAreaPane2,
+            dockAreaPane3,
+            dockAreaPane4});
             this.dockMain.HostControl = this;
             this.dockMain.ShowCloseButton = false;
             this.dockMain.ShowPinButton = false;
