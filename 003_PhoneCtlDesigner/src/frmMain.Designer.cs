@@ -362,7 +362,7 @@ namespace PhoneCtlDesigner
             this.pnlMode.ToolTipText = "Current design mode";
             this.pnlMode.Width = 109;
             //
-            // ultbMain.DesignerFlags
+            // ultbMain
             //
             this.ultbMain.DockWithinContainer = this;
             this.ultbMain.ImageListSmall = this.imlToolbar;
@@ -765,7 +765,7 @@ namespace PhoneCtlDesigner
             this._frmMain_Toolbars_Dock_Area_Bottom.Size = new System.Drawing.Size(1064, 0);
             this._frmMain_Toolbars_Dock_Area_Bottom.ToolbarsManager = this.ultbMain;
             //
-            // dockMain.DesignerFlags
+            // dockMain
             //
             this.dockMain.CaptionButtonStyle = Infragistics.Win.UIElementButtonStyle.Flat;
             this.dockMain.CaptionStyle = Infragistics.Win.UltraWinDock.CaptionStyle.VSNet;
