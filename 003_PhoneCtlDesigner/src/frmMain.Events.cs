@@ -14,7 +14,6 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 
 using Chilkat;
-using tagPoint = System.Drawing.Point;
 
 namespace PhoneCtlDesigner {
 	public partial class frmMain : System.Windows.Forms.Form {
@@ -312,8 +311,8 @@ namespace PhoneCtlDesigner {
                     }
                 case "Lock position":
                     {
-                        foreach (zCtlContainer l in l_oSelectedControls) {
-                            l.Locked = !l.Locked;
+                        foreach (zCtlContainer l_oSelCtl in l_oSelectedControls) {
+                            l_oSelCtl.Locked = !l_oSelCtl.Locked;
                         }
                         break;
                     }
@@ -365,8 +364,8 @@ namespace PhoneCtlDesigner {
                 case "TabIndex": {
                         // The new state is taken as the inverse of the first control's flag and
                         // then applied to all controls, so a mixed state becomes uniform.
-                        if (((Panel)this.m_oCurrentPanel).Controls.Count > 0) {
-                            this.ShowTabIndex(!((zCtlContainer)((Panel)this.m_oCurrentPanel).Controls[0]).ShowTabIndex);
+                        if (this.m_oCurrentPanel.Controls.Count > 0) {
+                            this.ShowTabIndex(!((zCtlContainer)this.m_oCurrentPanel.Controls[0]).ShowTabIndex);
                         }
                         break;
                     }
@@ -490,10 +489,10 @@ namespace PhoneCtlDesigner {
 			}
 		}
 
-		private void ShowTabIndex(bool pi_sState) {
+		private void ShowTabIndex(bool pi_fState) {
 			this.m_oCurrentPanel.SuspendLayout();
 			foreach (zCtlContainer zctl in this.m_oCurrentPanel.Controls) {
-				zctl.ShowTabIndex = pi_sState;
+				zctl.ShowTabIndex = pi_fState;
 			}
 			this.m_oCurrentPanel.ResumeLayout();
 		}
@@ -502,7 +501,6 @@ namespace PhoneCtlDesigner {
 			this.SetDirty(true);
 			// The fields and the window properties are both checked by reference, so changes to
 			// the window and changes to a control are handled separately.
-			PropertyInfo[] l = e.ChangedItem.GetType().GetProperties();
 			this.AddToStack();
 			if (this.grdProps.SelectedObject.Equals(this.m_oWindowProps)) {
 				this.SetWindowProperty(e.ChangedItem.Label.ToString(), e.ChangedItem.Value);
@@ -546,9 +544,9 @@ namespace PhoneCtlDesigner {
 			} else {
 				this.m_fCtrlKeyPressed = false;
 			}
-			// Key codes 65 to 89 are A to Y (Z is 90 and is left out). Typing a letter while not
+			// The keys A to Y (Z is left out): typing a letter while not
 			// in the property grid moves focus to the grid.
-			if (!this.m_fNavigInProperties && (int)e.KeyCode >= 65 && (int)e.KeyCode < 90) {
+			if (!this.m_fNavigInProperties && e.KeyCode >= Keys.A && e.KeyCode < Keys.Z) {
 				this.grdProps.Select();
 				e.Handled = false;
 			}
@@ -560,22 +558,22 @@ namespace PhoneCtlDesigner {
 					case Keys.Up: {
 							// The direction codes run 1=up, 2=left, 3=right, 4=down. Holding Ctrl
 							// is passed along as the second argument.
-							MoveControls(1, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_UP, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Left: {
-							MoveControls(2, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_LEFT, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Right: {
-							MoveControls(3, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_RIGHT, e.Control);
 							e.Handled = true;
 							break;
 						}
 					case Keys.Down: {
-							MoveControls(4, e.Control);
+							MoveControls((int)WindowsKeyCodes.VK_DOWN, e.Control);
 							e.Handled = true;
 							break;
 						}
@@ -679,8 +677,7 @@ namespace PhoneCtlDesigner {
 		}
 
 		private void ZIP_OnFileAdded(object sender, Chilkat.FileAddedEventArgs args) {
-			StatusBarPanel l_oPanel = stbMain.Panels[1];
-			l_oPanel.Text = GetResString("strPacked")+args.FileName+"  "+args.FileSize;
+			stbMain.Panels[1].Text = GetResString("strPacked")+args.FileName+"  "+args.FileSize;
 		}
 
 		private void l_oZIP_OnToBeAdded(object sender, Chilkat.ToBeAddedEventArgs args) {

@@ -246,12 +246,12 @@ namespace PhoneCtlDesigner
 					if(oAdditionalValues.Count > 0)
 					{
 						int iIndex = 0;
-						string[] sAdditionalId = new string[oAdditionalValues.Count];
+						string[] sAdditionalInfo = new string[oAdditionalValues.Count];
 						foreach(XmlNode oThisNode in oAdditionalValues)
 						{
-							sAdditionalId[iIndex++] = oThisNode.InnerText;
+							sAdditionalInfo[iIndex++] = oThisNode.InnerText;
 						}
-						m_oWindowProps.AdditionalInfo = sAdditionalId;
+						m_oWindowProps.AdditionalInfo = sAdditionalInfo;
 					}
 				}
 
@@ -441,8 +441,8 @@ namespace PhoneCtlDesigner
 				{
 				}
 
-				// The trailing false arguments appear to keep these loads out of the control's
-				// change handling; the undo buffer is reset at the end anyway.
+				// The trailing false arguments keep these loads out of the undo buffer, which is
+				// also reset at the end.
 				oCtrl.SetProperty("Id", pi_sId, false);
 				if(pi_oParent != null && ((zCtlContainer)pi_oParent).SubControls != null)
 				{

@@ -85,7 +85,7 @@ namespace PhoneCtlDesigner
 				l_oControl.SetProperty(pi_sPropName, pi_oValue);
 				// A TabIndex change also forces a repaint of the control.
 				if (pi_sPropName.Equals("TabIndex"))
-					((Control)l_oControl).Invalidate();
+					l_oControl.Invalidate();
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace PhoneCtlDesigner
 
 			for (int l_iIndex=0; l_iIndex<lstControls.Items.Count; l_iIndex++)
 			{
-				l_sControlId = ((object)lstControls.Items[l_iIndex]).ToString();
+				l_sControlId = lstControls.Items[l_iIndex].ToString();
 				if (l_sControlId != null)
 					if (l_sControlId.Equals(pi_sId))
 						return l_iIndex;
@@ -304,7 +304,7 @@ namespace PhoneCtlDesigner
 			zControls.zTools    l_oTools        = new zControls.zTools();
 			string              l_sName         = null;
 			string              l_sType         = null;
-			string              l_sProcId       = null;
+			string              l_sProgId       = null;
 			ExportProvider			l_oProvider;
 			
 			try
@@ -318,12 +318,12 @@ namespace PhoneCtlDesigner
 				{
 					l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem(m_cXML_TYPE), ref l_sType);
 					l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("name"), ref l_sName);
-					l_oTools.ApplySetting(l_oNode, ref l_sProcId);
+					l_oTools.ApplySetting(l_oNode, ref l_sProgId);
 					// A provider needs both a name and a ProgId. The type may stay null.
-					if ((l_sName != null) && (l_sProcId != null))
+					if ((l_sName != null) && (l_sProgId != null))
 					{
 						l_oProvider = new ExportProvider();
-						l_oProvider.ProgId = l_sProcId;
+						l_oProvider.ProgId = l_sProgId;
 						l_oProvider.Name   = l_sName;
 						l_oProvider.Type   = l_sType;
 						m_oExpProvs.Add(l_oProvider);
@@ -398,7 +398,7 @@ namespace PhoneCtlDesigner
 		}
 
 
-		private void Screenshot(bool pi_fSave, bool pi_sShowDialog)
+		private void Screenshot(bool pi_fSave, bool pi_fShowDialog)
 		{
 			string l_sScreenshot = null;
 
@@ -418,7 +418,7 @@ namespace PhoneCtlDesigner
 					l_sScreenshot = Path.ChangeExtension(m_sCurFile, ".jpg");
 					Image l_oImgNew = new Bitmap(l_ImgOrg, m_oAppProps.ScreenshotSize);
 					l_oImgNew.Save(l_sScreenshot, System.Drawing.Imaging.ImageFormat.Jpeg);	                  
-					if (pi_sShowDialog) 
+					if (pi_fShowDialog) 
 						MessageBox.Show(this, string.Format(GetResString("msgScreenshot"), l_sScreenshot), m_sAppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
 			}
@@ -537,12 +537,12 @@ namespace PhoneCtlDesigner
 		}
 
 
-		private void AddToList(ArrayList pi_oList, string l_sItem)
+		private void AddToList(ArrayList pi_oList, string pi_sItem)
 		{
 			// The list keeps each path once. The comparison is on the exact string, so the same
 			// file written with different case or a different relative form is added twice.
-			if (!pi_oList.Contains(l_sItem))
-				pi_oList.Add(l_sItem);
+			if (!pi_oList.Contains(pi_sItem))
+				pi_oList.Add(pi_sItem);
 		}
 
 
@@ -673,30 +673,30 @@ namespace PhoneCtlDesigner
 
 		private void AlignControlsX(ContentAlignment pi_iAlignment)
 		{
-			int	due		= 0;
-			int cue		= 0;
+			int	l_iLeft		= 0;
+			int	l_iWidth	= 0;
 			// -1 marks that no value has been seen yet. The first selected control always sets the
 			// reference.
-			int	c_left = -1;
-			int	c_width= -1;
+			int	l_iMinLeft	= -1;
+			int	l_iMaxWidth	= -1;
 
 			ArrayList l_aSelectedControls = GetSelectedControls();
 			foreach (zCtlContainer l_oControl in l_aSelectedControls)
 			{
-				due		= (int)l_oControl.GetProperty(m_cXML_LEFT);
-				cue		= (int)l_oControl.GetProperty(m_cXML_WIDTH);
+				l_iLeft		= (int)l_oControl.GetProperty(m_cXML_LEFT);
+				l_iWidth	= (int)l_oControl.GetProperty(m_cXML_WIDTH);
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.MiddleLeft:
-						if ((due < c_left) || (c_left == -1))
-							c_left = due;
+						if ((l_iLeft < l_iMinLeft) || (l_iMinLeft == -1))
+							l_iMinLeft = l_iLeft;
 						break;
 					case ContentAlignment.MiddleCenter:
 					case ContentAlignment.MiddleRight:
-						if ((due < c_left) || (c_left == -1))
-							c_left = due;
-						if ((cue > c_width) || (c_width == -1))
-							c_width = cue;
+						if ((l_iLeft < l_iMinLeft) || (l_iMinLeft == -1))
+							l_iMinLeft = l_iLeft;
+						if ((l_iWidth > l_iMaxWidth) || (l_iMaxWidth == -1))
+							l_iMaxWidth = l_iWidth;
 						break;
 				}
 			}
@@ -705,17 +705,17 @@ namespace PhoneCtlDesigner
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.MiddleLeft:
-						l_oControl.SetProperty(m_cXML_LEFT, c_left);
+						l_oControl.SetProperty(m_cXML_LEFT, l_iMinLeft);
 						break;
 					case ContentAlignment.MiddleCenter:
 						// Each control is centred within the span from the leftmost Left to that
-						// Left plus the widest width. For example, c_left 10, c_width 100 and
+						// Left plus the widest width. For example, l_iMinLeft 10, l_iMaxWidth 100 and
 						// width 40 give Left 40.
-						l_oControl.SetProperty(m_cXML_LEFT, c_left + (c_width - (int)l_oControl.GetProperty(m_cXML_WIDTH)) / 2);
+						l_oControl.SetProperty(m_cXML_LEFT, l_iMinLeft + (l_iMaxWidth - (int)l_oControl.GetProperty(m_cXML_WIDTH)) / 2);
 						break;
 					case ContentAlignment.MiddleRight:
-						// The right edges are lined up at c_left + c_width.
-						l_oControl.SetProperty(m_cXML_LEFT, (c_left + c_width) - (int)l_oControl.GetProperty(m_cXML_WIDTH));
+						// The right edges are lined up at l_iMinLeft + l_iMaxWidth.
+						l_oControl.SetProperty(m_cXML_LEFT, (l_iMinLeft + l_iMaxWidth) - (int)l_oControl.GetProperty(m_cXML_WIDTH));
 						break;
 				}
 			}
@@ -725,28 +725,28 @@ namespace PhoneCtlDesigner
 		
 		private void AlignControlsY(ContentAlignment pi_iAlignment)
 		{
-			int due       = 0;
-			int cue				= 0;
-			int c_height	= -1;
-			int c_top	    = -1;
+			int l_iTop			= 0;
+			int l_iHeight		= 0;
+			int l_iMaxHeight	= -1;
+			int l_iMinTop		= -1;
 
 			ArrayList l_aSelectedControls = GetSelectedControls();
 			foreach (zCtlContainer l_oControl in l_aSelectedControls)
 			{
-				due	   = (int)l_oControl.GetProperty(m_cXML_TOP);
-				cue    = (int)l_oControl.GetProperty(m_cXML_HEIGHT);
+				l_iTop		= (int)l_oControl.GetProperty(m_cXML_TOP);
+				l_iHeight	= (int)l_oControl.GetProperty(m_cXML_HEIGHT);
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.TopCenter:
-						if ((due < c_top) || (c_top == -1))
-							c_top = due;
+						if ((l_iTop < l_iMinTop) || (l_iMinTop == -1))
+							l_iMinTop = l_iTop;
 						break;
 					case ContentAlignment.MiddleCenter:
 					case ContentAlignment.BottomCenter:
-						if ((due < c_top) || (c_top == -1))
-							c_top = due;
-						if ((cue > c_height) || (c_height == -1))
-							c_height = cue;
+						if ((l_iTop < l_iMinTop) || (l_iMinTop == -1))
+							l_iMinTop = l_iTop;
+						if ((l_iHeight > l_iMaxHeight) || (l_iMaxHeight == -1))
+							l_iMaxHeight = l_iHeight;
 						break;
 				}
 			}
@@ -755,14 +755,14 @@ namespace PhoneCtlDesigner
 				switch (pi_iAlignment)
 				{
 					case ContentAlignment.TopCenter:
-						l_oControl.SetProperty(m_cXML_TOP, c_top);
+						l_oControl.SetProperty(m_cXML_TOP, l_iMinTop);
 						break;
 					case ContentAlignment.MiddleCenter:
-						l_oControl.SetProperty(m_cXML_TOP, c_top + (c_height - (int)l_oControl.GetProperty(m_cXML_HEIGHT)) / 2); 
+						l_oControl.SetProperty(m_cXML_TOP, l_iMinTop + (l_iMaxHeight - (int)l_oControl.GetProperty(m_cXML_HEIGHT)) / 2); 
 						break;
 					case ContentAlignment.BottomCenter:
-						// The bottom edges are lined up at c_top + c_height.
-						l_oControl.SetProperty(m_cXML_TOP, (c_top + c_height) - (int)l_oControl.GetProperty(m_cXML_HEIGHT));  
+						// The bottom edges are lined up at l_iMinTop + l_iMaxHeight.
+						l_oControl.SetProperty(m_cXML_TOP, (l_iMinTop + l_iMaxHeight) - (int)l_oControl.GetProperty(m_cXML_HEIGHT));  
 						break;
 				}
 			}
