@@ -220,7 +220,7 @@ namespace PhoneTest
 					try
 					{
 						// This assumes a three-letter prefix such as "COM". If the rest does not
-						// parse, iPortNo stays 0 and line 221 leaves the port out of the list.
+						// parse, iPortNo stays 0 and the port is left out of the list.
 						iPortNo	=	int.Parse(strPortName.Substring(3), 
 							System.Globalization.NumberStyles.AllowTrailingWhite);
 					}
@@ -297,7 +297,7 @@ namespace PhoneTest
 							}
 						}
 						// "bthmodem" also contains "modem", so it is excluded here. Without that,
-						// line 286 would replace image 7 with the plain modem image.
+						// the plain modem image would replace image 7.
 						if (valueName.ToLower().IndexOf("modem")      >	-1 &&
 						   valueName.ToLower().IndexOf("bthmodem") == -1)
 						{
@@ -307,7 +307,7 @@ namespace PhoneTest
 							}
 						}
 						// The third sub-item is always added, possibly null, so every registry
-						// port has a Hint column for the loop at line 336.
+						// port has a Hint column for the hint loop below.
 						lvwPort.SubItems.Add(strHint);
 					}
 				}
@@ -318,7 +318,7 @@ namespace PhoneTest
 				sbkLM = sbkLM1.OpenSubKey("Software\\Widcomm\\BTConfig\\Applications");
 				// This key exists only where that Bluetooth stack is installed. Its presence
 				// enables the wizard button when the stack helper was created, but a button
-				// hidden at line 116 or 137 stays hidden.
+				// hidden in the constructor stays hidden.
 				if (sbkLM != null)
 				{
 					btnBTWiz.Enabled		=	(m_oBTH != null);
@@ -342,7 +342,7 @@ namespace PhoneTest
 								for (int i = 0; i < lvwPorts.Items.Count; i++)
 								{
 									// Items are compared by their display text, such as "COM5", so
-									// the text built here must match the one built at line 228.
+									// the text built here must match the one built for the registry ports.
 									if (lvwPorts.Items[i].Text.Equals(m_cCOM + iCom))
 									{
 										iCom = 0;
