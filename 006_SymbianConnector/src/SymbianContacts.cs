@@ -345,32 +345,32 @@ namespace SymbianConnector
 		/// </summary>
 		private bool ReadContact(ref Byte[] pio_oBuff, ref int pio_iBuffOffs, ref ArrayList pio_oTemplateFields, ref Contact pio_oContact)
 		{
-			int i = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
-			if (i < 0) 
+			int iContactId = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+			if (iContactId < 0) 
 				return false;
 			
-			pio_oContact = new Contact(i);
+			pio_oContact = new Contact(iContactId);
 
-			int j = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+			int iFieldId = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
 
-			while (j != m_cLastMessage)
+			while (iFieldId != m_cLastMessage)
 			{
-				ContactField oField = new ContactField(j);
+				ContactField oField = new ContactField(iFieldId);
 
-				int k = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
-				while (k >= 0)
+				int iFieldType = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+				while (iFieldType >= 0)
 				{
-					oField.Type.Add(k);
-					k = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+					oField.Type.Add(iFieldType);
+					iFieldType = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
 				}
 				oField.Mapping = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
 
 				// For the moment we only handle text fields, so skip everything else
-				int l = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+				int iStorageType = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
 				bool fAddField = false;
 				// Only text fields are decoded and added. Other storage types carry no parsed
 				// payload here, so the next field id is read from the following bytes.
-				switch (l)
+				switch (iStorageType)
 				{
 					case KStorageTypeText:
 						StringBuilder oLabel;
@@ -390,7 +390,7 @@ namespace SymbianConnector
 				if (fAddField)
 					pio_oContact.Fields.Add(oField);
 
-				j = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
+				iFieldId = ConnTools.ReadInt32(ref pio_oBuff, ref pio_iBuffOffs);
 			}
 
 			// Check whether some of the fields has missing field lables
@@ -417,16 +417,16 @@ namespace SymbianConnector
 			 *		field mapping					(32 bit)
 			 *		label						(UNC, variable)
 			 */
-			int i = 0;
-			while ((i = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs)) >= 0)
+			int iFieldId = 0;
+			while ((iFieldId = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs)) >= 0)
 			{
-				ContactField oField = new ContactField(i);
+				ContactField oField = new ContactField(iFieldId);
 
-				int j = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs);
-				while (j >= 0)
+				int iFieldType = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs);
+				while (iFieldType >= 0)
 				{
-					oField.Type.Add(j);
-					j = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs);
+					oField.Type.Add(iFieldType);
+					iFieldType = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs);
 				}
 				oField.Mapping = ConnTools.ReadInt32(ref pio_bBuffer, ref pio_iBuffOffs);
 				StringBuilder oLabel;
