@@ -151,16 +151,16 @@ namespace SymbianConnector
 		/// <summary>
 		/// Write a DateTime onto a Byte buffer
 		/// </summary>
-		/// <param name="po_fNullTime">
+		/// <param name="pi_fNullTime">
 		///		Indicate whether to write all date and time parts as 0
 		/// </param>
-		/// <param name="po_oDateTime">Value to be written</param>
+		/// <param name="pi_oDateTime">Value to be written</param>
 		/// <param name="pi_oBuffer">Buffer to which data is to be written</param>
-		public static void WriteDateTime(bool po_fNullTime, DateTime po_oDateTime, ref ArrayList pi_oBuffer)
+		public static void WriteDateTime(bool pi_fNullTime, DateTime pi_oDateTime, ref ArrayList pi_oBuffer)
 		{
 			// Layout: 2-byte year, then zero-based month and day, hour, minute and second as
 			// single bytes; 7 bytes in all.
-			if (po_fNullTime)
+			if (pi_fNullTime)
 			{
 				WriteInt16(0, ref pi_oBuffer);
 				WriteInt8(0, ref pi_oBuffer);
@@ -171,13 +171,13 @@ namespace SymbianConnector
 			}
 			else
 			{
-				WriteInt16((short)(po_oDateTime.Year), ref pi_oBuffer);
+				WriteInt16((short)(pi_oDateTime.Year), ref pi_oBuffer);
 				// Month and day go out zero-based, so 15 March is sent as 2 and 14.
-				WriteInt8((short)(po_oDateTime.Month - 1), ref pi_oBuffer);
-				WriteInt8((short)(po_oDateTime.Day - 1), ref pi_oBuffer);
-				WriteInt8((short)(po_oDateTime.Hour), ref pi_oBuffer);
-				WriteInt8((short)(po_oDateTime.Minute), ref pi_oBuffer);
-				WriteInt8((short)(po_oDateTime.Second), ref pi_oBuffer);
+				WriteInt8((short)(pi_oDateTime.Month - 1), ref pi_oBuffer);
+				WriteInt8((short)(pi_oDateTime.Day - 1), ref pi_oBuffer);
+				WriteInt8((short)(pi_oDateTime.Hour), ref pi_oBuffer);
+				WriteInt8((short)(pi_oDateTime.Minute), ref pi_oBuffer);
+				WriteInt8((short)(pi_oDateTime.Second), ref pi_oBuffer);
 			}
 		}
 
@@ -186,21 +186,21 @@ namespace SymbianConnector
 		/// </summary>
 		/// <param name="pio_oBuffer">Byte buffer</param>
 		/// <param name="pio_iBuffOffs">Read pointer in buffer, to be advanced to after the string</param>
-		/// <param name="pi_oData">String to which the result will be assigned</param>
-		public static void ReadASCIIData(ref Byte[] pio_oBuff, ref int pio_iStartPos, out StringBuilder pi_sString)
+		/// <param name="po_sString">String to which the result will be assigned</param>
+		public static void ReadASCIIData(ref Byte[] pio_oBuff, ref int pio_iStartPos, out StringBuilder po_sString)
 		{
 			// Read string length
 			UInt16 ui16Len = ConnTools.ReadUint16(ref pio_oBuff, ref pio_iStartPos);
 			// Allocate and initialise the new string
-			pi_sString = new StringBuilder();
+			po_sString = new StringBuilder();
 			// Length prefix is 16-bit; one byte per character follows.
-			pi_sString.Length = ui16Len;
+			po_sString.Length = ui16Len;
 			// Copy string contents
 			for (int i = 0; i < ui16Len; i++)
 			{
 				char c = (char)pio_oBuff[pio_iStartPos];
 				pio_iStartPos++;
-				pi_sString[i] = c;
+				po_sString[i] = c;
 			}
 		}
 
@@ -228,21 +228,21 @@ namespace SymbianConnector
 		/// </summary>
 		/// <param name="pio_oBuffer">Byte buffer</param>
 		/// <param name="pio_iBuffOffs">Read pointer in buffer, to be advanced to after the string</param>
-		/// <param name="pi_oData">String to which the result will be assigned</param>
-		public static void ReadUNCData(ref Byte[] pio_oBuff, ref int pio_iStartPos, out StringBuilder pi_sString)
+		/// <param name="po_sString">String to which the result will be assigned</param>
+		public static void ReadUNCData(ref Byte[] pio_oBuff, ref int pio_iStartPos, out StringBuilder po_sString)
 		{
 			// Read string length
 			UInt16 ui16Len = ConnTools.ReadUint16(ref pio_oBuff, ref pio_iStartPos);
 			// Allocate and initialise the new string
-			pi_sString = new StringBuilder();
+			po_sString = new StringBuilder();
 			// The length counts characters; each takes 2 bytes, so a length of 3 consumes 8 bytes
 			// with the prefix.
-			pi_sString.Length = ui16Len;
+			po_sString.Length = ui16Len;
 			// Copy string contents
 			for (int i = 0; i < ui16Len; i++)
 			{
 				UInt16 c = ConnTools.ReadUint16(ref pio_oBuff, ref pio_iStartPos);
-				pi_sString[i] = System.Convert.ToChar(c);
+				po_sString[i] = System.Convert.ToChar(c);
 			}
 		}
 
