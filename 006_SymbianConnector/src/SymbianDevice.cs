@@ -112,8 +112,8 @@ namespace SymbianConnector
 			po_oAsyncStream = null;
 			try
 			{
-				ISCBALDeviceService odev = m_oDevice.Services["ectcpadapter"];
-				ISCBALSequentialStream oStr = odev.StartServiceOnStream();
+				ISCBALDeviceService oService = m_oDevice.Services["ectcpadapter"];
+				ISCBALSequentialStream oStr = oService.StartServiceOnStream();
 				byte[] val = new byte[40];
 				byte[] strSource = System.Text.Encoding.ASCII.GetBytes(pi_sServiceName);
 				System.Array.Copy(strSource, 0, val, 4, (strSource.Length > 31) ? 31 : strSource.Length);
