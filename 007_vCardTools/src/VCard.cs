@@ -142,10 +142,9 @@ namespace vCardTools {
 			// stays as it is.
 			while((l_iFind = l_sData.IndexOf(@"=", l_iFrom)) > -1 && l_iFind + 3 <= l_sData.Length) {
 				l_sChar = l_sData.Substring(l_iFind, 3);
-				// m_cUID is 16 here and serves as the number base, so the two characters after '='
-				// are read as hex, e.g. "=C3" gives 195. Non-hex characters make Convert throw a
-				// FormatException.
-				l_iNumber = Convert.ToInt16(l_sChar.Substring(1), m_cUID);
+				// The two characters after '=' are read as hex, e.g. "=C3" gives 195. Non-hex
+				// characters make Convert throw a FormatException.
+				l_iNumber = Convert.ToInt16(l_sChar.Substring(1), 16);
 				l_sData = l_sData.Remove(l_iFind, 3).Insert(l_iFind, String.Format("{0}",Convert.ToChar(l_iNumber)));
 				l_iFrom = l_iFind + 1;
 			}
