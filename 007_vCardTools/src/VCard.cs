@@ -70,7 +70,7 @@ namespace vCardTools {
 		}
 
 		private string GetStringAfter(string pi_sToken, string pi_sType, ref string[] po_sParams) {
-			bool l_bNotype = false;
+			bool l_bTypeFound = false;
 			po_sParams = null;
 
 			foreach(string l_sLine in m_sVCardData)
@@ -94,9 +94,9 @@ namespace vCardTools {
 								if(pi_sType != null) {
 									foreach(string l_sParam in po_sParams)
 										if(l_sParam.Equals(pi_sType))
-											l_bNotype = true;
+											l_bTypeFound = true;
 									
-									if(! l_bNotype)
+									if(! l_bTypeFound)
 										continue;
 								}
 							} else	po_sParams = null;
