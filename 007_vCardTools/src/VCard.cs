@@ -112,12 +112,9 @@ namespace vCardTools {
 		}
 
 		private string ConvertCharset(string pi_sValue, string[] pi_sParams) {
-			string l_sValue;
-
 			// UTF-8 is used unless a CHARSET parameter names another encoding.
 			string l_sCharset = "UTF-8";
 			bool l_bQuoted = false;
-			l_sValue = pi_sValue;
 			if(pi_sParams != null && pi_sParams.Length > 0) {
 				foreach(string l_sParam in pi_sParams) {
 					string[] l_cTemp = l_sParam.Split(m_cTOKENVALUE.ToCharArray());
@@ -130,7 +127,7 @@ namespace vCardTools {
 					}
                 }
 			}
-			return l_bQuoted ? ParseBinary(l_sValue, l_sCharset) : l_sValue;
+			return l_bQuoted ? ParseBinary(pi_sValue, l_sCharset) : pi_sValue;
 		}
 
 		private string ParseBinary(string l_sData, string pi_sEncoding) {
