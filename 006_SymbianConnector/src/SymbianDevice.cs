@@ -160,9 +160,9 @@ namespace SymbianConnector
 		/// <summary>
 		/// Compares by id only; an argument that is not a SymbianDevice throws.
 		/// </summary>
-		public override bool Equals(object pi_oThis)
+		public override bool Equals(object pi_oOther)
 		{
-			return ((SymbianDevice)pi_oThis).Id.Equals(Id);
+			return ((SymbianDevice)pi_oOther).Id.Equals(Id);
 		}
 
 		public override int GetHashCode()
