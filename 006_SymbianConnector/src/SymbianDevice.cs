@@ -112,8 +112,8 @@ namespace SymbianConnector
 			po_oAsyncStream = null;
 			try
 			{
-				ISCBALDeviceService odev = m_oDevice.Services["ectcpadapter"];
-				ISCBALSequentialStream oStr = odev.StartServiceOnStream();
+				ISCBALDeviceService oService = m_oDevice.Services["ectcpadapter"];
+				ISCBALSequentialStream oStr = oService.StartServiceOnStream();
 				byte[] val = new byte[40];
 				byte[] strSource = System.Text.Encoding.ASCII.GetBytes(pi_sServiceName);
 				System.Array.Copy(strSource, 0, val, 4, (strSource.Length > 31) ? 31 : strSource.Length);
@@ -160,9 +160,9 @@ namespace SymbianConnector
 		/// <summary>
 		/// Compares by id only; an argument that is not a SymbianDevice throws.
 		/// </summary>
-		public override bool Equals(object pi_oThis)
+		public override bool Equals(object pi_oOther)
 		{
-			return ((SymbianDevice)pi_oThis).Id.Equals(Id);
+			return ((SymbianDevice)pi_oOther).Id.Equals(Id);
 		}
 
 		public override int GetHashCode()

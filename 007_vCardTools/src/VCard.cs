@@ -70,7 +70,7 @@ namespace vCardTools {
 		}
 
 		private string GetStringAfter(string pi_sToken, string pi_sType, ref string[] po_sParams) {
-			bool l_bNotype = false;
+			bool l_bTypeFound = false;
 			po_sParams = null;
 
 			foreach(string l_sLine in m_sVCardData)
@@ -94,9 +94,9 @@ namespace vCardTools {
 								if(pi_sType != null) {
 									foreach(string l_sParam in po_sParams)
 										if(l_sParam.Equals(pi_sType))
-											l_bNotype = true;
+											l_bTypeFound = true;
 									
-									if(! l_bNotype)
+									if(! l_bTypeFound)
 										continue;
 								}
 							} else	po_sParams = null;
@@ -112,12 +112,9 @@ namespace vCardTools {
 		}
 
 		private string ConvertCharset(string pi_sValue, string[] pi_sParams) {
-			string l_sValue;
-
 			// UTF-8 is used unless a CHARSET parameter names another encoding.
 			string l_sCharset = "UTF-8";
 			bool l_bQuoted = false;
-			l_sValue = pi_sValue;
 			if(pi_sParams != null && pi_sParams.Length > 0) {
 				foreach(string l_sParam in pi_sParams) {
 					string[] l_cTemp = l_sParam.Split(m_cTOKENVALUE.ToCharArray());
@@ -130,7 +127,7 @@ namespace vCardTools {
 					}
                 }
 			}
-			return l_bQuoted ? ParseBinary(l_sValue, l_sCharset) : l_sValue;
+			return l_bQuoted ? ParseBinary(pi_sValue, l_sCharset) : pi_sValue;
 		}
 
 		private string ParseBinary(string l_sData, string pi_sEncoding) {
@@ -142,10 +139,9 @@ namespace vCardTools {
 			// stays as it is.
 			while((l_iFind = l_sData.IndexOf(@"=", l_iFrom)) > -1 && l_iFind + 3 <= l_sData.Length) {
 				l_sChar = l_sData.Substring(l_iFind, 3);
-				// m_cUID is 16 here and serves as the number base, so the two characters after '='
-				// are read as hex, e.g. "=C3" gives 195. Non-hex characters make Convert throw a
-				// FormatException.
-				l_iNumber = Convert.ToInt16(l_sChar.Substring(1), m_cUID);
+				// The two characters after '=' are read as hex, e.g. "=C3" gives 195. Non-hex
+				// characters make Convert throw a FormatException.
+				l_iNumber = Convert.ToInt16(l_sChar.Substring(1), 16);
 				l_sData = l_sData.Remove(l_iFind, 3).Insert(l_iFind, String.Format("{0}",Convert.ToChar(l_iNumber)));
 				l_iFrom = l_iFind + 1;
 			}
