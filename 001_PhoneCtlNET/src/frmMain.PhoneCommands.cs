@@ -586,7 +586,7 @@ namespace PhoneCtl.NET
 			return IsOK(m_sRecvBuffer);
 		}
 
-		// Phone keys and key maps (DoUserScript is in frmMain.5.cs)
+		// Phone keys and key maps (DoUserScript is in frmMain.Remote.cs)
 		/// <summary>
 		/// Makes the key map named by its file, as UseKeyMap names it, the current one; an empty name takes the next
 		/// map of the config. pnlKeymap shows the given description, else the map's own.
