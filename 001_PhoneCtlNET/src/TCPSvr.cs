@@ -158,8 +158,8 @@ namespace PhoneCtl.NET
 				oListener = (Socket)pi_oAR.AsyncState;
 				oClient = oListener.EndAccept(pi_oAR);
 				oClientListener = new ClientListener(oClient);
-				oClientListener.DataArrived += new ClientListener.DataArrivedHandler(l_oListner_DataArrived);
-				oClientListener.ConnectionLost += new EventHandler(l_oListner_ConnectionLost);
+				oClientListener.DataArrived += new ClientListener.DataArrivedHandler(l_oListener_DataArrived);
+				oClientListener.ConnectionLost += new EventHandler(l_oListener_ConnectionLost);
 				
 				lock(m_oClients)
 				{
@@ -200,13 +200,13 @@ namespace PhoneCtl.NET
 		#endregion
 		
 		#region DataExchangeHandlers
-		private void l_oListner_DataArrived(object sender, DataArrivedArgs e)
+		private void l_oListener_DataArrived(object sender, DataArrivedArgs e)
 		{
 			if(DataArrived!=null)
 				DataArrived(this,e);
 		}
 		
-		private void l_oListner_ConnectionLost(object sender, EventArgs e)
+		private void l_oListener_ConnectionLost(object sender, EventArgs e)
 		{
 			//client disconnected
 			foreach(ClientListener listener in m_oClients.ToArray())
