@@ -47,7 +47,7 @@ namespace PhoneCtl.NET
 			int l_iWidth = 65535;
 			int l_iHeight = 65535;
 			bool l_fCustomDrawn = false;
-			string l_ssBackImage = null;
+			string l_sBackImage = null;
 			string l_sZOrder = null;
 			int l_iRadius = 65535;
 			int l_iRadiusAdjustX = 0;
@@ -78,7 +78,7 @@ namespace PhoneCtl.NET
 			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CustomDrawn"), ref l_fCustomDrawn);
 			if(l_oNode != null)
 			{
-				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("backgroundImage"), ref l_ssBackImage);
+				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("backgroundImage"), ref l_sBackImage);
 			}
 			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Radius"), ref l_iRadius);
 			if(l_oNode != null)
@@ -100,18 +100,18 @@ namespace PhoneCtl.NET
 			{
 				try
 				{
-					if(l_ssBackImage != null)
+					if(l_sBackImage != null)
 					{
 						if(m_fBuildAbsolutePath)
 						{
-							l_ssBackImage = Application.StartupPath + @"\" + l_ssBackImage;
+							l_sBackImage = Application.StartupPath + @"\" + l_sBackImage;
 						}
-						pi_oPanel.BackgndImage = new Bitmap(l_ssBackImage);
+						pi_oPanel.BackgndImage = new Bitmap(l_sBackImage);
 					}
 				}
 				catch(Exception e)
 				{
-					WriteLog("Image not found: " + l_ssBackImage + "\r\n" + e);
+					WriteLog("Image not found: " + l_sBackImage + "\r\n" + e);
 				}
 			}
 			pi_oPanel.CustomDrawn = l_fCustomDrawn;

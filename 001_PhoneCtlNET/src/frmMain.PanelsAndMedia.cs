@@ -312,7 +312,7 @@ namespace PhoneCtl.NET
 		}
 
 		/// <summary>
-		/// reformat string to USC2 or latin1
+		/// reformat string to UCS2 or latin1
 		/// </summary>
 		/// <param name="pi_sText">text</param>
 		/// <returns></returns>
@@ -528,7 +528,7 @@ namespace PhoneCtl.NET
 		{
 			int i;
 			// Starts as null, so an empty input string returns null, not an empty string.
-			string sUSC2 = null;
+			string sUCS2 = null;
 			string sHi;
 			string sLo;
 			
@@ -554,16 +554,16 @@ namespace PhoneCtl.NET
 					sLo = "0" + sLo;
 				}
 
-				sUSC2 += sHi + sLo;
+				sUCS2 += sHi + sLo;
 			}
 
-			return sUSC2;
+			return sUCS2;
 		}
 
 		/// <summary>
-		/// convert string with USC2 value to readable format
+		/// convert string with UCS2 value to readable format
 		/// </summary>
-		/// <param name="pi_sSrc">USC2 string</param>
+		/// <param name="pi_sSrc">UCS2 string</param>
 		/// <returns>readable string</returns>
 		private string FromUCS2(string pi_sSrc)
 		{
