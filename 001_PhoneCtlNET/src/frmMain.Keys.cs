@@ -249,10 +249,10 @@ namespace PhoneCtl.NET {
 					m_lAsteriskPressed = DateTime.Now.Ticks;
 				}
 				else {
-					long tmp = DateTime.Now.Ticks - m_lAsteriskPressed;
+					long lHeld = DateTime.Now.Ticks - m_lAsteriskPressed;
 					// Ticks are 100 ns units, so dividing by 10000 gives milliseconds: a hold
 					// longer than 2000 ms toggles the lock.
-					if ((tmp / 10000) > 2000) {
+					if ((lHeld / 10000) > 2000) {
 						ToggleRemoteKeyLocking();
 					}
 				}
@@ -439,7 +439,7 @@ namespace PhoneCtl.NET {
 			string[]	sVal = pi_sCmd.Split(',');
 			// Both splits are made up front; the pipe form selects multi-press handling, the comma
 			// form a key sequence.
-			string[]	sVa2 = pi_sCmd.Split('|');
+			string[]	sChars = pi_sCmd.Split('|');
 			short		iVK = 0;
 			IntPtr		hwnd = System.IntPtr.Zero;
 			if (pi_sProc != null  ||  pi_sWin != null) {
@@ -454,12 +454,12 @@ namespace PhoneCtl.NET {
 			}
 			// m_iKeystrokeCnt is -1 right after a multi-press keystroke was sent, which skips this
 			// branch until the next press resets the count.
-			if (pi_sCmd.IndexOf("|") > -1  &&  sVa2.Length > 0  &&  m_iKeystrokeCnt > -1) {
+			if (pi_sCmd.IndexOf("|") > -1  &&  sChars.Length > 0  &&  m_iKeystrokeCnt > -1) {
 				// "|" indicates multi press! Do not handle on release state!
 				if (pi_fPressed) {
 					// Wraps around after the last character, so pressing the key again cycles
 					// through the list.
-					if (m_iKeystrokeCnt >= sVa2.Length) {
+					if (m_iKeystrokeCnt >= sChars.Length) {
 						m_iKeystrokeCnt = 0;
 					}
 					if (m_fUseTooltip) {
@@ -473,7 +473,7 @@ namespace PhoneCtl.NET {
 						m_oTmrKeystroke = null;
 					}
 
-					char[]	vk = sVa2[m_iKeystrokeCnt].ToCharArray();
+					char[]	vk = sChars[m_iKeystrokeCnt].ToCharArray();
 					m_oKeyState.VirtKey = User.VkKeyScan((byte)vk[0]);
 
 					// The selected character is sent only when the timeout passes without another

@@ -165,7 +165,7 @@ namespace PhoneCtl.NET
 				bool fResize = false;
 				bool fBackground = false;
 				RECT oRect;
-				bool fWasOnTop;
+				bool fHideOnRemote;
 
 				oMyTools.ApplySetting(oXmlNode.Attributes.GetNamedItem("handle"), ref iParentHandle);
 				oMyTools.ApplySetting(oXmlNode.Attributes.GetNamedItem("resize"), ref fResize);
@@ -190,10 +190,10 @@ namespace PhoneCtl.NET
 					m_iLastParent = 0;
 				}
 				// Make remote-show anonymous
-				fWasOnTop = m_fHideOnRemote;
+				fHideOnRemote = m_fHideOnRemote;
 				m_fHideOnRemote = false;	
 				this.SendToFront();
-				m_fHideOnRemote = fWasOnTop;
+				m_fHideOnRemote = fHideOnRemote;
 
 			}
 			// <Hide/>
