@@ -181,7 +181,7 @@ namespace PhoneCtl.NET
 
 				// At most 8 locations are read. The counter also counts null entries, and a ninth
 				// entry is ignored.
-				int iCnt = 8;
+				int iCnt = m_cMAXPBCOUNT;
 
 				foreach (XmlNode oLocation in oLocations)
 				{

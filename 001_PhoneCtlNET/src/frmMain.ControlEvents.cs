@@ -713,7 +713,7 @@ namespace PhoneCtl.NET
 			m_iCurPBIndex++;
 			// Steps through the phonebooks and goes back to the first one after the eighth slot or
 			// at the first unused one, so unused slots must come after all used ones.
-			if (m_iCurPBIndex == 8 || !m_oPhoneBooks[m_iCurPBIndex].InUse)
+			if (m_iCurPBIndex == m_cMAXPBCOUNT || !m_oPhoneBooks[m_iCurPBIndex].InUse)
 			{
 				m_iCurPBIndex = 0;
 			}

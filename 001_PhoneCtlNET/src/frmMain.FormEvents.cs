@@ -247,7 +247,7 @@ namespace PhoneCtl.NET
 				{
 					if (pi_fState == true)
 					{
-						zControls.User32.ShowWindow(oIpcHnd, new IntPtr(9));
+						zControls.User32.ShowWindow(oIpcHnd, new IntPtr(zControls.User32.SW_RESTORE));
 						zControls.User32.SetForegroundWindow(oIpcHnd);
 					}
 					else
@@ -432,7 +432,7 @@ namespace PhoneCtl.NET
 			bool fConfigChanged = false;
 
 			// init phone books
-			for (int ndx = 0; ndx < 8; ndx++)
+			for (int ndx = 0; ndx < m_cMAXPBCOUNT; ndx++)
 			{
 				m_oPhoneBooks[ndx] = new PhoneCtlPB();
 			}
@@ -616,7 +616,7 @@ namespace PhoneCtl.NET
 			AutoHideReset();
 
 			#region Special keys (not configurable - do some more programming)
-			if ((((int)e.KeyCode >= 48 &&  (int)e.KeyCode <= 57) || e.KeyCode == Keys.Add || e.KeyCode == Keys.Multiply || ((int)e.KeyCode >= (int)Keys.NumPad0 && (int)e.KeyCode <= (int)Keys.NumPad9)) &&
+			if ((((int)e.KeyCode >= (int)Keys.D0 &&  (int)e.KeyCode <= (int)Keys.D9) || e.KeyCode == Keys.Add || e.KeyCode == Keys.Multiply || ((int)e.KeyCode >= (int)Keys.NumPad0 && (int)e.KeyCode <= (int)Keys.NumPad9)) &&
 				pnlDial.Visible == true) 
 			{
 				switch (e.KeyCode) 

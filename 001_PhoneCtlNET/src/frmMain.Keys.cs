@@ -252,7 +252,7 @@ namespace PhoneCtl.NET {
 					long lHeld = DateTime.Now.Ticks - m_lAsteriskPressed;
 					// Ticks are 100 ns units, so dividing by 10000 gives milliseconds: a hold
 					// longer than 2000 ms toggles the lock.
-					if ((lHeld / 10000) > 2000) {
+					if ((lHeld / TimeSpan.TicksPerMillisecond) > 2000) {
 						ToggleRemoteKeyLocking();
 					}
 				}

@@ -998,7 +998,7 @@ namespace PhoneCtl.NET
 
 				// Only a playing state (1) is paused, so an already paused or stopped player is
 				// left alone and not resumed later.
-				if (m_iPlayerState == 1)
+				if (m_iPlayerState == ISPLAYING)
 				{
 					if (m_sMediaPlayerName == m_cMEEDIO)
 					{
@@ -1078,7 +1078,7 @@ namespace PhoneCtl.NET
 			{
 				// Resumes only if this code paused the player; m_iPlayerState still holds the
 				// state read at pause time.
-				if (m_iPlayerState == 1)
+				if (m_iPlayerState == ISPLAYING)
 				{
 					if (m_sMediaPlayerName == m_cMEEDIO)
 					{
@@ -1117,7 +1117,7 @@ namespace PhoneCtl.NET
 			XmlDocument xmlDoc = new XmlDocument();
 			XmlNode xNode;
 			string sTmpPath = System.IO.Path.GetTempPath();
-			int iMstat = 0;
+			int iMstat = ISSTOPPED;
 			IntPtr lPlayWindow;
 
 			//get Windows Media Players status from file
@@ -1136,9 +1136,9 @@ namespace PhoneCtl.NET
 					{
 						case "PLAYING":
 						case "SCAN FORWARD":
-						case "SCAN REVERSE" : iMstat = 1;
+						case "SCAN REVERSE" : iMstat = ISPLAYING;
 							break;
-						case "PAUSING" : iMstat = 3;
+						case "PAUSING" : iMstat = ISPAUSED;
 							break;
 					}
 				}
@@ -1179,11 +1179,11 @@ namespace PhoneCtl.NET
 					
 					if (m_fMeedioDVDIsPaused)
 					{
-						iMstat = 3;
+						iMstat = ISPAUSED;
 					}
 					else
 					{
-						iMstat = 1;
+						iMstat = ISPLAYING;
 					}
 				}
 				else
@@ -1194,17 +1194,17 @@ namespace PhoneCtl.NET
 
                     if (m_fMeedioIsPlaying)
                     {
-                        iMstat = 1;
+                        iMstat = ISPLAYING;
                     }
 
                     if (m_fMeedioIsPaused)
                     {
-                        iMstat = 3;
+                        iMstat = ISPAUSED;
                     }
 
                     if (!m_fMeedioIsPaused && !m_fMeedioIsPlaying)
                     {
-                        iMstat = 0;
+                        iMstat = ISSTOPPED;
                     }
 				}
 			}
