@@ -529,7 +529,7 @@ namespace PhoneCtl.NET
 				if (!txtSMS.Visible)
 				{
 					//User selected a predef SMS
-					txtSMS.Text = ((zControls.zListboxItem)lstPredefSMS.Items[lstPredefSMS.SelectedIndex]).Text;
+					txtSMS.Text = lstPredefSMS.Items[lstPredefSMS.SelectedIndex].Text;
 				}
 				DoSMS();
 				pnlComposeSMS.Hide();

@@ -153,7 +153,7 @@ namespace PhoneCtl.NET
 				{
 					if(l_sImage.ToUpper() == m_cNOIMAGE)
 					{
-						((Label)pi_oPanel).Image = null;
+						pi_oPanel.Image = null;
 					}
 					else
 					{
@@ -161,18 +161,18 @@ namespace PhoneCtl.NET
 						{
 							l_sImage = Application.StartupPath + @"\" + l_sImage;
 						}
-						((Label)pi_oPanel).Image = new System.Drawing.Bitmap(l_sImage);
+						pi_oPanel.Image = new System.Drawing.Bitmap(l_sImage);
 					}
 				}
 				catch(Exception e)
 				{
 					WriteLog("Image not found: " + l_sImage + "\r\n" + e);
-					((Label)pi_oPanel).Image = null;
+					pi_oPanel.Image = null;
 				}
 			}
 			else
 			{
-				((Label)pi_oPanel).Image = null;
+				pi_oPanel.Image = null;
 			}
 			if((l_sCaption != null) && (l_sCaption != ""))
 			{
@@ -389,7 +389,7 @@ namespace PhoneCtl.NET
 				{
 					if(l_sImage.ToUpper() == m_cNOIMAGE)
 					{
-						((Label)pi_oButton).Image = null;
+						pi_oButton.Image = null;
 					}
 					else
 					{
@@ -397,14 +397,14 @@ namespace PhoneCtl.NET
 						{
 							l_sImage = Application.StartupPath + @"\" + l_sImage;
 						}
-						((Label)pi_oButton).Image = new System.Drawing.Bitmap(l_sImage);
+						pi_oButton.Image = new System.Drawing.Bitmap(l_sImage);
 					}
 					
 				}
 				catch(Exception e)
 				{
 					WriteLog("Image not found: " + l_sImage + "\r\n" + e);
-					((Label)pi_oButton).Image = null;
+					pi_oButton.Image = null;
 				}
 			}
 			if((l_sCaption != null) && (l_sCaption != ""))
@@ -523,11 +523,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oButton).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oButton.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oButton).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oButton.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)
@@ -547,11 +547,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oPanel).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oPanel).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)
@@ -571,11 +571,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oPanel).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oPanel).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)

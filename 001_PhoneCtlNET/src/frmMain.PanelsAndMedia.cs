@@ -439,7 +439,7 @@ namespace PhoneCtl.NET
 				{
 					lstNames.Items.Add(new zListboxItem(sName));
 
-					xItem = (zListboxItem) lstNames.Items[lstNames.Items.Count - 1];
+					xItem = lstNames.Items[lstNames.Items.Count - 1];
 					// Seven slots, one per type code in the switch below.
 					xItem.ItemObj = new string[7] { "","","","","","","" };
 				}
@@ -752,14 +752,14 @@ namespace PhoneCtl.NET
 			if (pi_fFadeout)
 			{
 				// The opacity steps run without delay, so the fade is nearly instant.
-				for (double i = 0.7; i > (double) 0; i = i - (double) 0.1)
+				for (double i = 0.7; i > 0; i = i - 0.1)
 				{
 					this.Opacity = i;
 				}
 			}
 			else
 			{
-				for (double i = 0.3; i <= (double) 1; i = i + (double) 0.1)
+				for (double i = 0.3; i <= 1; i = i + 0.1)
 				{
 					this.Opacity = i;
 				}
@@ -1282,7 +1282,7 @@ namespace PhoneCtl.NET
 				{
 					string[] sSplitMessage = pi_sParam.Split("|".ToCharArray());
 					// A parameter without "|" throws, because index 1 does not exist.
-					xMessage.set_Values(sSplitMessage[0], (object) sSplitMessage[1]);
+					xMessage.set_Values(sSplitMessage[0], sSplitMessage[1]);
 				}
 				
 				xMessage.Send();

@@ -182,7 +182,7 @@ namespace PhoneCtl.NET
 						User.GetWindowRect((IntPtr)iParentHandle, ref oRect);
 						this.Size = new Size(oRect.Right - oRect.Left, oRect.Bottom - oRect.Top);
 					}
-					m_iLastParent = User.SetParent((IntPtr)this.Handle, (IntPtr)iParentHandle);
+					m_iLastParent = User.SetParent(this.Handle, (IntPtr)iParentHandle);
 					m_oTmrSetFocus = new System.Threading.Timer(new TimerCallback(this.SetPhoCoFocus), null, 700, Timeout.Infinite);
 				}
 				else
@@ -872,7 +872,7 @@ namespace PhoneCtl.NET
 			if(lstPredefSMS.SelectedIndex != -1)
 			{
 				txtSMS.Visible = true;
-				txtSMS.Text = ((zListboxItem)(lstPredefSMS.Items[lstPredefSMS.SelectedIndex])).Text;
+				txtSMS.Text = lstPredefSMS.Items[lstPredefSMS.SelectedIndex].Text;
 			}
 		}
 	}
