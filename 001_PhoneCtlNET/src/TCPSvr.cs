@@ -20,8 +20,7 @@ namespace PhoneCtl.NET
 			try
 			{
 				m_oSvr = new Socket(AddressFamily.InterNetwork, SocketType.Stream,ProtocolType.Tcp);
-				IPEndPoint l = new IPEndPoint(IPAddress.Any, pi_iPort);
-				m_oSvr.Bind(l);
+				m_oSvr.Bind(new IPEndPoint(IPAddress.Any, pi_iPort));
 				m_oSvr.Listen(10);
 				
 				m_oCallBack = new AsyncCallback(OnAccept);

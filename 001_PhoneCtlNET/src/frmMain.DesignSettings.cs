@@ -305,7 +305,6 @@ namespace PhoneCtl.NET {
         foreach (XmlNode oTmpl in oList) {
           if (oTmpl.InnerText != null) {
             lstPredefSMS.Items.Add(new zListboxItem(oTmpl.InnerText));
-            zListboxItem oItem = (zListboxItem)lstPredefSMS.Items[lstPredefSMS.Items.Count - 1];
           }
         }
         lstPredefSMS.Items.Sort(new zListboxSorter());

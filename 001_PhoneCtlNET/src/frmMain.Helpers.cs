@@ -586,8 +586,7 @@ namespace PhoneCtl.NET
 
 		private ContentAlignment TranslateAlignment(string pi_sAlignment)
 		{
-			string l_sAlign = pi_sAlignment.ToUpper();
-			switch(l_sAlign)
+			switch(pi_sAlignment.ToUpper())
 			{
 				case "TOPLEFT":		return ContentAlignment.TopLeft;
 				case "TOPCENTER":	return ContentAlignment.TopCenter;

@@ -356,7 +356,6 @@ namespace PhoneCtl.NET {
 			string		sProc = null;
 			string		sWin = null;
 			TimerHideState	stateInfo = new TimerHideState(pnlInfo);
-			System.Threading.Timer	tmrHideInfo = null;
 			if (pi_sProc != null) {
 				sProc = pi_sProc.Trim();
 			}
@@ -372,7 +371,6 @@ namespace PhoneCtl.NET {
 				uint uWParam= 0;
 				uint uLParam= 0;
 				IntPtr hwnd = System.IntPtr.Zero;
-				IntPtr res	= System.IntPtr.Zero;
 				// cmd syntax: WMsg;WParam;LParam
 				try {
 					if (cmdPart.Length >= 0) {
@@ -411,8 +409,7 @@ namespace PhoneCtl.NET {
 							}
 						}
 						// this will erase it anyway
-						tmrHideInfo = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), stateInfo, m_iHidePanelTimeout, 0);
-						stateInfo.Timer = tmrHideInfo;
+						stateInfo.Timer = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), stateInfo, m_iHidePanelTimeout, 0);
 					}
 					else {
 						WriteLog(String.Format("Target app not found: \"{0}\"", (sWin == null ?  sProc  :  sWin)));
@@ -764,8 +761,7 @@ namespace PhoneCtl.NET {
 		}
 
 		private void ReConnect(object pi_oState) {
-			DelegateReInitPhone	dri = new DelegateReInitPhone(this.ReInitPhone);
-			Invoke(dri, pi_oState);
+			Invoke(new DelegateReInitPhone(this.ReInitPhone), pi_oState);
 			// The timer stops only once the port is open and initialisation completed; otherwise
 			// it is re-armed for another attempt.
 			if (comMain.PortOpen  &&  m_fInitDone) {
