@@ -10,8 +10,6 @@ using System.Security;
 using System.Xml;
 using System.Net.Sockets;
 
-using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using Microsoft.DirectX;
 using Microsoft.DirectX.DirectSound;
 
