@@ -282,9 +282,8 @@ namespace PhoneCtl.NET
 			}
 			if (m_sRecvBuffer.IndexOf(m_sCRING + ": ") > -1 || m_sRecvBuffer.IndexOf(m_sRING + m_sEOL) > -1)
 			{
-				// Finds the end of the RING line. If the match came from CRING alone with no
-				// separate RING, the inner IndexOf gives -1 and ArgumentOutOfRangeException
-				// follows.
+				// Finds the end of the RING line; RING is also found within +CRING. It is -1
+				// while that line is not complete.
 				iIndex = m_sRecvBuffer.IndexOf(m_sEOL, m_sRecvBuffer.IndexOf(m_sRING));
 				WriteLog("COM: <" + m_sRecvBuffer);
 				m_fIsRinging = true;
@@ -960,13 +959,13 @@ namespace PhoneCtl.NET
 			txtSMS.Height = lstPredefSMS.Height;
 		}
 
-		/// <summary>Resize Quicksearch-buttons</summary>
+		/// <summary>Resize signal-quality bars</summary>
 		//--------------------
 		private void pnlQSResize()
 		{
 			try
 			{
-				// Six quick-search bars side by side with 3-pixel gaps. For example, a panel 120
+				// Six signal bars side by side with 3-pixel gaps. For example, a panel 120
 				// wide gives bars 17 wide set 20 apart.
 				int iWidth = (pnlQS.Width / 6) - 3;
 

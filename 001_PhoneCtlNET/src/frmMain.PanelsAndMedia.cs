@@ -20,7 +20,7 @@ namespace PhoneCtl.NET
 {
 	public partial class frmMain : System.Windows.Forms.Form
 	{
-		#region integrated SMS sub
+		#region Operator codes
 		private string ParseOperatorCode(string pi_sCode) 
 		{
 			XmlDocument xmlDoc = new XmlDocument();
@@ -211,7 +211,7 @@ namespace PhoneCtl.NET
 		/// </summary>
 		private void EnableSMSButtons()
 		{
-			// With an empty list and index -1, 204 gives -1 < -1 false and 213 false, so both
+			// With an empty list and index -1, -1 < -1 and -1 > 0 are both false, so both
 			// navigation buttons are off.
 			if (m_iLastSMSIndex < m_oAllSMS.Count -1) 
 			{
@@ -587,10 +587,9 @@ namespace PhoneCtl.NET
 
 			byte[] yWrkIn = new byte[pi_sSrc.Length / 2];
 
-			// Only yWrkIn.Length input characters are consumed, four per two output bytes, so only
-			// the first half of the hex text is decoded. Example: "00410042" (8 chars) gives a
-			// 4-byte array, but the loop fills it from "0041" and "0042" only when a reaches 4; at
-			// i=2 it reads chars 4..7.
+			// Each pass turns four hex digits into the two bytes of one character, so the whole
+			// text is decoded. Example: "00410042" (8 chars) gives a 4-byte array, filled from
+			// "0041" at i=0 and from "0042" (chars 4..7, a=4) at i=2.
 			for (i = 0; i < yWrkIn.Length; i += 2)
 			{
 				//0x31 -> 31

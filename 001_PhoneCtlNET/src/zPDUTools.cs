@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 // zPDUTools: the short messages of PDU mode (+CMGF=0) as GSM 03.40 lays them out, in the GSM 7-bit
-// alphabet of GSM 03.38 or in UCS2. Written from its callers, ReadSMS and SendSMS.
+// alphabet of GSM 03.38 or in UCS2, for ReadSMS and SendSMS.
 namespace zPDUTools
 {
 	/// <summary>
