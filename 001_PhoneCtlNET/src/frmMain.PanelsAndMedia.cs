@@ -1310,7 +1310,6 @@ namespace PhoneCtl.NET
 		/// </summary>
 		private void RestoreVolume()
 		{
-			int iTmpAudioLevel = 0;
 			int iWrkLoop = 0;
 			int iAudioLevelStored;
 
