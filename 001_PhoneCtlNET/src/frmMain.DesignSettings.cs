@@ -27,7 +27,7 @@ namespace PhoneCtl.NET {
       string sFontName = "Tahoma", sFontStyle = "Regular";
       float fFontSize = 20;
       zTools oXml = new zTools();
-      string sBatteryImg = null, sLeak = null, sLock = null, sSize = null;
+      string sBatteryImg = null, sBatteryVeryLowImg = null, sLock = null, sSize = null;
       string xPathRoot = "descendant::MainWindow";
 
       /* force no published design */
@@ -54,7 +54,7 @@ namespace PhoneCtl.NET {
       if (oNode != null) oXml.ApplySetting(oNode.Attributes.GetNamedItem("size"), ref sSize);
       oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/BackgroundImage"), ref m_sBGImage);
       oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/BatteryLowImage"), ref sBatteryImg);
-      oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/BatteryVeryLowImage"), ref sLeak);
+      oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/BatteryVeryLowImage"), ref sBatteryVeryLowImg);
       oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/SMSBackgroundImage"), ref m_sSMSBackImg);
       oNode = oXml.ApplySetting(oDesignDoc.SelectSingleNode(xPathRoot + "/LockedKeysImage"), ref sLock);
       // With no LockedKeysImage in the skin, the image named in m_sKeysLockedImg is used instead.
@@ -143,21 +143,21 @@ namespace PhoneCtl.NET {
           m_oImgBattery[0].Dispose();
           m_oImgBattery[0] = null;
         }
-        if (m_oImgBattery[1] != null && sLeak != null) {
+        if (m_oImgBattery[1] != null && sBatteryVeryLowImg != null) {
           m_oImgBattery[1].Dispose();
           m_oImgBattery[1] = null;
         }
         if (m_fBuildAbsolutePath) {
           if (sBatteryImg != null) sBatteryImg = Application.StartupPath + @"\" + sBatteryImg;
-          if (sLeak != null) sLeak = Application.StartupPath + @"\" + sLeak;
+          if (sBatteryVeryLowImg != null) sBatteryVeryLowImg = Application.StartupPath + @"\" + sBatteryVeryLowImg;
           if (sLock != null) sLock = Application.StartupPath + @"\" + sLock;
         }
         // Each image is loaded only when named. All three share one try, so a failure stops the
         // images after it from loading.
         if (sBatteryImg != null)
           m_oImgBattery[0] = new Bitmap(sBatteryImg);
-        if (sLeak != null)
-          m_oImgBattery[1] = new Bitmap(sLeak);
+        if (sBatteryVeryLowImg != null)
+          m_oImgBattery[1] = new Bitmap(sBatteryVeryLowImg);
         if (sLock != null)
           m_oImgKeysLocked = new Bitmap(sLock);
       }
