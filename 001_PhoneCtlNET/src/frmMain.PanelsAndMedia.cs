@@ -964,11 +964,11 @@ namespace PhoneCtl.NET
 			if (m_oRestoreVolThread != null)
 			{
 				m_oRestoreVolThread.Abort();
-				m_fVolumeControled = false;
+				m_fVolumeControlled = false;
 			}
 
 			//-- VOLUME
-			if (m_iControlVolume > 0 && !m_fVolumeControled)
+			if (m_iControlVolume > 0 && !m_fVolumeControlled)
 			{
 				//first store
 				try 
@@ -977,7 +977,7 @@ namespace PhoneCtl.NET
 					// 655 times the setting maps a percentage onto the 0-65535 mixer range.
 					// Example: 20 gives 13100.
 					AudioMixerHelper.SetVolume(655 * m_iControlVolume);
-					m_fVolumeControled = true;
+					m_fVolumeControlled = true;
 				}
 				catch (Exception xe)
 				{
@@ -1066,7 +1066,7 @@ namespace PhoneCtl.NET
 			}
 
 			//-- restore volume
-			if (m_iControlVolume > 0 && m_fVolumeControled && m_fRestoreVolume)
+			if (m_iControlVolume > 0 && m_fVolumeControlled && m_fRestoreVolume)
 			{
 				// Volume ramps back on a worker thread so the UI is not blocked.
 				m_oRestoreVolThread = new Thread(new ThreadStart(RestoreVolume));
@@ -1355,7 +1355,7 @@ namespace PhoneCtl.NET
 
 			lock (this)
 			{
-				m_fVolumeControled = false;
+				m_fVolumeControlled = false;
 			}
 		}
 

@@ -266,7 +266,7 @@ namespace PhoneCtl.NET
 		private bool		m_fMusicStopped;
 		private bool		m_fShowNumber;
 		private bool		m_fMuteMic;
-		private bool		m_fVolumeControled;
+		private bool		m_fVolumeControlled;
 		private bool		m_fUseOSK;
 		private bool		m_fUseClip;
 		private bool		m_fUseCLCC;
