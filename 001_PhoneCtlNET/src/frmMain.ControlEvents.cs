@@ -18,7 +18,7 @@ namespace PhoneCtl.NET
 	/// <summary>Main form</summary>
 	public partial class frmMain : Form
 	{
-		#region Form-Resize
+		#region Mouse wheel
 		/// <summary>Handle mouse-wheel for scrolling</summary>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
