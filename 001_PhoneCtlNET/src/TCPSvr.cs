@@ -323,7 +323,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -395,7 +395,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -411,7 +411,7 @@ namespace PhoneCtl.NET
 				int iRead = m_oClient.EndReceive(pi_oAR);
 				//0 bytes: client closed the connection (not we, by Stop)
 				if(iRead == 0 && m_fStopped == false)
-					throw new SocketException(10054);
+					throw new SocketException((int)SocketError.ConnectionReset);
 				m_iOfs += iRead;
 
 				if((m_iOfs>0)&&(m_bBuffer[m_iOfs-1]=='\r'))
@@ -444,7 +444,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
           //10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -468,7 +468,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
