@@ -223,7 +223,7 @@ namespace PhoneControl.Tests
 				// night from 00:00 until sunrise by the sun data, which is never reached the same day: always night
 				((System.Xml.XmlElement)oRun.Config.SelectSingleNode("descendant::UseDesign[@id='day']")).SetAttribute("time", "auto");
 				((System.Xml.XmlElement)oRun.Config.SelectSingleNode("descendant::UseDesign[@id='night']")).SetAttribute("time", "00:00");
-				// without it, the design's time was read as its volume
+				// and no MainVolumeOnCall: the design's time is not taken for its volume
 				System.Xml.XmlNode oVolume = oRun.Config.SelectSingleNode("descendant::MainVolumeOnCall");
 				oVolume.ParentNode.RemoveChild(oVolume);
 				oRun.StartPhone();
