@@ -859,8 +859,8 @@ namespace PhoneCtl.NET
                             // returning false with the arrays partly filled.
                             iActDay = Int32.Parse(sSplitLine[0]);
 
-                            //line has no valid day or not all times -> skip
-                            if (sSplitLine.Length != m_cMAXTIMEOUT || iActDay > 31 || iActDay < 1)
+                            //line has no valid day or not all times (a day, then sunrise and sunset for 12 months) -> skip
+                            if (sSplitLine.Length != 25 || iActDay > 31 || iActDay < 1)
                             {
                                 WriteLog("Sun data has as illegal format. Line: " + iLineNo);
                                 iLineNo++;
@@ -872,7 +872,7 @@ namespace PhoneCtl.NET
                             // Fields after the day alternate sunrise (odd j) and sunset (even j),
                             // one pair per month. Each field is four digits, "0712" becomes
                             // "07:12".
-                            for (int j = 1; j < m_cMAXTIMEOUT; j++) 
+                            for (int j = 1; j < 25; j++) 
                             {
                                 sWrkTime = sSplitLine[j].Substring(0, 2) + ":" + sSplitLine[j].Substring(2, 2);
                                 if (j % 2 == 0)
