@@ -20,8 +20,7 @@ namespace PhoneCtl.NET
 			try
 			{
 				m_oSvr = new Socket(AddressFamily.InterNetwork, SocketType.Stream,ProtocolType.Tcp);
-				IPEndPoint l = new IPEndPoint(IPAddress.Any, pi_iPort);
-				m_oSvr.Bind(l);
+				m_oSvr.Bind(new IPEndPoint(IPAddress.Any, pi_iPort));
 				m_oSvr.Listen(10);
 				
 				m_oCallBack = new AsyncCallback(OnAccept);
@@ -158,8 +157,8 @@ namespace PhoneCtl.NET
 				oListener = (Socket)pi_oAR.AsyncState;
 				oClient = oListener.EndAccept(pi_oAR);
 				oClientListener = new ClientListener(oClient);
-				oClientListener.DataArrived += new ClientListener.DataArrivedHandler(l_oListner_DataArrived);
-				oClientListener.ConnectionLost += new EventHandler(l_oListner_ConnectionLost);
+				oClientListener.DataArrived += new ClientListener.DataArrivedHandler(l_oListener_DataArrived);
+				oClientListener.ConnectionLost += new EventHandler(l_oListener_ConnectionLost);
 				
 				lock(m_oClients)
 				{
@@ -200,13 +199,13 @@ namespace PhoneCtl.NET
 		#endregion
 		
 		#region DataExchangeHandlers
-		private void l_oListner_DataArrived(object sender, DataArrivedArgs e)
+		private void l_oListener_DataArrived(object sender, DataArrivedArgs e)
 		{
 			if(DataArrived!=null)
 				DataArrived(this,e);
 		}
 		
-		private void l_oListner_ConnectionLost(object sender, EventArgs e)
+		private void l_oListener_ConnectionLost(object sender, EventArgs e)
 		{
 			//client disconnected
 			foreach(ClientListener listener in m_oClients.ToArray())
@@ -324,7 +323,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -396,7 +395,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -412,7 +411,7 @@ namespace PhoneCtl.NET
 				int iRead = m_oClient.EndReceive(pi_oAR);
 				//0 bytes: client closed the connection (not we, by Stop)
 				if(iRead == 0 && m_fStopped == false)
-					throw new SocketException(10054);
+					throw new SocketException((int)SocketError.ConnectionReset);
 				m_iOfs += iRead;
 
 				if((m_iOfs>0)&&(m_bBuffer[m_iOfs-1]=='\r'))
@@ -445,7 +444,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
           //10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());
@@ -469,7 +468,7 @@ namespace PhoneCtl.NET
 			catch(SocketException e)
 			{
 				//10053: client disconnected
-				if(e.ErrorCode == 10053 || e.ErrorCode == 10054)
+				if(e.ErrorCode == (int)SocketError.ConnectionAborted || e.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					if(ConnectionLost!=null)
 						ConnectionLost(this,new EventArgs());

@@ -18,7 +18,7 @@ namespace PhoneCtl.NET
 	/// <summary>Main form</summary>
 	public partial class frmMain : Form
 	{
-		#region Form-Resize
+		#region Mouse wheel
 		/// <summary>Handle mouse-wheel for scrolling</summary>
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
@@ -282,9 +282,8 @@ namespace PhoneCtl.NET
 			}
 			if (m_sRecvBuffer.IndexOf(m_sCRING + ": ") > -1 || m_sRecvBuffer.IndexOf(m_sRING + m_sEOL) > -1)
 			{
-				// Finds the end of the RING line. If the match came from CRING alone with no
-				// separate RING, the inner IndexOf gives -1 and ArgumentOutOfRangeException
-				// follows.
+				// Finds the end of the RING line; RING is also found within +CRING. It is -1
+				// while that line is not complete.
 				iIndex = m_sRecvBuffer.IndexOf(m_sEOL, m_sRecvBuffer.IndexOf(m_sRING));
 				WriteLog("COM: <" + m_sRecvBuffer);
 				m_fIsRinging = true;
@@ -529,7 +528,7 @@ namespace PhoneCtl.NET
 				if (!txtSMS.Visible)
 				{
 					//User selected a predef SMS
-					txtSMS.Text = ((zControls.zListboxItem)lstPredefSMS.Items[lstPredefSMS.SelectedIndex]).Text;
+					txtSMS.Text = lstPredefSMS.Items[lstPredefSMS.SelectedIndex].Text;
 				}
 				DoSMS();
 				pnlComposeSMS.Hide();
@@ -713,7 +712,7 @@ namespace PhoneCtl.NET
 			m_iCurPBIndex++;
 			// Steps through the phonebooks and goes back to the first one after the eighth slot or
 			// at the first unused one, so unused slots must come after all used ones.
-			if (m_iCurPBIndex == 8 || !m_oPhoneBooks[m_iCurPBIndex].InUse)
+			if (m_iCurPBIndex == m_cMAXPBCOUNT || !m_oPhoneBooks[m_iCurPBIndex].InUse)
 			{
 				m_iCurPBIndex = 0;
 			}
@@ -960,13 +959,13 @@ namespace PhoneCtl.NET
 			txtSMS.Height = lstPredefSMS.Height;
 		}
 
-		/// <summary>Resize Quicksearch-buttons</summary>
+		/// <summary>Resize signal-quality bars</summary>
 		//--------------------
 		private void pnlQSResize()
 		{
 			try
 			{
-				// Six quick-search bars side by side with 3-pixel gaps. For example, a panel 120
+				// Six signal bars side by side with 3-pixel gaps. For example, a panel 120
 				// wide gives bars 17 wide set 20 apart.
 				int iWidth = (pnlQS.Width / 6) - 3;
 

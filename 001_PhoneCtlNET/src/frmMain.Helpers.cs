@@ -47,7 +47,7 @@ namespace PhoneCtl.NET
 			int l_iWidth = 65535;
 			int l_iHeight = 65535;
 			bool l_fCustomDrawn = false;
-			string l_ssBackImage = null;
+			string l_sBackImage = null;
 			string l_sZOrder = null;
 			int l_iRadius = 65535;
 			int l_iRadiusAdjustX = 0;
@@ -78,7 +78,7 @@ namespace PhoneCtl.NET
 			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CustomDrawn"), ref l_fCustomDrawn);
 			if(l_oNode != null)
 			{
-				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("backgroundImage"), ref l_ssBackImage);
+				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("backgroundImage"), ref l_sBackImage);
 			}
 			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Radius"), ref l_iRadius);
 			if(l_oNode != null)
@@ -100,18 +100,18 @@ namespace PhoneCtl.NET
 			{
 				try
 				{
-					if(l_ssBackImage != null)
+					if(l_sBackImage != null)
 					{
 						if(m_fBuildAbsolutePath)
 						{
-							l_ssBackImage = Application.StartupPath + @"\" + l_ssBackImage;
+							l_sBackImage = Application.StartupPath + @"\" + l_sBackImage;
 						}
-						pi_oPanel.BackgndImage = new Bitmap(l_ssBackImage);
+						pi_oPanel.BackgndImage = new Bitmap(l_sBackImage);
 					}
 				}
 				catch(Exception e)
 				{
-					WriteLog("Image not found: " + l_ssBackImage + "\r\n" + e);
+					WriteLog("Image not found: " + l_sBackImage + "\r\n" + e);
 				}
 			}
 			pi_oPanel.CustomDrawn = l_fCustomDrawn;
@@ -153,7 +153,7 @@ namespace PhoneCtl.NET
 				{
 					if(l_sImage.ToUpper() == m_cNOIMAGE)
 					{
-						((Label)pi_oPanel).Image = null;
+						pi_oPanel.Image = null;
 					}
 					else
 					{
@@ -161,18 +161,18 @@ namespace PhoneCtl.NET
 						{
 							l_sImage = Application.StartupPath + @"\" + l_sImage;
 						}
-						((Label)pi_oPanel).Image = new System.Drawing.Bitmap(l_sImage);
+						pi_oPanel.Image = new System.Drawing.Bitmap(l_sImage);
 					}
 				}
 				catch(Exception e)
 				{
 					WriteLog("Image not found: " + l_sImage + "\r\n" + e);
-					((Label)pi_oPanel).Image = null;
+					pi_oPanel.Image = null;
 				}
 			}
 			else
 			{
-				((Label)pi_oPanel).Image = null;
+				pi_oPanel.Image = null;
 			}
 			if((l_sCaption != null) && (l_sCaption != ""))
 			{
@@ -389,7 +389,7 @@ namespace PhoneCtl.NET
 				{
 					if(l_sImage.ToUpper() == m_cNOIMAGE)
 					{
-						((Label)pi_oButton).Image = null;
+						pi_oButton.Image = null;
 					}
 					else
 					{
@@ -397,14 +397,14 @@ namespace PhoneCtl.NET
 						{
 							l_sImage = Application.StartupPath + @"\" + l_sImage;
 						}
-						((Label)pi_oButton).Image = new System.Drawing.Bitmap(l_sImage);
+						pi_oButton.Image = new System.Drawing.Bitmap(l_sImage);
 					}
 					
 				}
 				catch(Exception e)
 				{
 					WriteLog("Image not found: " + l_sImage + "\r\n" + e);
-					((Label)pi_oButton).Image = null;
+					pi_oButton.Image = null;
 				}
 			}
 			if((l_sCaption != null) && (l_sCaption != ""))
@@ -523,11 +523,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oButton).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oButton.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oButton).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oButton.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)
@@ -547,11 +547,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oPanel).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oPanel).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)
@@ -571,11 +571,11 @@ namespace PhoneCtl.NET
 			{
 				if(pi_fTextAlign)
 				{
-					((Label)pi_oPanel).TextAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.TextAlign = TranslateAlignment(pi_sAlignment);
 				}
 				else
 				{
-					((Label)pi_oPanel).ImageAlign = TranslateAlignment(pi_sAlignment);
+					pi_oPanel.ImageAlign = TranslateAlignment(pi_sAlignment);
 				}
 			}
 			catch(Exception)
@@ -586,8 +586,7 @@ namespace PhoneCtl.NET
 
 		private ContentAlignment TranslateAlignment(string pi_sAlignment)
 		{
-			string l_sAlign = pi_sAlignment.ToUpper();
-			switch(l_sAlign)
+			switch(pi_sAlignment.ToUpper())
 			{
 				case "TOPLEFT":		return ContentAlignment.TopLeft;
 				case "TOPCENTER":	return ContentAlignment.TopCenter;

@@ -10,8 +10,6 @@ using System.Security;
 using System.Xml;
 using System.Net.Sockets;
 
-using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using Microsoft.DirectX;
 using Microsoft.DirectX.DirectSound;
 
@@ -249,10 +247,10 @@ namespace PhoneCtl.NET {
 					m_lAsteriskPressed = DateTime.Now.Ticks;
 				}
 				else {
-					long tmp = DateTime.Now.Ticks - m_lAsteriskPressed;
+					long lHeld = DateTime.Now.Ticks - m_lAsteriskPressed;
 					// Ticks are 100 ns units, so dividing by 10000 gives milliseconds: a hold
 					// longer than 2000 ms toggles the lock.
-					if ((tmp / 10000) > 2000) {
+					if ((lHeld / TimeSpan.TicksPerMillisecond) > 2000) {
 						ToggleRemoteKeyLocking();
 					}
 				}
@@ -356,7 +354,6 @@ namespace PhoneCtl.NET {
 			string		sProc = null;
 			string		sWin = null;
 			TimerHideState	stateInfo = new TimerHideState(pnlInfo);
-			System.Threading.Timer	tmrHideInfo = null;
 			if (pi_sProc != null) {
 				sProc = pi_sProc.Trim();
 			}
@@ -372,7 +369,6 @@ namespace PhoneCtl.NET {
 				uint uWParam= 0;
 				uint uLParam= 0;
 				IntPtr hwnd = System.IntPtr.Zero;
-				IntPtr res	= System.IntPtr.Zero;
 				// cmd syntax: WMsg;WParam;LParam
 				try {
 					if (cmdPart.Length >= 0) {
@@ -411,8 +407,7 @@ namespace PhoneCtl.NET {
 							}
 						}
 						// this will erase it anyway
-						tmrHideInfo = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), stateInfo, m_iHidePanelTimeout, 0);
-						stateInfo.Timer = tmrHideInfo;
+						stateInfo.Timer = new System.Threading.Timer(new System.Threading.TimerCallback(HidePanel), stateInfo, m_iHidePanelTimeout, 0);
 					}
 					else {
 						WriteLog(String.Format("Target app not found: \"{0}\"", (sWin == null ?  sProc  :  sWin)));
@@ -439,7 +434,7 @@ namespace PhoneCtl.NET {
 			string[]	sVal = pi_sCmd.Split(',');
 			// Both splits are made up front; the pipe form selects multi-press handling, the comma
 			// form a key sequence.
-			string[]	sVa2 = pi_sCmd.Split('|');
+			string[]	sChars = pi_sCmd.Split('|');
 			short		iVK = 0;
 			IntPtr		hwnd = System.IntPtr.Zero;
 			if (pi_sProc != null  ||  pi_sWin != null) {
@@ -454,12 +449,12 @@ namespace PhoneCtl.NET {
 			}
 			// m_iKeystrokeCnt is -1 right after a multi-press keystroke was sent, which skips this
 			// branch until the next press resets the count.
-			if (pi_sCmd.IndexOf("|") > -1  &&  sVa2.Length > 0  &&  m_iKeystrokeCnt > -1) {
+			if (pi_sCmd.IndexOf("|") > -1  &&  sChars.Length > 0  &&  m_iKeystrokeCnt > -1) {
 				// "|" indicates multi press! Do not handle on release state!
 				if (pi_fPressed) {
 					// Wraps around after the last character, so pressing the key again cycles
 					// through the list.
-					if (m_iKeystrokeCnt >= sVa2.Length) {
+					if (m_iKeystrokeCnt >= sChars.Length) {
 						m_iKeystrokeCnt = 0;
 					}
 					if (m_fUseTooltip) {
@@ -473,7 +468,7 @@ namespace PhoneCtl.NET {
 						m_oTmrKeystroke = null;
 					}
 
-					char[]	vk = sVa2[m_iKeystrokeCnt].ToCharArray();
+					char[]	vk = sChars[m_iKeystrokeCnt].ToCharArray();
 					m_oKeyState.VirtKey = User.VkKeyScan((byte)vk[0]);
 
 					// The selected character is sent only when the timeout passes without another
@@ -764,8 +759,7 @@ namespace PhoneCtl.NET {
 		}
 
 		private void ReConnect(object pi_oState) {
-			DelegateReInitPhone	dri = new DelegateReInitPhone(this.ReInitPhone);
-			Invoke(dri, pi_oState);
+			Invoke(new DelegateReInitPhone(this.ReInitPhone), pi_oState);
 			// The timer stops only once the port is open and initialisation completed; otherwise
 			// it is re-armed for another attempt.
 			if (comMain.PortOpen  &&  m_fInitDone) {

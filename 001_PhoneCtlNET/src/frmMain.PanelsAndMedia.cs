@@ -20,7 +20,7 @@ namespace PhoneCtl.NET
 {
 	public partial class frmMain : System.Windows.Forms.Form
 	{
-		#region integrated SMS sub
+		#region Operator codes
 		private string ParseOperatorCode(string pi_sCode) 
 		{
 			XmlDocument xmlDoc = new XmlDocument();
@@ -211,7 +211,7 @@ namespace PhoneCtl.NET
 		/// </summary>
 		private void EnableSMSButtons()
 		{
-			// With an empty list and index -1, 204 gives -1 < -1 false and 213 false, so both
+			// With an empty list and index -1, -1 < -1 and -1 > 0 are both false, so both
 			// navigation buttons are off.
 			if (m_iLastSMSIndex < m_oAllSMS.Count -1) 
 			{
@@ -312,7 +312,7 @@ namespace PhoneCtl.NET
 		}
 
 		/// <summary>
-		/// reformat string to USC2 or latin1
+		/// reformat string to UCS2 or latin1
 		/// </summary>
 		/// <param name="pi_sText">text</param>
 		/// <returns></returns>
@@ -439,7 +439,7 @@ namespace PhoneCtl.NET
 				{
 					lstNames.Items.Add(new zListboxItem(sName));
 
-					xItem = (zListboxItem) lstNames.Items[lstNames.Items.Count - 1];
+					xItem = lstNames.Items[lstNames.Items.Count - 1];
 					// Seven slots, one per type code in the switch below.
 					xItem.ItemObj = new string[7] { "","","","","","","" };
 				}
@@ -528,7 +528,7 @@ namespace PhoneCtl.NET
 		{
 			int i;
 			// Starts as null, so an empty input string returns null, not an empty string.
-			string sUSC2 = null;
+			string sUCS2 = null;
 			string sHi;
 			string sLo;
 			
@@ -554,16 +554,16 @@ namespace PhoneCtl.NET
 					sLo = "0" + sLo;
 				}
 
-				sUSC2 += sHi + sLo;
+				sUCS2 += sHi + sLo;
 			}
 
-			return sUSC2;
+			return sUCS2;
 		}
 
 		/// <summary>
-		/// convert string with USC2 value to readable format
+		/// convert string with UCS2 value to readable format
 		/// </summary>
-		/// <param name="pi_sSrc">USC2 string</param>
+		/// <param name="pi_sSrc">UCS2 string</param>
 		/// <returns>readable string</returns>
 		private string FromUCS2(string pi_sSrc)
 		{
@@ -587,10 +587,9 @@ namespace PhoneCtl.NET
 
 			byte[] yWrkIn = new byte[pi_sSrc.Length / 2];
 
-			// Only yWrkIn.Length input characters are consumed, four per two output bytes, so only
-			// the first half of the hex text is decoded. Example: "00410042" (8 chars) gives a
-			// 4-byte array, but the loop fills it from "0041" and "0042" only when a reaches 4; at
-			// i=2 it reads chars 4..7.
+			// Each pass turns four hex digits into the two bytes of one character, so the whole
+			// text is decoded. Example: "00410042" (8 chars) gives a 4-byte array, filled from
+			// "0041" at i=0 and from "0042" (chars 4..7, a=4) at i=2.
 			for (i = 0; i < yWrkIn.Length; i += 2)
 			{
 				//0x31 -> 31
@@ -752,14 +751,14 @@ namespace PhoneCtl.NET
 			if (pi_fFadeout)
 			{
 				// The opacity steps run without delay, so the fade is nearly instant.
-				for (double i = 0.7; i > (double) 0; i = i - (double) 0.1)
+				for (double i = 0.7; i > 0; i = i - 0.1)
 				{
 					this.Opacity = i;
 				}
 			}
 			else
 			{
-				for (double i = 0.3; i <= (double) 1; i = i + (double) 0.1)
+				for (double i = 0.3; i <= 1; i = i + 0.1)
 				{
 					this.Opacity = i;
 				}
@@ -860,8 +859,8 @@ namespace PhoneCtl.NET
                             // returning false with the arrays partly filled.
                             iActDay = Int32.Parse(sSplitLine[0]);
 
-                            //line has no valid day or not all times -> skip
-                            if (sSplitLine.Length != m_cMAXTIMEOUT || iActDay > 31 || iActDay < 1)
+                            //line has no valid day or not all times (a day, then sunrise and sunset for 12 months) -> skip
+                            if (sSplitLine.Length != 25 || iActDay > 31 || iActDay < 1)
                             {
                                 WriteLog("Sun data has as illegal format. Line: " + iLineNo);
                                 iLineNo++;
@@ -873,7 +872,7 @@ namespace PhoneCtl.NET
                             // Fields after the day alternate sunrise (odd j) and sunset (even j),
                             // one pair per month. Each field is four digits, "0712" becomes
                             // "07:12".
-                            for (int j = 1; j < m_cMAXTIMEOUT; j++) 
+                            for (int j = 1; j < 25; j++) 
                             {
                                 sWrkTime = sSplitLine[j].Substring(0, 2) + ":" + sSplitLine[j].Substring(2, 2);
                                 if (j % 2 == 0)
@@ -965,11 +964,11 @@ namespace PhoneCtl.NET
 			if (m_oRestoreVolThread != null)
 			{
 				m_oRestoreVolThread.Abort();
-				m_fVolumeControled = false;
+				m_fVolumeControlled = false;
 			}
 
 			//-- VOLUME
-			if (m_iControlVolume > 0 && !m_fVolumeControled)
+			if (m_iControlVolume > 0 && !m_fVolumeControlled)
 			{
 				//first store
 				try 
@@ -978,7 +977,7 @@ namespace PhoneCtl.NET
 					// 655 times the setting maps a percentage onto the 0-65535 mixer range.
 					// Example: 20 gives 13100.
 					AudioMixerHelper.SetVolume(655 * m_iControlVolume);
-					m_fVolumeControled = true;
+					m_fVolumeControlled = true;
 				}
 				catch (Exception xe)
 				{
@@ -998,7 +997,7 @@ namespace PhoneCtl.NET
 
 				// Only a playing state (1) is paused, so an already paused or stopped player is
 				// left alone and not resumed later.
-				if (m_iPlayerState == 1)
+				if (m_iPlayerState == ISPLAYING)
 				{
 					if (m_sMediaPlayerName == m_cMEEDIO)
 					{
@@ -1067,7 +1066,7 @@ namespace PhoneCtl.NET
 			}
 
 			//-- restore volume
-			if (m_iControlVolume > 0 && m_fVolumeControled && m_fRestoreVolume)
+			if (m_iControlVolume > 0 && m_fVolumeControlled && m_fRestoreVolume)
 			{
 				// Volume ramps back on a worker thread so the UI is not blocked.
 				m_oRestoreVolThread = new Thread(new ThreadStart(RestoreVolume));
@@ -1078,7 +1077,7 @@ namespace PhoneCtl.NET
 			{
 				// Resumes only if this code paused the player; m_iPlayerState still holds the
 				// state read at pause time.
-				if (m_iPlayerState == 1)
+				if (m_iPlayerState == ISPLAYING)
 				{
 					if (m_sMediaPlayerName == m_cMEEDIO)
 					{
@@ -1117,7 +1116,7 @@ namespace PhoneCtl.NET
 			XmlDocument xmlDoc = new XmlDocument();
 			XmlNode xNode;
 			string sTmpPath = System.IO.Path.GetTempPath();
-			int iMstat = 0;
+			int iMstat = ISSTOPPED;
 			IntPtr lPlayWindow;
 
 			//get Windows Media Players status from file
@@ -1136,9 +1135,9 @@ namespace PhoneCtl.NET
 					{
 						case "PLAYING":
 						case "SCAN FORWARD":
-						case "SCAN REVERSE" : iMstat = 1;
+						case "SCAN REVERSE" : iMstat = ISPLAYING;
 							break;
-						case "PAUSING" : iMstat = 3;
+						case "PAUSING" : iMstat = ISPAUSED;
 							break;
 					}
 				}
@@ -1179,11 +1178,11 @@ namespace PhoneCtl.NET
 					
 					if (m_fMeedioDVDIsPaused)
 					{
-						iMstat = 3;
+						iMstat = ISPAUSED;
 					}
 					else
 					{
-						iMstat = 1;
+						iMstat = ISPLAYING;
 					}
 				}
 				else
@@ -1194,17 +1193,17 @@ namespace PhoneCtl.NET
 
                     if (m_fMeedioIsPlaying)
                     {
-                        iMstat = 1;
+                        iMstat = ISPLAYING;
                     }
 
                     if (m_fMeedioIsPaused)
                     {
-                        iMstat = 3;
+                        iMstat = ISPAUSED;
                     }
 
                     if (!m_fMeedioIsPaused && !m_fMeedioIsPlaying)
                     {
-                        iMstat = 0;
+                        iMstat = ISSTOPPED;
                     }
 				}
 			}
@@ -1282,7 +1281,7 @@ namespace PhoneCtl.NET
 				{
 					string[] sSplitMessage = pi_sParam.Split("|".ToCharArray());
 					// A parameter without "|" throws, because index 1 does not exist.
-					xMessage.set_Values(sSplitMessage[0], (object) sSplitMessage[1]);
+					xMessage.set_Values(sSplitMessage[0], sSplitMessage[1]);
 				}
 				
 				xMessage.Send();
@@ -1311,7 +1310,6 @@ namespace PhoneCtl.NET
 		/// </summary>
 		private void RestoreVolume()
 		{
-			int iTmpAudioLevel = 0;
 			int iWrkLoop = 0;
 			int iAudioLevelStored;
 
@@ -1357,7 +1355,7 @@ namespace PhoneCtl.NET
 
 			lock (this)
 			{
-				m_fVolumeControled = false;
+				m_fVolumeControlled = false;
 			}
 		}
 
