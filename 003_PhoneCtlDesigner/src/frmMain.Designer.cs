@@ -22,168 +22,168 @@ namespace PhoneCtlDesigner
 		{
             this.components = new System.ComponentModel.Container();
             Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar1 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Menu");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool1 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool2 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool3 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Tools");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool4 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("View");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool5 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool1 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool2 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool3 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Tools");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool4 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("View");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool5 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
             Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar2 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Tools");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool6 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool7 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool8 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool9 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Bring2front");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool10 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Send2back");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool11 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool12 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool13 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool14 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool15 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool16 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align center");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool17 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool18 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool19 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool20 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool21 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool22 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool23 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool1 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool2 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool3 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool4 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Bring2front");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool5 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Send2back");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool6 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool7 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool8 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool9 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool10 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool11 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align center");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool12 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool13 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool14 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool15 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool16 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool17 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool18 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
             Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar3 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("View");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool24 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool25 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool26 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool27 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool28 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool1 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool2 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool3 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool4 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool5 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
             Infragistics.Win.UltraWinToolbars.UltraToolbar ultraToolbar4 = new Infragistics.Win.UltraWinToolbars.UltraToolbar("Standard");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool29 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool30 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool31 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool32 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool33 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool34 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Screenshot");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool35 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool36 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool37 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool38 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool39 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool40 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool41 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool42 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool6 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool19 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool20 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool21 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool22 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool23 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Screenshot");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool24 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool25 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool26 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool27 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool28 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool29 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool30 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool31 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
             Infragistics.Win.Appearance appearance1 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool43 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool32 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
             Infragistics.Win.Appearance appearance2 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool44 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool33 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
             Infragistics.Win.Appearance appearance3 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool45 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Exit");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool46 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool47 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool48 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool49 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool50 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool34 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Exit");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool6 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool7 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool8 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool9 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool35 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
             Infragistics.Win.Appearance appearance4 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool51 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool36 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
             Infragistics.Win.Appearance appearance5 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool52 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool37 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
             Infragistics.Win.Appearance appearance6 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool53 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool38 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
             Infragistics.Win.Appearance appearance7 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool54 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool39 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
             Infragistics.Win.Appearance appearance8 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool55 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align center");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool40 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align center");
             Infragistics.Win.Appearance appearance9 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool56 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool41 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
             Infragistics.Win.Appearance appearance10 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool57 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool42 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
             Infragistics.Win.Appearance appearance11 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool58 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool43 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
             Infragistics.Win.Appearance appearance12 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool59 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool44 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
             Infragistics.Win.Appearance appearance13 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool60 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Bring2front");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool45 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Bring2front");
             Infragistics.Win.Appearance appearance14 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool61 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Send2back");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool46 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Send2back");
             Infragistics.Win.Appearance appearance15 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool62 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool47 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
             Infragistics.Win.Appearance appearance16 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool63 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool48 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
             Infragistics.Win.Appearance appearance17 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool64 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool49 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
             Infragistics.Win.Appearance appearance18 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool65 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool50 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
             Infragistics.Win.Appearance appearance19 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool66 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool67 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool68 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool69 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool70 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool71 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool72 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool73 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool74 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool75 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Exit");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool76 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Tools");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool77 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool78 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool79 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool80 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool81 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool82 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool83 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool84 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool85 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool86 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool87 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool88 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool89 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool90 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool91 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("View");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool92 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool93 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool94 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool95 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool96 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool97 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool98 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool7 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Help");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool51 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool8 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("File");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool9 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool52 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Open");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool53 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool54 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Save as");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool55 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool56 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool57 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Exit");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool10 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Tools");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool58 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool59 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool60 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool61 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge up");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool62 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge down");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool63 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool64 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Nudge right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool65 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align left");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool66 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align right");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool67 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align top");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool68 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align middle");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool69 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align bottom");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool70 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Lock position");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool71 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool11 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("View");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool10 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Dial", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool11 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ReadSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool12 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("ComposeSMS", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool13 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("Info", "");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool14 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool72 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Config");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool73 = new Infragistics.Win.UltraWinToolbars.ButtonTool("About");
             Infragistics.Win.Appearance appearance20 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool99 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool12 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("New");
             Infragistics.Win.Appearance appearance21 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool100 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Button");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool101 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Panel");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool102 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Listbox");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool103 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Label");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool104 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Image");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool105 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Slider");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool106 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Button");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool107 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Panel");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool108 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Listbox");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool109 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Label");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool110 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Image");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool111 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool74 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Button");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool75 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Panel");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool76 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Listbox");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool77 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Label");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool78 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Image");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool79 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Slider");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool80 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Button");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool81 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Panel");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool82 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Listbox");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool83 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Label");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool84 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Image");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool85 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Snap on Grid");
             Infragistics.Win.Appearance appearance22 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool112 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool86 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Align to Grid");
             Infragistics.Win.Appearance appearance23 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.PopupMenuTool _ProButtonTool113 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool114 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool115 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool116 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool117 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool118 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
+            Infragistics.Win.UltraWinToolbars.PopupMenuTool popupMenuTool13 = new Infragistics.Win.UltraWinToolbars.PopupMenuTool("Edit");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool87 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Undo");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool88 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool89 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool90 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool91 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Cut");
             Infragistics.Win.Appearance appearance24 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool119 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool92 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Copy");
             Infragistics.Win.Appearance appearance25 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool120 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool93 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Paste");
             Infragistics.Win.Appearance appearance26 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool121 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool94 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Scale window");
             Infragistics.Win.Appearance appearance27 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool122 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Screenshot");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool95 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Screenshot");
             Infragistics.Win.Appearance appearance28 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool123 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool96 = new Infragistics.Win.UltraWinToolbars.ButtonTool("BuildZip");
             Infragistics.Win.Appearance appearance29 = new Infragistics.Win.Appearance();
-            Infragistics.Win.UltraWinToolbars.StateButtonTool _ProButtonTool124 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool125 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool126 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
+            Infragistics.Win.UltraWinToolbars.StateButtonTool stateButtonTool15 = new Infragistics.Win.UltraWinToolbars.StateButtonTool("CallInfo", "");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool97 = new Infragistics.Win.UltraWinToolbars.ButtonTool("TabIndex");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool98 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Export");
             Infragistics.Win.Appearance appearance30 = new Infragistics.Win.Appearance();
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(frmMain));
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool127 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Slider");
-            Infragistics.Win.UltraWinToolbars.ButtonTool _ProButtonTool128 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool99 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Slider");
+            Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool100 = new Infragistics.Win.UltraWinToolbars.ButtonTool("Switch mode");
             Infragistics.Win.UltraWinDock.DockAreaPane dockAreaPane1 = new Infragistics.Win.UltraWinDock.DockAreaPane(Infragistics.Win.UltraWinDock.DockedLocation.DockedRight, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"));
             Infragistics.Win.UltraWinDock.DockableGroupPane dockableGroupPane1 = new Infragistics.Win.UltraWinDock.DockableGroupPane(new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), new System.Guid("00000000-0000-0000-0000-000000000000"), -1, new System.Guid("c8207a8e-8ee8-4349-86d3-d6e86f754ce9"), -1);
             Infragistics.Win.UltraWinDock.DockableControlPane dockableControlPane1 = new Infragistics.Win.UltraWinDock.DockableControlPane(new System.Guid("cfff9db5-a0c9-495e-b854-9ee4f375a5a9"), new System.Guid("3dfa49f3-cb4c-4e14-9d86-dd5e31d705a1"), -1, new System.Guid("d519a00f-aad6-475b-84e9-94ac8b25480a"), 1);
@@ -374,345 +374,345 @@ namespace PhoneCtlDesigner
             ultraToolbar1.IsMainMenuBar = true;
             ultraToolbar1.Text = "Menu";
             ultraToolbar1.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool1,
-            _ProButtonTool2,
-            _ProButtonTool3,
-            _ProButtonTool4,
-            _ProButtonTool5});
+            popupMenuTool1,
+            popupMenuTool2,
+            popupMenuTool3,
+            popupMenuTool4,
+            popupMenuTool5});
             ultraToolbar2.DockedColumn = 1;
             ultraToolbar2.DockedRow = 1;
             ultraToolbar2.Text = "Tools";
-            _ProButtonTool7.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool9.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool11.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool15.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool18.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool21.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool22.InstanceProps.IsFirstInGroup = true;
+            buttonTool2.InstanceProps.IsFirstInGroup = true;
+            buttonTool4.InstanceProps.IsFirstInGroup = true;
+            buttonTool6.InstanceProps.IsFirstInGroup = true;
+            buttonTool10.InstanceProps.IsFirstInGroup = true;
+            buttonTool13.InstanceProps.IsFirstInGroup = true;
+            buttonTool16.InstanceProps.IsFirstInGroup = true;
+            buttonTool17.InstanceProps.IsFirstInGroup = true;
             ultraToolbar2.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool6,
-            _ProButtonTool7,
-            _ProButtonTool8,
-            _ProButtonTool9,
-            _ProButtonTool10,
-            _ProButtonTool11,
-            _ProButtonTool12,
-            _ProButtonTool13,
-            _ProButtonTool14,
-            _ProButtonTool15,
-            _ProButtonTool16,
-            _ProButtonTool17,
-            _ProButtonTool18,
-            _ProButtonTool19,
-            _ProButtonTool20,
-            _ProButtonTool21,
-            _ProButtonTool22,
-            _ProButtonTool23});
+            buttonTool1,
+            buttonTool2,
+            buttonTool3,
+            buttonTool4,
+            buttonTool5,
+            buttonTool6,
+            buttonTool7,
+            buttonTool8,
+            buttonTool9,
+            buttonTool10,
+            buttonTool11,
+            buttonTool12,
+            buttonTool13,
+            buttonTool14,
+            buttonTool15,
+            buttonTool16,
+            buttonTool17,
+            buttonTool18});
             ultraToolbar3.DockedColumn = 0;
             ultraToolbar3.DockedRow = 2;
             ultraToolbar3.FloatingSize = new System.Drawing.Size(296, 22);
             ultraToolbar3.Text = "View";
-            _ProButtonTool24.InstanceProps.RecentlyUsed = false;
-            _ProButtonTool24.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool25.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool25.InstanceProps.RecentlyUsed = false;
-            _ProButtonTool25.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool26.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool26.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool27.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool27.InstanceProps.RecentlyUsed = false;
-            _ProButtonTool27.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool28.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool28.InstanceProps.RecentlyUsed = false;
-            _ProButtonTool28.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool1.InstanceProps.RecentlyUsed = false;
+            stateButtonTool1.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool2.InstanceProps.IsFirstInGroup = true;
+            stateButtonTool2.InstanceProps.RecentlyUsed = false;
+            stateButtonTool2.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool3.InstanceProps.IsFirstInGroup = true;
+            stateButtonTool3.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool4.InstanceProps.IsFirstInGroup = true;
+            stateButtonTool4.InstanceProps.RecentlyUsed = false;
+            stateButtonTool4.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool5.InstanceProps.IsFirstInGroup = true;
+            stateButtonTool5.InstanceProps.RecentlyUsed = false;
+            stateButtonTool5.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
             ultraToolbar3.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool24,
-            _ProButtonTool25,
-            _ProButtonTool26,
-            _ProButtonTool27,
-            _ProButtonTool28});
+            stateButtonTool1,
+            stateButtonTool2,
+            stateButtonTool3,
+            stateButtonTool4,
+            stateButtonTool5});
             ultraToolbar4.DockedColumn = 0;
             ultraToolbar4.DockedRow = 1;
             ultraToolbar4.Settings.CaptionPlacement = Infragistics.Win.TextPlacement.RightOfImage;
             ultraToolbar4.Text = "Standard";
-            _ProButtonTool29.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool33.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool35.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool36.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool37.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool40.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool41.InstanceProps.Visible = Infragistics.Win.DefaultableBoolean.False;
+            popupMenuTool6.InstanceProps.IsFirstInGroup = true;
+            buttonTool22.InstanceProps.IsFirstInGroup = true;
+            buttonTool24.InstanceProps.IsFirstInGroup = true;
+            buttonTool25.InstanceProps.IsFirstInGroup = true;
+            buttonTool26.InstanceProps.IsFirstInGroup = true;
+            buttonTool29.InstanceProps.IsFirstInGroup = true;
+            buttonTool30.InstanceProps.Visible = Infragistics.Win.DefaultableBoolean.False;
             ultraToolbar4.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool29,
-            _ProButtonTool30,
-            _ProButtonTool31,
-            _ProButtonTool32,
-            _ProButtonTool33,
-            _ProButtonTool34,
-            _ProButtonTool35,
-            _ProButtonTool36,
-            _ProButtonTool37,
-            _ProButtonTool38,
-            _ProButtonTool39,
-            _ProButtonTool40,
-            _ProButtonTool41});
+            popupMenuTool6,
+            buttonTool19,
+            buttonTool20,
+            buttonTool21,
+            buttonTool22,
+            buttonTool23,
+            buttonTool24,
+            buttonTool25,
+            buttonTool26,
+            buttonTool27,
+            buttonTool28,
+            buttonTool29,
+            buttonTool30});
             this.ultbMain.Toolbars.AddRange(new Infragistics.Win.UltraWinToolbars.UltraToolbar[] {
             ultraToolbar1,
             ultraToolbar2,
             ultraToolbar3,
             ultraToolbar4});
             appearance1.Image = 2;
-            _ProButtonTool42.SharedProps.AppearancesSmall.Appearance = appearance1;
-            _ProButtonTool42.SharedProps.Caption = "&Open";
+            buttonTool31.SharedProps.AppearancesSmall.Appearance = appearance1;
+            buttonTool31.SharedProps.Caption = "&Open";
             appearance2.Image = 12;
-            _ProButtonTool43.SharedProps.AppearancesSmall.Appearance = appearance2;
-            _ProButtonTool43.SharedProps.Caption = "&Save";
-            _ProButtonTool43.SharedProps.Enabled = false;
+            buttonTool32.SharedProps.AppearancesSmall.Appearance = appearance2;
+            buttonTool32.SharedProps.Caption = "&Save";
+            buttonTool32.SharedProps.Enabled = false;
             appearance3.Image = 13;
-            _ProButtonTool44.SharedProps.AppearancesSmall.Appearance = appearance3;
-            _ProButtonTool44.SharedProps.Caption = "Save &as...";
-            _ProButtonTool44.SharedProps.Enabled = false;
-            _ProButtonTool45.SharedProps.Caption = "E&xit";
-            _ProButtonTool46.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool46.SharedProps.Caption = "&Dial panel";
-            _ProButtonTool46.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool46.SharedProps.ToolTipText = "Show/hide dail panel";
-            _ProButtonTool47.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool47.SharedProps.Caption = "Read S&MS panel";
-            _ProButtonTool47.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool47.SharedProps.ToolTipText = "Show/hide message panel";
-            _ProButtonTool48.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool48.SharedProps.Caption = "Compose SMS panel";
-            _ProButtonTool48.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool48.SharedProps.ToolTipText = "Show/hide detail panel";
-            _ProButtonTool49.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool49.SharedProps.Caption = "&Info panel";
-            _ProButtonTool49.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool49.SharedProps.ToolTipText = "Show/hide info panel";
+            buttonTool33.SharedProps.AppearancesSmall.Appearance = appearance3;
+            buttonTool33.SharedProps.Caption = "Save &as...";
+            buttonTool33.SharedProps.Enabled = false;
+            buttonTool34.SharedProps.Caption = "E&xit";
+            stateButtonTool6.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool6.SharedProps.Caption = "&Dial panel";
+            stateButtonTool6.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            stateButtonTool6.SharedProps.ToolTipText = "Show/hide dail panel";
+            stateButtonTool7.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool7.SharedProps.Caption = "Read S&MS panel";
+            stateButtonTool7.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            stateButtonTool7.SharedProps.ToolTipText = "Show/hide message panel";
+            stateButtonTool8.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool8.SharedProps.Caption = "Compose SMS panel";
+            stateButtonTool8.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            stateButtonTool8.SharedProps.ToolTipText = "Show/hide detail panel";
+            stateButtonTool9.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool9.SharedProps.Caption = "&Info panel";
+            stateButtonTool9.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            stateButtonTool9.SharedProps.ToolTipText = "Show/hide info panel";
             appearance4.Image = 25;
-            _ProButtonTool50.SharedProps.AppearancesSmall.Appearance = appearance4;
-            _ProButtonTool50.SharedProps.Caption = "Nudge &up";
+            buttonTool35.SharedProps.AppearancesSmall.Appearance = appearance4;
+            buttonTool35.SharedProps.Caption = "Nudge &up";
             appearance5.Image = 22;
-            _ProButtonTool51.SharedProps.AppearancesSmall.Appearance = appearance5;
-            _ProButtonTool51.SharedProps.Caption = "Nudge &down";
+            buttonTool36.SharedProps.AppearancesSmall.Appearance = appearance5;
+            buttonTool36.SharedProps.Caption = "Nudge &down";
             appearance6.Image = 23;
-            _ProButtonTool52.SharedProps.AppearancesSmall.Appearance = appearance6;
-            _ProButtonTool52.SharedProps.Caption = "Nudge &left";
+            buttonTool37.SharedProps.AppearancesSmall.Appearance = appearance6;
+            buttonTool37.SharedProps.Caption = "Nudge &left";
             appearance7.Image = 24;
-            _ProButtonTool53.SharedProps.AppearancesSmall.Appearance = appearance7;
-            _ProButtonTool53.SharedProps.Caption = "Nudge &right";
+            buttonTool38.SharedProps.AppearancesSmall.Appearance = appearance7;
+            buttonTool38.SharedProps.Caption = "Nudge &right";
             appearance8.Image = 18;
-            _ProButtonTool54.SharedProps.AppearancesSmall.Appearance = appearance8;
-            _ProButtonTool54.SharedProps.Caption = "&Align left";
+            buttonTool39.SharedProps.AppearancesSmall.Appearance = appearance8;
+            buttonTool39.SharedProps.Caption = "&Align left";
             appearance9.Image = 17;
-            _ProButtonTool55.SharedProps.AppearancesSmall.Appearance = appearance9;
-            _ProButtonTool55.SharedProps.Caption = "Align &center";
+            buttonTool40.SharedProps.AppearancesSmall.Appearance = appearance9;
+            buttonTool40.SharedProps.Caption = "Align &center";
             appearance10.Image = 20;
-            _ProButtonTool56.SharedProps.AppearancesSmall.Appearance = appearance10;
-            _ProButtonTool56.SharedProps.Caption = "Al&ign right";
+            buttonTool41.SharedProps.AppearancesSmall.Appearance = appearance10;
+            buttonTool41.SharedProps.Caption = "Al&ign right";
             appearance11.Image = 21;
-            _ProButtonTool57.SharedProps.AppearancesSmall.Appearance = appearance11;
-            _ProButtonTool57.SharedProps.Caption = "Align &top";
+            buttonTool42.SharedProps.AppearancesSmall.Appearance = appearance11;
+            buttonTool42.SharedProps.Caption = "Align &top";
             appearance12.Image = 19;
-            _ProButtonTool58.SharedProps.AppearancesSmall.Appearance = appearance12;
-            _ProButtonTool58.SharedProps.Caption = "Align &middle";
+            buttonTool43.SharedProps.AppearancesSmall.Appearance = appearance12;
+            buttonTool43.SharedProps.Caption = "Align &middle";
             appearance13.Image = 16;
-            _ProButtonTool59.SharedProps.AppearancesSmall.Appearance = appearance13;
-            _ProButtonTool59.SharedProps.Caption = "Align &bottom";
+            buttonTool44.SharedProps.AppearancesSmall.Appearance = appearance13;
+            buttonTool44.SharedProps.Caption = "Align &bottom";
             appearance14.Image = 3;
-            _ProButtonTool60.SharedProps.AppearancesSmall.Appearance = appearance14;
-            _ProButtonTool60.SharedProps.Caption = "Bring to front";
+            buttonTool45.SharedProps.AppearancesSmall.Appearance = appearance14;
+            buttonTool45.SharedProps.Caption = "Bring to front";
             appearance15.Image = 0;
-            _ProButtonTool61.SharedProps.AppearancesSmall.Appearance = appearance15;
-            _ProButtonTool61.SharedProps.Caption = "Send to back";
+            buttonTool46.SharedProps.AppearancesSmall.Appearance = appearance15;
+            buttonTool46.SharedProps.Caption = "Send to back";
             appearance16.Image = 9;
-            _ProButtonTool62.SharedProps.AppearancesSmall.Appearance = appearance16;
-            _ProButtonTool62.SharedProps.Caption = "&Grid";
+            buttonTool47.SharedProps.AppearancesSmall.Appearance = appearance16;
+            buttonTool47.SharedProps.Caption = "&Grid";
             appearance17.Image = 10;
-            _ProButtonTool63.SharedProps.AppearancesSmall.Appearance = appearance17;
-            _ProButtonTool63.SharedProps.Caption = "Undo";
-            _ProButtonTool63.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlZ;
+            buttonTool48.SharedProps.AppearancesSmall.Appearance = appearance17;
+            buttonTool48.SharedProps.Caption = "Undo";
+            buttonTool48.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlZ;
             appearance18.Image = 11;
-            _ProButtonTool64.SharedProps.AppearancesSmall.Appearance = appearance18;
-            _ProButtonTool64.SharedProps.Caption = "Lock &position";
+            buttonTool49.SharedProps.AppearancesSmall.Appearance = appearance18;
+            buttonTool49.SharedProps.Caption = "Lock &position";
             appearance19.Image = 1;
-            _ProButtonTool65.SharedProps.AppearancesSmall.Appearance = appearance19;
-            _ProButtonTool65.SharedProps.Caption = "&Options";
-            _ProButtonTool66.SharedProps.Caption = "&Help";
-            _ProButtonTool66.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool67});
-            _ProButtonTool68.SharedProps.Caption = "&File";
-            _ProButtonTool69.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool70.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool73.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool74.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool75.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool68.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool69,
-            _ProButtonTool70,
-            _ProButtonTool71,
-            _ProButtonTool72,
-            _ProButtonTool73,
-            _ProButtonTool74,
-            _ProButtonTool75});
-            _ProButtonTool76.SharedProps.Caption = "&Tools";
-            _ProButtonTool78.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool80.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool84.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool89.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool90.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool76.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool77,
-            _ProButtonTool78,
-            _ProButtonTool79,
-            _ProButtonTool80,
-            _ProButtonTool81,
-            _ProButtonTool82,
-            _ProButtonTool83,
-            _ProButtonTool84,
-            _ProButtonTool85,
-            _ProButtonTool86,
-            _ProButtonTool87,
-            _ProButtonTool88,
-            _ProButtonTool89,
-            _ProButtonTool90});
-            _ProButtonTool91.InstanceProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
-            _ProButtonTool91.SharedProps.Caption = "&View";
-            _ProButtonTool92.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool93.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool94.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool95.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool96.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool97.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool91.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool92,
-            _ProButtonTool93,
-            _ProButtonTool94,
-            _ProButtonTool95,
-            _ProButtonTool96,
-            _ProButtonTool97});
+            buttonTool50.SharedProps.AppearancesSmall.Appearance = appearance19;
+            buttonTool50.SharedProps.Caption = "&Options";
+            popupMenuTool7.SharedProps.Caption = "&Help";
+            popupMenuTool7.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool51});
+            popupMenuTool8.SharedProps.Caption = "&File";
+            popupMenuTool9.InstanceProps.IsFirstInGroup = true;
+            buttonTool52.InstanceProps.IsFirstInGroup = true;
+            buttonTool55.InstanceProps.IsFirstInGroup = true;
+            buttonTool56.InstanceProps.IsFirstInGroup = true;
+            buttonTool57.InstanceProps.IsFirstInGroup = true;
+            popupMenuTool8.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            popupMenuTool9,
+            buttonTool52,
+            buttonTool53,
+            buttonTool54,
+            buttonTool55,
+            buttonTool56,
+            buttonTool57});
+            popupMenuTool10.SharedProps.Caption = "&Tools";
+            buttonTool59.InstanceProps.IsFirstInGroup = true;
+            buttonTool61.InstanceProps.IsFirstInGroup = true;
+            buttonTool65.InstanceProps.IsFirstInGroup = true;
+            buttonTool70.InstanceProps.IsFirstInGroup = true;
+            buttonTool71.InstanceProps.IsFirstInGroup = true;
+            popupMenuTool10.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool58,
+            buttonTool59,
+            buttonTool60,
+            buttonTool61,
+            buttonTool62,
+            buttonTool63,
+            buttonTool64,
+            buttonTool65,
+            buttonTool66,
+            buttonTool67,
+            buttonTool68,
+            buttonTool69,
+            buttonTool70,
+            buttonTool71});
+            popupMenuTool11.InstanceProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.ImageAndText;
+            popupMenuTool11.SharedProps.Caption = "&View";
+            stateButtonTool10.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool11.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool12.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool13.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool14.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            buttonTool72.InstanceProps.IsFirstInGroup = true;
+            popupMenuTool11.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            stateButtonTool10,
+            stateButtonTool11,
+            stateButtonTool12,
+            stateButtonTool13,
+            stateButtonTool14,
+            buttonTool72});
             appearance20.Image = 8;
-            _ProButtonTool98.SharedProps.AppearancesSmall.Appearance = appearance20;
-            _ProButtonTool98.SharedProps.Caption = "&About";
-            _ProButtonTool99.DropDownArrowStyle = Infragistics.Win.UltraWinToolbars.DropDownArrowStyle.Segmented;
+            buttonTool73.SharedProps.AppearancesSmall.Appearance = appearance20;
+            buttonTool73.SharedProps.Caption = "&About";
+            popupMenuTool12.DropDownArrowStyle = Infragistics.Win.UltraWinToolbars.DropDownArrowStyle.Segmented;
             appearance21.Image = 6;
-            _ProButtonTool99.SharedProps.AppearancesSmall.Appearance = appearance21;
-            _ProButtonTool99.SharedProps.Caption = "&New";
-            _ProButtonTool99.SharedProps.ShowInCustomizer = false;
-            _ProButtonTool99.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool100,
-            _ProButtonTool101,
-            _ProButtonTool102,
-            _ProButtonTool103,
-            _ProButtonTool104,
-            _ProButtonTool105});
-            _ProButtonTool106.SharedProps.Caption = "&Button";
-            _ProButtonTool107.SharedProps.Caption = "&Panel";
-            _ProButtonTool108.SharedProps.Caption = "&Listbox";
-            _ProButtonTool109.SharedProps.Caption = "&Label";
-            _ProButtonTool110.SharedProps.Caption = "&Image";
+            popupMenuTool12.SharedProps.AppearancesSmall.Appearance = appearance21;
+            popupMenuTool12.SharedProps.Caption = "&New";
+            popupMenuTool12.SharedProps.ShowInCustomizer = false;
+            popupMenuTool12.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool74,
+            buttonTool75,
+            buttonTool76,
+            buttonTool77,
+            buttonTool78,
+            buttonTool79});
+            buttonTool80.SharedProps.Caption = "&Button";
+            buttonTool81.SharedProps.Caption = "&Panel";
+            buttonTool82.SharedProps.Caption = "&Listbox";
+            buttonTool83.SharedProps.Caption = "&Label";
+            buttonTool84.SharedProps.Caption = "&Image";
             appearance22.Image = 26;
-            _ProButtonTool111.SharedProps.AppearancesSmall.Appearance = appearance22;
-            _ProButtonTool111.SharedProps.Caption = "&Snap on Grid";
-            _ProButtonTool111.SharedProps.Enabled = false;
+            buttonTool85.SharedProps.AppearancesSmall.Appearance = appearance22;
+            buttonTool85.SharedProps.Caption = "&Snap on Grid";
+            buttonTool85.SharedProps.Enabled = false;
             appearance23.Image = 27;
-            _ProButtonTool112.SharedProps.AppearancesSmall.Appearance = appearance23;
-            _ProButtonTool112.SharedProps.Caption = "Align t&o Grid";
-            _ProButtonTool112.SharedProps.Enabled = false;
-            _ProButtonTool113.SharedProps.Caption = "&Edit";
-            _ProButtonTool115.InstanceProps.IsFirstInGroup = true;
-            _ProButtonTool113.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool114,
-            _ProButtonTool115,
-            _ProButtonTool116,
-            _ProButtonTool117});
+            buttonTool86.SharedProps.AppearancesSmall.Appearance = appearance23;
+            buttonTool86.SharedProps.Caption = "Align t&o Grid";
+            buttonTool86.SharedProps.Enabled = false;
+            popupMenuTool13.SharedProps.Caption = "&Edit";
+            buttonTool88.InstanceProps.IsFirstInGroup = true;
+            popupMenuTool13.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
+            buttonTool87,
+            buttonTool88,
+            buttonTool89,
+            buttonTool90});
             appearance24.Image = 28;
-            _ProButtonTool118.SharedProps.AppearancesSmall.Appearance = appearance24;
-            _ProButtonTool118.SharedProps.Caption = "&Cut";
-            _ProButtonTool118.SharedProps.Enabled = false;
-            _ProButtonTool118.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+            buttonTool91.SharedProps.AppearancesSmall.Appearance = appearance24;
+            buttonTool91.SharedProps.Caption = "&Cut";
+            buttonTool91.SharedProps.Enabled = false;
+            buttonTool91.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
             appearance25.Image = 29;
-            _ProButtonTool119.SharedProps.AppearancesSmall.Appearance = appearance25;
-            _ProButtonTool119.SharedProps.Caption = "Cop&y";
-            _ProButtonTool119.SharedProps.Enabled = false;
-            _ProButtonTool119.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
+            buttonTool92.SharedProps.AppearancesSmall.Appearance = appearance25;
+            buttonTool92.SharedProps.Caption = "Cop&y";
+            buttonTool92.SharedProps.Enabled = false;
+            buttonTool92.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlC;
             appearance26.Image = 15;
-            _ProButtonTool120.SharedProps.AppearancesSmall.Appearance = appearance26;
-            _ProButtonTool120.SharedProps.Caption = "&Paste";
-            _ProButtonTool120.SharedProps.Enabled = false;
-            _ProButtonTool120.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
+            buttonTool93.SharedProps.AppearancesSmall.Appearance = appearance26;
+            buttonTool93.SharedProps.Caption = "&Paste";
+            buttonTool93.SharedProps.Enabled = false;
+            buttonTool93.SharedProps.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
             appearance27.Image = 30;
-            _ProButtonTool121.SharedProps.AppearancesSmall.Appearance = appearance27;
-            _ProButtonTool121.SharedProps.Caption = "S&cale window";
+            buttonTool94.SharedProps.AppearancesSmall.Appearance = appearance27;
+            buttonTool94.SharedProps.Caption = "S&cale window";
             appearance28.Image = 31;
-            _ProButtonTool122.SharedProps.AppearancesSmall.Appearance = appearance28;
-            _ProButtonTool122.SharedProps.Caption = "Make screenshot";
-            _ProButtonTool122.SharedProps.Enabled = false;
+            buttonTool95.SharedProps.AppearancesSmall.Appearance = appearance28;
+            buttonTool95.SharedProps.Caption = "Make screenshot";
+            buttonTool95.SharedProps.Enabled = false;
             appearance29.Image = 32;
-            _ProButtonTool123.SharedProps.AppearancesSmall.Appearance = appearance29;
-            _ProButtonTool123.SharedProps.Caption = "Build &ZIP";
-            _ProButtonTool123.SharedProps.Enabled = false;
-            _ProButtonTool124.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
-            _ProButtonTool124.SharedProps.Caption = "&Call Info panel";
-            _ProButtonTool124.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool125.SharedProps.Caption = "&Tab Index";
-            _ProButtonTool125.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
-            _ProButtonTool125.SharedProps.Shortcut = System.Windows.Forms.Shortcut.F12;
+            buttonTool96.SharedProps.AppearancesSmall.Appearance = appearance29;
+            buttonTool96.SharedProps.Caption = "Build &ZIP";
+            buttonTool96.SharedProps.Enabled = false;
+            stateButtonTool15.MenuDisplayStyle = Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;
+            stateButtonTool15.SharedProps.Caption = "&Call Info panel";
+            stateButtonTool15.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            buttonTool97.SharedProps.Caption = "&Tab Index";
+            buttonTool97.SharedProps.DisplayStyle = Infragistics.Win.UltraWinToolbars.ToolDisplayStyle.TextOnlyAlways;
+            buttonTool97.SharedProps.Shortcut = System.Windows.Forms.Shortcut.F12;
             appearance30.Image = ((object)(resources.GetObject("appearance30.Image")));
-            _ProButtonTool126.SharedProps.AppearancesSmall.Appearance = appearance30;
-            _ProButtonTool126.SharedProps.Caption = "&Export skin";
-            _ProButtonTool127.SharedProps.Caption = "Slider";
-            _ProButtonTool128.SharedProps.Caption = "Switch mode";
+            buttonTool98.SharedProps.AppearancesSmall.Appearance = appearance30;
+            buttonTool98.SharedProps.Caption = "&Export skin";
+            buttonTool99.SharedProps.Caption = "Slider";
+            buttonTool100.SharedProps.Caption = "Switch mode";
             this.ultbMain.Tools.AddRange(new Infragistics.Win.UltraWinToolbars.ToolBase[] {
-            _ProButtonTool42,
-            _ProButtonTool43,
-            _ProButtonTool44,
-            _ProButtonTool45,
-            _ProButtonTool46,
-            _ProButtonTool47,
-            _ProButtonTool48,
-            _ProButtonTool49,
-            _ProButtonTool50,
-            _ProButtonTool51,
-            _ProButtonTool52,
-            _ProButtonTool53,
-            _ProButtonTool54,
-            _ProButtonTool55,
-            _ProButtonTool56,
-            _ProButtonTool57,
-            _ProButtonTool58,
-            _ProButtonTool59,
-            _ProButtonTool60,
-            _ProButtonTool61,
-            _ProButtonTool62,
-            _ProButtonTool63,
-            _ProButtonTool64,
-            _ProButtonTool65,
-            _ProButtonTool66,
-            _ProButtonTool68,
-            _ProButtonTool76,
-            _ProButtonTool91,
-            _ProButtonTool98,
-            _ProButtonTool99,
-            _ProButtonTool106,
-            _ProButtonTool107,
-            _ProButtonTool108,
-            _ProButtonTool109,
-            _ProButtonTool110,
-            _ProButtonTool111,
-            _ProButtonTool112,
-            _ProButtonTool113,
-            _ProButtonTool118,
-            _ProButtonTool119,
-            _ProButtonTool120,
-            _ProButtonTool121,
-            _ProButtonTool122,
-            _ProButtonTool123,
-            _ProButtonTool124,
-            _ProButtonTool125,
-            _ProButtonTool126,
-            _ProButtonTool127,
-            _ProButtonTool128});
+            buttonTool31,
+            buttonTool32,
+            buttonTool33,
+            buttonTool34,
+            stateButtonTool6,
+            stateButtonTool7,
+            stateButtonTool8,
+            stateButtonTool9,
+            buttonTool35,
+            buttonTool36,
+            buttonTool37,
+            buttonTool38,
+            buttonTool39,
+            buttonTool40,
+            buttonTool41,
+            buttonTool42,
+            buttonTool43,
+            buttonTool44,
+            buttonTool45,
+            buttonTool46,
+            buttonTool47,
+            buttonTool48,
+            buttonTool49,
+            buttonTool50,
+            popupMenuTool7,
+            popupMenuTool8,
+            popupMenuTool10,
+            popupMenuTool11,
+            buttonTool73,
+            popupMenuTool12,
+            buttonTool80,
+            buttonTool81,
+            buttonTool82,
+            buttonTool83,
+            buttonTool84,
+            buttonTool85,
+            buttonTool86,
+            popupMenuTool13,
+            buttonTool91,
+            buttonTool92,
+            buttonTool93,
+            buttonTool94,
+            buttonTool95,
+            buttonTool96,
+            stateButtonTool15,
+            buttonTool97,
+            buttonTool98,
+            buttonTool99,
+            buttonTool100});
             this.ultbMain.ToolClick += new Infragistics.Win.UltraWinToolbars.ToolClickEventHandler(this.ultbMain_ToolClick);
             //
             // imlToolbar
