@@ -510,7 +510,7 @@ namespace PhoneCtl.NET
 			XmlNode oNode = null;
 			XmlNode oRoot = null;
 			XmlDocument oTmpDoc = new XmlDocument();
-			XmlNode oPrevSib = null;
+			XmlNode oAttr = null;
 			string sClass = null;
 
 			oRoot = oTmpDoc.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "PhoneControl.NET", ""));
@@ -520,9 +520,9 @@ namespace PhoneCtl.NET
 				sClass = null;
 				oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "BTDevice", null));
 				oNode.InnerText = oDevice.NameString;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("BDA"));
-				oPrevSib.Value = oDevice.BDAString;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("class"));
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("BDA"));
+				oAttr.Value = oDevice.BDAString;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("class"));
 				switch (oDevice.DevClassMajor)
 				{
 					case BTMajorDevClass.Computer:
@@ -541,11 +541,11 @@ namespace PhoneCtl.NET
 						break;
 				}
 				sClass += "-" + oDevice.DevClassMajor.ToString();
-				oPrevSib.Value = sClass;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("isPaired"));
-				oPrevSib.Value = oDevice.IsPaired.ToString();
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("services"));
-				oPrevSib.Value = oDevice.BTServices.Count.ToString();
+				oAttr.Value = sClass;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("isPaired"));
+				oAttr.Value = oDevice.IsPaired.ToString();
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("services"));
+				oAttr.Value = oDevice.BTServices.Count.ToString();
 			}
 			return oTmpDoc.InnerXml;
 		}
@@ -555,13 +555,13 @@ namespace PhoneCtl.NET
 			XmlNode oNode = null;
 			XmlNode oRoot = null;
 			XmlDocument oTmpDoc = new XmlDocument();
-			XmlNode oPrevSib = null;
+			XmlNode oAttr = null;
 			BTDevice oDevice = BTDevice.FindDevice(pi_sDevice);
 
 			oRoot = oTmpDoc.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "PhoneControl.NET", ""));
 			oRoot = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "BTServices", null));
-			oPrevSib = oRoot.Attributes.Append(oTmpDoc.CreateAttribute("device"));
-			oPrevSib.Value = pi_sDevice;
+			oAttr = oRoot.Attributes.Append(oTmpDoc.CreateAttribute("device"));
+			oAttr.Value = pi_sDevice;
 			if(oDevice != null)
 			{
 				m_oBTH.RefreshServices(oDevice);
@@ -569,12 +569,12 @@ namespace PhoneCtl.NET
 				{
 					oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "BTService", null));
 					oNode.InnerText = oService.Name;
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("guid"));
-					oPrevSib.Value = oService.Guid.ToString();
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("state"));
-					oPrevSib.Value = oService.State.ToString();
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("connectedPort"));
-					oPrevSib.Value = oService.ConnectedPort.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("guid"));
+					oAttr.Value = oService.Guid.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("state"));
+					oAttr.Value = oService.State.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("connectedPort"));
+					oAttr.Value = oService.ConnectedPort.ToString();
 				}			
 			}
 			return oTmpDoc.InnerXml;
@@ -584,7 +584,7 @@ namespace PhoneCtl.NET
 			XmlNode oNode = null;
 			XmlNode oRoot = null;
 			XmlDocument oTmpDoc = new XmlDocument();
-			XmlNode oPrevSib = null;
+			XmlNode oAttr = null;
 
 			oRoot = oTmpDoc.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "PhoneControl.NET", ""));
 			oRoot = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "AllSMS", null));
@@ -592,16 +592,16 @@ namespace PhoneCtl.NET
 			{
 				oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "SMS", null));
 				oNode.InnerText = oMess.Message;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("index"));
-				oPrevSib.Value = oMess.Index.ToString();
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("name"));
-				oPrevSib.Value = oMess.Name;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("number"));
-				oPrevSib.Value = oMess.Number;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("date"));
-				oPrevSib.Value = oMess.Date;
-				oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("time"));
-				oPrevSib.Value = oMess.Time;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("index"));
+				oAttr.Value = oMess.Index.ToString();
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("name"));
+				oAttr.Value = oMess.Name;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("number"));
+				oAttr.Value = oMess.Number;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("date"));
+				oAttr.Value = oMess.Date;
+				oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("time"));
+				oAttr.Value = oMess.Time;
 			}
 			return oTmpDoc.InnerXml;
 		}
@@ -664,7 +664,7 @@ namespace PhoneCtl.NET
 		private string GetPBCollectionXml()
 		{
 			XmlNode oNode = null;
-			XmlNode oPrevSib = null;
+			XmlNode oAttr = null;
 			XmlNode oRoot = null;
 			XmlDocument oTmpDoc = new XmlDocument();
 
@@ -675,16 +675,16 @@ namespace PhoneCtl.NET
 				if(oPB.InUse)
 				{
 					oNode = oRoot.AppendChild(oTmpDoc.CreateNode(XmlNodeType.Element, "PhoneBook", null));
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("id"));
-					oPrevSib.Value = oPB.Name;
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("static"));
-					oPrevSib.Value = oPB.Static.ToString();
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("showDate"));
-					oPrevSib.Value = oPB.ShowDate.ToString();
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("showTime"));
-					oPrevSib.Value = oPB.ShowTime.ToString();
-					oPrevSib = oNode.Attributes.Append(oTmpDoc.CreateAttribute("sorted"));
-					oPrevSib.Value = oPB.Sorted.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("id"));
+					oAttr.Value = oPB.Name;
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("static"));
+					oAttr.Value = oPB.Static.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("showDate"));
+					oAttr.Value = oPB.ShowDate.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("showTime"));
+					oAttr.Value = oPB.ShowTime.ToString();
+					oAttr = oNode.Attributes.Append(oTmpDoc.CreateAttribute("sorted"));
+					oAttr.Value = oPB.Sorted.ToString();
 				}
 			}
 			return oTmpDoc.InnerXml;
