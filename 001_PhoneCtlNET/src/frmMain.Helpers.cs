@@ -37,7 +37,7 @@ namespace PhoneCtl.NET
 			string l_sFontStyle = "Normal";
 			string l_sFillColor = "Blue";
 			int l_iTransparency = 255;
-			string l_sXPAth = string.Format("descendant::Panels/Panel[@id='{0}']/", pi_sPanelName);
+			string l_sXPath = string.Format("descendant::Panels/Panel[@id='{0}']/", pi_sPanelName);
 			string l_sCaption = null;
 			string l_sCaptionAlign = null;
 			string l_sImage = null;
@@ -58,29 +58,29 @@ namespace PhoneCtl.NET
 			l_oRoot = pi_oDoc.DocumentElement;
 
 			//Get Panel settings
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "FillColor"), ref l_sFillColor);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Transparency"), ref l_iTransparency);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "FillColor"), ref l_sFillColor);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Transparency"), ref l_iTransparency);
 
 			//Get Font
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Name"), ref l_sFontName);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Color"), ref l_sFontColor);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Size"), ref l_sFontSize);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Style"), ref l_sFontStyle);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Name"), ref l_sFontName);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Color"), ref l_sFontColor);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Size"), ref l_sFontSize);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Style"), ref l_sFontStyle);
 			l_fFontSize = ConvertFontSize(l_sFontSize);
 
 			//Get Coordinates
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Position[@id='Top']"), ref l_iTop);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Position[@id='Left']"), ref l_iLeft);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Size[@id='Height']"), ref l_iHeight);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Size[@id='Width']"), ref l_iWidth);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Visible"), ref l_fVisible);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "ZOrder"), ref l_sZOrder);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CustomDrawn"), ref l_fCustomDrawn);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Position[@id='Top']"), ref l_iTop);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Position[@id='Left']"), ref l_iLeft);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Size[@id='Height']"), ref l_iHeight);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Size[@id='Width']"), ref l_iWidth);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Visible"), ref l_fVisible);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "ZOrder"), ref l_sZOrder);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "CustomDrawn"), ref l_fCustomDrawn);
 			if(l_oNode != null)
 			{
 				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("backgroundImage"), ref l_sBackImage);
 			}
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Radius"), ref l_iRadius);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Radius"), ref l_iRadius);
 			if(l_oNode != null)
 			{
 				try
@@ -136,10 +136,10 @@ namespace PhoneCtl.NET
 			{
 				pi_oPanel.Size =  new System.Drawing.Size(l_iWidth, l_iHeight);
 			}
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Image"), ref l_sImage);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "ImageAlign"), ref l_sImageAlign);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Caption"), ref l_sCaption);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CaptionAlign"), ref l_sCaptionAlign);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Image"), ref l_sImage);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "ImageAlign"), ref l_sImageAlign);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Caption"), ref l_sCaption);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "CaptionAlign"), ref l_sCaptionAlign);
 			if((l_iRadius != 65535))
 			{
 				pi_oPanel.Radius = l_iRadius;
@@ -214,7 +214,7 @@ namespace PhoneCtl.NET
 				WriteLog("SetPanelProperties: " + e.ToString());
 			}
 
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "TabIndex"), ref l_iTabIndex);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "TabIndex"), ref l_iTabIndex);
 			if(l_oNode != null)
 			{
 				pi_oPanel.TabIndex = l_iTabIndex;
@@ -236,7 +236,7 @@ namespace PhoneCtl.NET
 			string l_sFocusFillColor = "Red";
 			int l_iTransparency = 255;
 			int l_iFocusTransparency = 255;
-			string l_sXPAth = string.Format("descendant::Buttons/Button[@id='{0}']", pi_sButtonName);
+			string l_sXPath = string.Format("descendant::Buttons/Button[@id='{0}']", pi_sButtonName);
 			string l_sOnClickSound = null;
 			string l_sOnFocusSound = null;
 			string l_sCaption = null;
@@ -262,46 +262,46 @@ namespace PhoneCtl.NET
 			l_oRoot = pi_oDoc.DocumentElement;
 
 			//If button not defined at all ... leave
-			l_oNode = l_oRoot.SelectSingleNode(l_sXPAth);
+			l_oNode = l_oRoot.SelectSingleNode(l_sXPath);
 			if(l_oNode == null)
 			{
 				return;
 			}
-			l_sXPAth += "/";
+			l_sXPath += "/";
 
 			//Get Button settings
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "FillColor"), ref l_sFillColor);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "FocusColor"), ref l_sFocusFillColor);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Transparency"), ref l_iTransparency);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "FillColor"), ref l_sFillColor);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "FocusColor"), ref l_sFocusFillColor);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Transparency"), ref l_iTransparency);
 			l_iFocusTransparency = l_iTransparency;
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "FocusTransparency"), ref l_iFocusTransparency);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "FocusTransparency"), ref l_iFocusTransparency);
 
 			//Get Font settings
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Name"), ref l_sFontName);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Color"), ref l_sFontColor);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Size"), ref l_sFontSize);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Name"), ref l_sFontName);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Color"), ref l_sFontColor);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Size"), ref l_sFontSize);
 			l_fFontSize = ConvertFontSize(l_sFontSize);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Font/Style"), ref l_sFontStyle);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Font/Style"), ref l_sFontStyle);
 
 			//Get sound settings
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "OnClickSound"), ref l_sOnClickSound);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "OnFocusSound"), ref l_sOnFocusSound);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "OnClickSound"), ref l_sOnClickSound);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "OnFocusSound"), ref l_sOnFocusSound);
 
 			//Get Coordinates and size
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Visible"), ref l_fVisible);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "ZOrder"), ref l_sZOrder);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Position[@id='Top']"), ref l_iTop);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Position[@id='Left']"), ref l_iLeft);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Size[@id='Height']"), ref l_iHeight);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Size[@id='Width']"), ref l_iWidth);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Visible"), ref l_fVisible);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "ZOrder"), ref l_sZOrder);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Position[@id='Top']"), ref l_iTop);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Position[@id='Left']"), ref l_iLeft);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Size[@id='Height']"), ref l_iHeight);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Size[@id='Width']"), ref l_iWidth);
 
 			//Get Image(+alignment) & Caption(+align) which are used if button is not OwnerDrawn
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Image"), ref l_sImage);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "ImageAlign"), ref l_sImageAlign);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Caption"), ref l_sCaption);
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CaptionAlign"), ref l_sCaptionAlign);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Image"), ref l_sImage);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "ImageAlign"), ref l_sImageAlign);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Caption"), ref l_sCaption);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "CaptionAlign"), ref l_sCaptionAlign);
 
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "Radius"), ref l_iRadius);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "Radius"), ref l_iRadius);
 			if(l_oNode != null)
 			{
 				try
@@ -316,7 +316,7 @@ namespace PhoneCtl.NET
 				
 			}
 			/// OwnerDrawn Stuff
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "CustomDrawn"), ref l_fCustomDrawn);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "CustomDrawn"), ref l_fCustomDrawn);
 			if(l_oNode != null)
 			{
 				l_oTools.ApplySetting(l_oNode.Attributes.GetNamedItem("normalImage"), ref l_sNormalImage);
@@ -475,12 +475,12 @@ namespace PhoneCtl.NET
 			{
 				WriteLog("SetButtonProperties: " + e.ToString());
 			}
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "TabIndex"), ref l_iTabIndex);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "TabIndex"), ref l_iTabIndex);
 			if(l_oNode != null)
 			{
 				pi_oButton.TabIndex = l_iTabIndex;
 			}
-			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPAth + "OnClick"), ref l_sOnClick);
+			l_oNode = l_oTools.ApplySetting(l_oRoot.SelectSingleNode(l_sXPath + "OnClick"), ref l_sOnClick);
 			if (l_oNode != null)
 			{
 				pi_oButton.Tag = l_sOnClick;
